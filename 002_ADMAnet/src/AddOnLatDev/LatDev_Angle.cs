@@ -1,0 +1,11 @@
+using SelreBex.Classes.DataInterpretation;
+
+namespace AddOnLatDev {
+	public static class LatDev_Angle {
+		public const uint PackageID = 5006;
+
+		public const uint Angle_Line1 = 5018;
+
+		public const uint Angle_Line2 = 5019;
+	}
+}

@@ -1,0 +1,207 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace SelreBex.DataInterpretation.ADMA
+{
+    /// <summary>
+    /// Meta data for ADMA message types. Mostly used to provide size of biggest data structure in type message format.
+    /// </summary>
+    internal class AdmaMetaDataCollection
+    {
+        private int _maxPackageSize;
+        private readonly Dictionary<FormatID, Version> highestVersion = new();
+        private readonly Dictionary<FormatID, Dictionary<Version, IEnumerable<uint>>> channelIDs = new();
+        private readonly Dictionary<FormatID, Dictionary<Version, IEnumerable<string>>> channelNames = new();
+        private readonly Dictionary<FormatID, Dictionary<Version, IEnumerable<uint>>> packageIDs = new();
+        private readonly Dictionary<FormatID, Dictionary<Version, IEnumerable<string>>> packageNames = new();
+        private readonly Dictionary<FormatID, Dictionary<Version, Dictionary<uint, List<uint>>>> channelIDsFromPackagID = new();
+
+        internal AdmaMetaDataCollection(MessageFormatCollection collection)
+        {
+            foreach (FormatID FormatID in Enum.GetValues(typeof(FormatID)))
+            {
+                if (collection.ContainsDataFormat((FormatID)FormatID))
+                {
+                    List<Version> availableVersions = collection.GetAvailableVersions((FormatID)FormatID);
+                    if (availableVersions == null || availableVersions.Count == 0)
+                    {
+                        continue;
+                    }
+                    Dictionary<Version, IEnumerable<uint>> measuementIDs = new();
+                    Dictionary<Version, IEnumerable<string>> measuementNames = new();
+                    Dictionary<Version, IEnumerable<uint>> packageIDs = new();
+                    Dictionary<Version, IEnumerable<string>> packageNames = new();
+                    Dictionary<Version, Dictionary<uint, List<uint>>> channelIDfromPacakgeID = new();
+                    foreach (Version version in availableVersions)
+                    {
+                        if (!highestVersion.ContainsKey((FormatID)FormatID))
+                        {
+                            highestVersion.Add((FormatID)FormatID, version);
+                        }
+
+                        if (highestVersion[(FormatID)FormatID].CompareTo(version) < 0)
+                        {
+                            highestVersion[(FormatID)FormatID] = version;
+                        }
+
+                        ADMADataSample dataSample = collection.GetClonedMessageFormat((FormatID)FormatID, version);
+                        _maxPackageSize = _maxPackageSize < dataSample.HeaderSizeInByte + dataSample.DataSizeInByte
+                            ? (int)(dataSample.HeaderSizeInByte + dataSample.DataSizeInByte) : _maxPackageSize;
+                        measuementIDs.Add(version, dataSample.GetChannelIDs());
+                        measuementNames.Add(version, dataSample.GetChannelNames());
+                        packageIDs.Add(version, dataSample.GetPackageIDs());
+                        packageNames.Add(version, dataSample.GetPackageNames());
+                        Dictionary<uint, List<uint>> channelIDperPackage = new();
+                        foreach (uint packageID in packageIDs[version])
+                        {
+                            channelIDperPackage.Add(packageID, dataSample.GetChannelIDsFromPackageID(packageID).ToList());
+                        }
+                        channelIDfromPacakgeID.Add(version, channelIDperPackage);
+                    }
+                    channelIDs.Add((FormatID)FormatID, measuementIDs);
+                    this.packageIDs.Add((FormatID)FormatID, packageIDs);
+                    channelNames.Add((FormatID)FormatID, measuementNames);
+                    this.packageNames.Add((FormatID)FormatID, packageNames);
+                    channelIDsFromPackagID.Add((FormatID)FormatID, channelIDfromPacakgeID);
+                }
+            }
+        }
+
+        internal int GetMaxPackageSize()
+        {
+            return _maxPackageSize;
+        }
+
+        internal IEnumerable<uint> GetChannelIDs(FormatID formatID)
+        {
+            if (!channelIDs.ContainsKey(formatID))
+            {
+                return Enumerable.Empty<uint>();
+            }
+
+            return channelIDs[formatID][highestVersion[formatID]];
+        }
+
+        internal IEnumerable<uint> GetChannelIDs(FormatID formatID, Version version)
+        {
+            if (!channelIDs.ContainsKey(formatID))
+            {
+                return Enumerable.Empty<uint>();
+            }
+
+            if (!channelIDs[formatID].ContainsKey(version))
+            {
+                return Enumerable.Empty<uint>();
+            }
+
+            return channelIDs[formatID][version];
+        }
+
+        internal IEnumerable<uint> GetChannelIDsFromPackageID(FormatID formatID, uint packageID)
+        {
+            if (!channelIDsFromPackagID.ContainsKey(formatID))
+            {
+                return Enumerable.Empty<uint>();
+            }
+
+            if (!channelIDsFromPackagID[formatID][highestVersion[formatID]].ContainsKey(packageID))
+            {
+                return Enumerable.Empty<uint>();
+            }
+
+            return channelIDsFromPackagID[formatID][highestVersion[formatID]][packageID];
+        }
+
+        internal IEnumerable<uint> GetChannelIDsFromPackageID(FormatID formatID, Version version, uint packageID)
+        {
+            if (!channelIDsFromPackagID.ContainsKey(formatID))
+            {
+                return Enumerable.Empty<uint>();
+            }
+
+            if (!channelIDsFromPackagID[formatID].ContainsKey(version))
+            {
+                return Enumerable.Empty<uint>();
+            }
+
+            if (!channelIDsFromPackagID[formatID][version].ContainsKey(packageID))
+            {
+                return Enumerable.Empty<uint>();
+            }
+
+            return channelIDsFromPackagID[formatID][version][packageID];
+        }
+
+        internal IEnumerable<uint> GetPackageIDs(FormatID formatID)
+        {
+            if (!packageIDs.ContainsKey(formatID))
+            {
+                return Enumerable.Empty<uint>();
+            }
+
+            return packageIDs[formatID][highestVersion[formatID]];
+        }
+
+        internal IEnumerable<uint> GetPackageIDs(FormatID formatID, Version version)
+        {
+            if (!packageIDs.ContainsKey(formatID))
+            {
+                return Enumerable.Empty<uint>();
+            }
+
+            if (!packageIDs[formatID].ContainsKey(version))
+            {
+                return Enumerable.Empty<uint>();
+            }
+
+            return packageIDs[formatID][version];
+        }
+
+        internal IEnumerable<string> GetChannelNames(FormatID formatID)
+        {
+            if (!channelNames.ContainsKey(formatID))
+            {
+                return Enumerable.Empty<string>();
+            }
+            return channelNames[formatID][highestVersion[formatID]];
+        }
+
+        internal IEnumerable<string> GetChannelNames(FormatID formatID, Version version)
+        {
+            if (!channelNames.ContainsKey(formatID))
+            {
+                return Enumerable.Empty<string>();
+            }
+            if (!channelNames[formatID].ContainsKey(version))
+            {
+                return Enumerable.Empty<string>();
+            }
+
+            return channelNames[formatID][version];
+        }
+        internal IEnumerable<string> GetPackageNames(FormatID formatID)
+        {
+            if (!packageNames.ContainsKey(formatID))
+            {
+                return Enumerable.Empty<string>();
+            }
+
+            return packageNames[formatID][highestVersion[formatID]];
+        }
+
+        internal IEnumerable<string> GetPackageNames(FormatID formatID, Version version)
+        {
+            if (!packageNames.ContainsKey(formatID))
+            {
+                return Enumerable.Empty<string>();
+            }
+            if (!packageNames[formatID].ContainsKey(version))
+            {
+                return Enumerable.Empty<string>();
+            }
+
+            return packageNames[formatID][version];
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace SelreBex.DataInterpretation.ADMA
+{
+  internal enum DefinitionSource
+  {
+    Internal = 0,
+    External
+  }
+}

@@ -1,0 +1,23 @@
+namespace SelreBex.DeviceSettingsIO
+{
+    /// <summary>
+    /// Groups of ADMA interfaces by kind
+    /// </summary>
+    internal static class ADMAInterfaceGroups
+    {
+        /// <summary>
+        /// All UART interfaces
+        /// </summary>
+        internal const ADMAInterface _admaUartInterfaces = (ADMAInterface)0x0E;
+
+        /// <summary>
+        /// All CAN interfaces
+        /// </summary>
+        internal const ADMAInterface _admaCANInterfaces = (ADMAInterface)0x1F0;
+
+        /// <summary>
+        /// All ethernet interfaces
+        /// </summary>
+        internal const ADMAInterface _admaEthernetInterfaces = ADMAInterface.ETHERNET_CONFIG | ADMAInterface.ETHERNET_DATA0 | ADMAInterface.ETHERNET_DATA1;
+    }
+}

@@ -1,0 +1,14 @@
+using System.IO;
+using System.Runtime.CompilerServices;
+
+namespace LoggerEngine.DAQCore.DataReceiving.File
+{
+    internal class FileReceivingModule
+    {
+
+
+        public FileReceivingModule() { }
+
+
+    }
+}

@@ -1,0 +1,117 @@
+using SelreBex.DataInterpretation.ADMA;
+using SelreBex.DeviceSettingsIO.ADMA;
+using System;
+
+namespace LoggerEngine.DAQCore.Devices.ADMA
+{
+    /// <summary>
+    /// Class to observe ADMA and GNSS state by arriving samples of the ADMA NET protocol.
+    /// </summary>
+    /// <remarks>
+    /// Current implementation
+    /// - Implements state observation by NET samples that provide the ADMA ComFault report for GNSS
+    /// - Implements state observation by NET samples that provide the power fail state
+    /// - Implements differentiation between mono and dual antenna mode being relevant for GNSS state observation by usage of ADMASystemSettings.DualAntennaMode.
+    /// </remarks>
+    public class ADMAHWStateProcessing : IDisposable
+    {
+        bool disposedValue;
+        private readonly AdmaDevice _adma;
+        private readonly IDisposable _admaNETLinkDisposable;
+
+        /// <summary>
+        /// Gets ADMA ADMAHWState which includes all Channels except GNSS
+        /// </summary>
+        public HWState ADMAHWState { get; private set; }
+
+        /// <summary>
+        /// Gets GNSS state observed in the selected mode.
+        /// </summary>
+        public HWState GNSSHWState { get; private set; }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="ADMAHWStateProcessing"/> 
+        /// </summary>
+        /// <params name="adma">AdmaDevice for which the state shall be observed</params>
+        public ADMAHWStateProcessing(AdmaDevice adma)
+        {
+            System.ArgumentNullException.ThrowIfNull(adma, nameof(adma));
+            this._adma = adma;
+            this._admaNETLinkDisposable = this._adma.GetDataLink(ADMADataLinkID.ADMAnet).RegisterDataSampleCallback(s => { this.DataProcessing(s); });
+        }
+
+        private void DataProcessing(SelreBex.DataInterpretation.DataSample sample)
+        {
+            if (sample.GetType() == typeof(ADMADataSample))
+            {
+                ADMADataSample admaSample = (ADMADataSample)sample;
+                this.DataProcessingADMAHWState(admaSample);
+
+                if (admaSample.ContainsPackage(3092u))
+                {
+                    this.DataProcessingGNSSHWState(sample as ADMADataSample);
+                }
+                else
+                {
+                    this.GNSSHWState = HWState.NONE;
+                }
+            }
+        }
+
+        private void DataProcessingADMAHWState(ADMADataSample sample)
+        {
+            this.ADMAHWState =  sample.GetChannel(2529u).Value ==  decimal.One  ?  HWState.WARNING : HWState.OK ;
+        }
+
+        private void DataProcessingGNSSHWState(ADMADataSample sample)
+        {
+            bool isDualAntenna = false;
+
+            if (_adma.SettingsInProgress.ADMASystemSettings.ResultState == SelreBex.DeviceSettingsIO.ContentProvider.ContentState.Interpreted)
+            {
+                isDualAntenna = _adma.SettingsInProgress.ADMASystemSettings.DualAntennaMode == DualAntennaMode.e_2HWPrimary_2SWPrimary || _adma.SettingsInProgress.ADMASystemSettings.DualAntennaMode == DualAntennaMode.e_2HWSecondary_2SWSecondary;
+            }
+
+            //evaluate communication error
+            if (sample.GetChannel(3333u).Value == decimal.One
+                || sample.GetChannel(3334u).Value == decimal.One
+                || sample.GetChannel(3296u).Value == decimal.One
+                || sample.GetChannel(3300u).Value == decimal.One
+                || sample.GetChannel(3302u).Value == decimal.One
+                || sample.GetChannel(3326u).Value == decimal.One)
+            {
+                this.GNSSHWState = HWState.ERROR;
+            }
+            else if ((isDualAntenna && sample.GetChannel(3342u).Value == decimal.One)
+                || (sample.GetChannel(3343u).Value == decimal.One
+                    || sample.GetChannel(3346u).Value == decimal.One
+                    || sample.GetChannel(3347u).Value == decimal.One))
+            {
+                this.GNSSHWState = HWState.WARNING;
+            }
+            else
+            {
+                this.GNSSHWState = HWState.OK;
+            }
+        }
+
+        protected virtual void Dispose(bool disposing)
+        {
+            if (!this.disposedValue)
+            {
+                if (disposing)
+                {
+                    this._admaNETLinkDisposable?.Dispose();
+                }
+
+                this.disposedValue = true;
+            }
+        }
+
+        public void Dispose()
+        {
+            this.Dispose(disposing: true);
+            GC.SuppressFinalize(this);
+        }
+    }
+}

@@ -1,0 +1,183 @@
+using SelreBex;
+using SelreBex.DataInterpretation;
+using SelreBex.DataInterpretation.ACOM;
+using SelreBex.DeviceSettingsIO;
+using SelreBex.HWInterfaceTracing.GenericSpecification;
+using SelreBex.Logging;
+using LoggerEngine.DAQCore.DataWriting;
+using LoggerEngine.DAQCore.Devices.ADMA;
+using System;
+using System.Threading.Tasks.Dataflow;
+
+namespace LoggerEngine.DAQCore.Devices.ACOM.DataLink
+{
+	public class AcomDataLink : DataLink<AcomDataSample>
+	{
+		private const ADMAInterface EthernetInterfaces = (ADMAInterface)3584;
+
+		public AdmaDevice ADMADevice { get; internal set; }
+
+		private readonly AcomInterpreter acomInterpreter = new AcomInterpreter();
+
+		private readonly BufferBlock<AcomDataSample> dataPackageCollectorBlock;
+		private IDisposable? dataPackageCollectorBlockLink;
+
+		public AcomDataLink(AdmaDevice adma, DataLinkConfiguration dataLinkConfiguration, MainOperations mainOps) : base(adma, dataLinkConfiguration, mainOps)
+		{
+			ADMADevice = adma;
+
+			dataPackageCollectorBlock = new BufferBlock<AcomDataSample>();
+			dataPackageCollectorBlockLink = dataPackageCollectorBlock.LinkTo(outputStartBlock);
+
+
+			ReinitReceivingChain += (s, e) =>
+			{
+				if (receivingModule == null && interfaceDataLinkSetting != null && interfaceDataLinkSetting.Enabled)
+				{
+
+					if (interfaceDataLinkSetting is UdpDataLinkSetting udpSettings)
+					{
+						MessageLogger.Log(
+							$"{ADMADevice.ID}",
+							$"[{ADMADevice.GetDeviceID()}] Receiving Module not existing or ADMA not connected.\r\n" +
+							$"LinkName: Acom\r\n" +
+							$"IP: {udpSettings.DestinationSetting.IP}\r\n" +
+							$"Port: {udpSettings.DestinationSetting.Port}\r\n" +
+							$"Broadcast: {udpSettings.DestinationSetting.Broadcast}",
+							MessageType.LocalError);
+					}
+				}
+			};
+
+			InitDataChain();
+
+			// resubscribe all events on device events
+			ADMADevice.DeviceSettingsApplied += (s, e) =>
+			{
+				ReInitDataReceivingChain();
+			};
+
+			mainOps.DAQOperations.RecorderOperations.InternalRecordCommandOccured += (s, e) =>
+			{
+				if (e.Command == RecorderOperations.RecorderCommands.Start)
+				{
+					acomInterpreter.ResetInterpreter();
+				}
+			};
+		}
+
+		private AcomDataSample DataInterpretation(ReceivedData receivedData)
+		{
+			AcomDataSample? res = null;
+
+			try
+			{
+				res = acomInterpreter.CreateDataSample(receivedData);
+
+			}
+			catch (Exception e)
+			{
+				MessageLogger.Log(string.Empty, "Acom interpretation error\r\nException:" + e.Message + "\r\nStackTRace" + e.StackTrace, MessageType.Exception);
+			}
+
+			return res;
+		}
+
+		private UdpDataLinkSetting? ExtractUDPSettings()
+		{
+			UdpDataLinkSetting? res = null;
+
+			if (ADMADevice.SettingsInUse == null)
+			{
+				return res;
+			}
+
+			MessageLogger.Log($"{ADMADevice.ID}", "[" + ADMADevice.GetDeviceID() + "] Collect link settings Acom", MessageType.TechnicalInformation);
+
+			var admaOutSetting = ADMADevice.SettingsInUse.ADMAnetSettings;
+
+			if (admaOutSetting != null)
+			{
+				var sourcePort = 5001;
+
+				if (ADMADevice.Präfix.StartsWith(ADMADevice.acomPräfix) && ADMADevice.acomInterface != null)
+				{
+					sourcePort = ADMADevice.acomInterface.SourcePort;
+				}
+
+				res = new UdpDataLinkSetting()
+				{
+					Enabled = admaOutSetting.DataOutputEnabled,
+					SourceSetting = new ETHSpecification()
+					{
+						Port = sourcePort,
+					},
+
+					DestinationSetting = new ETHSpecification()
+					{
+						IP = admaOutSetting.DestinationIP,
+						Port = admaOutSetting.DestinationPort,
+					},
+				};
+
+				if (!EthernetInterfaces.HasFlag(admaOutSetting.SendViaInterface))
+				{
+					MessageLogger.Log($"{ADMADevice.ID}", "[" + ADMADevice.GetDeviceID() + "] Acom not configured sending data via ethernet port.", MessageType.Warning);
+					return null;
+				}
+
+				res.SourceSetting.IP = ADMADevice.SettingsInUse.EthernetSettings.GetEthernetInterfaceSetting(admaOutSetting.SendViaInterface).IP;
+				res.SourceSetting.Mask = ADMADevice.SettingsInUse.EthernetSettings.GetEthernetInterfaceSetting(admaOutSetting.SendViaInterface).Mask;
+
+				res.DestinationSetting.Mask = ADMADevice.SettingsInUse.EthernetSettings.GetEthernetInterfaceSetting(admaOutSetting.SendViaInterface).Mask;
+
+				return res;
+			}
+
+			return null;
+		}
+
+		protected override void DataProcessing(ReceivedData receivedData)
+		{
+			var dataSample = DataInterpretation(receivedData);
+			if (dataSample == null)
+			{
+				if (!dataInterpretationFailureFired)
+				{
+					MessageLogger.Log($"{Device.ID}", $"[{Device.GetDeviceID()}] ACOM: Not possible to interpretate DataSample.", MessageType.Exception);
+					dataInterpretationFailureFired = true;
+				}
+
+				return;
+			}
+
+			dataPackageCollectorBlock.Post(dataSample);
+		}
+
+		protected override UdpDataLinkSetting? GetUDPDataLinkSettings()
+		{
+			return ExtractUDPSettings();
+		}
+
+		#region IDisposable Support
+		private bool disposedValue = false;
+
+		protected override void Dispose(bool disposing)
+		{
+			if (!disposedValue)
+			{
+				if (disposing)
+				{
+					dataPackageCollectorBlockLink?.Dispose();
+					dataPackageCollectorBlockLink = null;
+
+					// Call Dispose of Base class
+					base.Dispose(disposing);
+				}
+
+				disposedValue = true;
+			}
+		}
+		#endregion
+	}
+}

@@ -1,0 +1,7 @@
+namespace SelreBex.SoftwareConfiguration.Attributes
+{
+    internal interface IGenericProperty
+    {               
+        GenericDataType GenericDataType { get;}
+    }
+}

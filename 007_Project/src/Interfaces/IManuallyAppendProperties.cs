@@ -1,0 +1,9 @@
+using SelreBex.SoftwareConfiguration.Items;
+
+namespace SelreBex.SoftwareConfiguration.Interfaces
+{
+    public interface IManuallyAppendProperties
+    {
+        void ManuallyAppendProperties(Node root);
+    }
+}

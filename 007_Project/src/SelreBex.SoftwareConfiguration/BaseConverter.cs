@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+
+using SelreBex.SoftwareConfiguration.Items;
+
+namespace SelreBex.SoftwareConfiguration.Converter
+{
+    public abstract class BaseConverter
+    {
+        public abstract string Serialize(List<RootProperty> serttingRootNodes);
+
+        public abstract List<RootProperty> Deserialize(string content);
+    }
+}

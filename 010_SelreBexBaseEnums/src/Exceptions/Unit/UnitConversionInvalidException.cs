@@ -1,0 +1,9 @@
+namespace SelreBex
+{
+	public class UnitConversionInvalidException : Exception
+	{
+		public UnitConversionInvalidException() { }
+		public UnitConversionInvalidException(string message) : base(message) { }
+		public UnitConversionInvalidException(string message, Exception inner) : base(message, inner) { }
+	}
+}

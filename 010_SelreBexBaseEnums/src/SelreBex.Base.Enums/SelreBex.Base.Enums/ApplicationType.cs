@@ -1,0 +1,13 @@
+namespace SelreBex
+{
+    public enum ApplicationType
+    {
+        Unknown,
+        ADMADataLogger,
+        EthernetLogger,
+        ADMADataLoggerCLI,
+        ADMAPP,
+        ADMADataConverter,
+        MATLABDataLogger,
+    }
+}

@@ -1,0 +1,8 @@
+namespace SelreBex
+{
+    public enum DeviceType
+    {
+        ADMA,
+        GNSS
+    }
+}

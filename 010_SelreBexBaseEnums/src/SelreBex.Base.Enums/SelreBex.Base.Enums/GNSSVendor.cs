@@ -1,0 +1,9 @@
+namespace SelreBex
+{
+    public enum GNSSVendor
+    {
+        None,
+        Novatel,
+        IPS
+    }
+}

@@ -1,0 +1,9 @@
+namespace SelreBex
+{
+    public enum InterfaceType
+    {
+        UART,
+        ETH,
+        CAN
+    }
+}

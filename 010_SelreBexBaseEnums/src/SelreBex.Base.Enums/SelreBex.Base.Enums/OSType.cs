@@ -1,0 +1,9 @@
+namespace SelreBex
+{
+    public enum OSType
+    {
+        Unknown,
+        WINDOWS,
+        LINUX,
+    }
+}

@@ -1,0 +1,8 @@
+namespace SelreBex
+{
+    public enum SteeringRobotVendor
+    {
+        ABD, 
+        VEHICO,
+    }
+}

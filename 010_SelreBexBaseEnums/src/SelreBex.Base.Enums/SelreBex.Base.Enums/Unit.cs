@@ -1,0 +1,32 @@
+namespace SelreBex
+{
+    public enum Unit
+    {
+        Minute,
+        Sec,
+        mSec,
+        uSec,
+        Deg,
+        DegCelcius,
+        DegPerSec,
+        DegPerSec2,
+        Rad,
+        RadPerSec,
+        g,
+        Meter,
+        MeterPerSec,
+        MeterPerSec2,
+        mMeter,
+        mMeterPerSec,
+        KMPerHour,
+        MilesPerHour,
+        InvMeter,
+        PerCent,
+        Week,
+        Ta,
+        mBar,
+        Volt,
+        Bit,
+        none,
+    }
+}

@@ -1,0 +1,85 @@
+using System.Reflection;
+
+namespace SelreBex
+{
+    public static class EnumExtensions 
+    {
+        /// <summary>
+        /// Checks (bitwise) if a passed combination of multiple flags is true for a flag enum
+        /// </summary>
+        /// <param name="enumToCompaer">enumToCompaer.</param>
+        /// <param name="flags">flags.</param>
+        public static bool EqualOneOrMoreFlag(this Enum enumToCompaer, Enum flags)
+        {
+            if (flags.GetType() == enumToCompaer.GetType() && flags.GetType().GetCustomAttributes<FlagsAttribute>().Any() && enumToCompaer.GetType().GetCustomAttributes<FlagsAttribute>().Any())
+            {
+                switch (Enum.GetUnderlyingType(flags.GetType()).Name)
+                {
+                    case "Int16":
+                        if (((Int16)(object)enumToCompaer & (Int16)(object)flags) > 0)
+                        {
+                            return true;
+                        }
+                        break;
+                    case "Int32":
+                        if (((Int32)(object)enumToCompaer & (Int32)(object)flags) > 0)
+                        {
+                            return true;
+                        }
+                        break;
+                    case "Int64":
+                        if (((Int64)(object)enumToCompaer & (Int64)(object)flags) > 0)
+                        {
+                            return true;
+                        }
+                        break;
+                    default:
+                        return false;
+                }
+            }
+            return false;
+        }
+
+
+        /// <summary>
+        /// Checks if a enum compared to another enum has one flag, returns -1 if not exactly one Flag is true
+        /// </summary>
+        /// <param name="enumToCompare">enumToCompare.</param>
+        /// <param name="flags">flags.</param>
+        public static int HasOneFlag(this Enum enumToCompare, Enum flags)
+        {
+
+            if (CountFlagsSet(enumToCompare) != 1)
+            {
+                return -1;
+            }
+            if (enumToCompare.HasFlag(flags))
+            {
+                return 1;
+            }
+            return 0;
+
+
+        }
+
+        /// <summary>
+        /// Returns the number of Flags that are set
+        /// </summary>
+        public static int CountFlagsSet(this Enum enumToCount)
+        {
+
+            var value = (int)(object)enumToCount;
+            int count = 0;
+
+            foreach (int bit in Enumerable.Range(0, sizeof(int) * 8))
+            {
+                if ((value & (1 << bit)) == (1 << bit))
+                {
+                    count++;
+                }
+            }
+
+            return count;
+        }
+    }
+}

@@ -1,0 +1,164 @@
+using System.Globalization;
+using System.Xml;
+
+namespace SelreBex.DataInterpretation;
+
+public class ChannelCollectionFactory
+{
+    private static ChannelCollectionFactory _instance;
+    public static ChannelCollectionFactory Instance => _instance ??= new ChannelCollectionFactory();
+
+    private readonly Dictionary<string, Unit> _unitMap = new()
+    {
+        { "1/m", Unit.INVMETER },
+        { "m-1", Unit.INVMETER },
+        { "m", Unit.METER },
+        { "m/s", Unit.METER_PER_SECOND },
+        { "m/s²", Unit.METER_PER_SECOND_SQUARED },
+        { "m/s2", Unit.METER_PER_SECOND_SQUARED },
+        { "°", Unit.DEGREE },
+        { "deg", Unit.DEGREE },
+        { "°/s", Unit.DEGREE_PER_SECOND },
+        { "°/s2", Unit.DEGREE_PER_SECOND_SQUARED },
+        { "°C", Unit.DEGREE_CELSIUS },
+        { "s", Unit.SECOND },
+        { "ms", Unit.MILLISECOND },
+        { "µs", Unit.MICROSECOND },
+        { "g", Unit.G },
+        { "mBar", Unit.MBAR },
+        { "%", Unit.PERCENT },
+        { "week", Unit.WEEK },
+        { "Ta", Unit.TA },
+        { "V", Unit.VOLT },
+        { "", Unit.NONE }
+    };
+
+    private ChannelCollectionFactory()
+    {
+    }
+
+    public ChannelCollection CreateChannelCollectionfromXML(XmlNode dataSpecification)
+    {
+        try
+        {
+            ChannelCollection unverifiedChannelCollection = new ChannelCollection();
+            foreach (XmlNode packageNode in dataSpecification.ChildNodes)
+            {
+                ArgumentNullException.ThrowIfNull(packageNode, nameof(packageNode));
+
+                string packageIDPreCheck = packageNode.Attributes?.GetNamedItem("PackageID")?.Value ??
+                                           throw new ArgumentException("PackageID");
+                uint packageID = uint.Parse(packageIDPreCheck);
+
+                // Check passed, continue creating packages
+                if (packageID != 0)
+                {
+                    string packageName = packageNode.Attributes?.GetNamedItem("Name")?.Value ??
+                                            throw new ArgumentException("Name");
+                    string packageDescription = packageNode?.SelectSingleNode("Description")?.InnerText ??
+                                                throw new ArgumentException("Description");
+
+                    List<Channel> packageChannels = new List<Channel>();
+
+                    Channel? channel = null;
+                    foreach (XmlNode channelNode in packageNode.ChildNodes)
+                    {
+
+                        if (channelNode.Name != "Channel")
+                        {
+                            continue;
+                        }
+
+                        string channelName = channelNode.Attributes?.GetNamedItem("Name")?.Value ??
+                                             throw new ArgumentException("Name");
+                        uint channelID =
+                            uint.Parse(channelNode.Attributes?.GetNamedItem("ChannelID")?.Value ??
+                                       throw new ArgumentException("ChannelID"));
+                        string channelDescription = channelNode?.SelectSingleNode("Description")?.InnerText ??
+                                                    throw new ArgumentException("Description");
+                        uint decimalPlaces =
+                            Convert.ToUInt32(channelNode?.SelectSingleNode("DecimalPlaces")?.InnerText ??
+                                             throw new ArgumentException("DecimalPlaces"));
+                        uint preDecimalPlaces =
+                            Convert.ToUInt32(channelNode?.SelectSingleNode("PreDecimalPlaces")?.InnerText ??
+                                             throw new ArgumentException("PreDecimalPlaces"));
+                        DataType dataType =
+                            (DataType)Enum.Parse(typeof(DataType),
+                                channelNode?.SelectSingleNode("DataType")?.InnerText ??
+                                throw new ArgumentException("DataType"));
+
+                        switch (dataType)
+                        {
+                            case DataType.BOOL:
+
+
+                                uint byteOffset =
+                                    Convert.ToUInt32(channelNode?.SelectSingleNode("ByteOffset")?.InnerText ??
+                                                     throw new ArgumentException("ByteOffset"));
+                                uint bitOffset =
+                                    Convert.ToUInt32(channelNode?.SelectSingleNode("BitOffset")?.InnerText ??
+                                                     throw new ArgumentException("BitOffset"));
+                                channel = new ChannelBool(channelName, channelID, packageID, decimalPlaces,
+                                    preDecimalPlaces, channelDescription, byteOffset, bitOffset);
+
+                                break;
+
+                            case DataType.INT:
+                            case DataType.UINT:
+                            case DataType.IEEEFloat:
+                            case DataType.DOUBLE:
+
+                                decimal min = Convert.ToDecimal(channelNode?.SelectSingleNode("Min")?.InnerText ??
+                                                                throw new ArgumentException("Min"),
+                                    CultureInfo.InvariantCulture);
+                                decimal max = Convert.ToDecimal(channelNode?.SelectSingleNode("Max")?.InnerText ??
+                                                                throw new ArgumentException("Max"),
+                                    CultureInfo.InvariantCulture);
+                                decimal scale = Convert.ToDecimal(channelNode?.SelectSingleNode("Scale")?.InnerText ??
+                                                                  throw new ArgumentException("Scale"),
+                                    CultureInfo.InvariantCulture);
+                                byteOffset =
+                                    Convert.ToUInt32(channelNode?.SelectSingleNode("ByteOffset")?.InnerText ??
+                                                     throw new ArgumentException("ByteOffset"));
+                                bitOffset =
+                                    Convert.ToUInt32(channelNode?.SelectSingleNode("BitOffset")?.InnerText ??
+                                                     throw new ArgumentException("BitOffset"));
+                                uint bitLength =
+                                    Convert.ToUInt32(channelNode?.SelectSingleNode("LengthBits")?.InnerText ??
+                                                     throw new ArgumentException("LengthBits"));
+
+                                channel = new ChannelNumeric(channelName, channelID, packageID, dataType, decimalPlaces,
+                                    preDecimalPlaces, channelDescription, min, max, scale,
+                                    _unitMap[
+                                        channelNode?.SelectSingleNode("Unit")?.InnerText ??
+                                        throw new ArgumentException("Unit")],
+                                    byteOffset,
+                                    bitOffset, bitLength);
+                                break;
+
+                            default:
+                                throw new XmlDefinitionInvalidException("<DataType> invalid");
+                        }
+
+                        packageChannels.Add(channel);
+                        unverifiedChannelCollection.AddChannel(channel);
+                    }
+
+                    ChannelPackage package = new ChannelPackage(packageName, packageID, packageDescription,
+                        packageChannels.Select(o => o.ChannelID).ToList());
+                    unverifiedChannelCollection.AddPackage(package);
+                }
+            }
+
+            return unverifiedChannelCollection;
+        }
+        catch (XmlDefinitionInvalidException)
+        {
+            throw;
+        }
+        catch (Exception)
+        {
+            throw new XmlDefinitionInvalidException();
+        }
+    }
+}

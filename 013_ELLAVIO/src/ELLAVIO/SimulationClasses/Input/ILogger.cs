@@ -1,0 +1,6 @@
+namespace SelreBex.Logging;
+
+public interface ILogger<L> 
+{
+    void Add(L data);
+}

@@ -1,0 +1,11 @@
+namespace SelreBex.Logging;
+
+public enum MessageType
+{
+    None,
+    Error,
+    Warning,
+    Notification,
+    Event,
+    Debug
+}
