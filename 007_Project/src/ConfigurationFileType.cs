@@ -21,5 +21,9 @@ namespace SelreBex.SoftwareConfiguration
         /// Sets the location type to INI file
         /// </summary>
         INI,
+        /// <summary>
+        /// Sets the location type to a binary file (compressed XML content)
+        /// </summary>
+        Binary,
     }
 }

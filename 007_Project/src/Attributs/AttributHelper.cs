@@ -15,7 +15,7 @@ namespace SelreBex.SoftwareConfiguration.Attributes
         /// <param name="objectWithProperty">The object who has a mapped property</param>
         /// <param name="propertyName">The name of the property from which the name should be read out</param>
         /// <returns>Returns the name an empty string when the attribute can't be found</returns>
-        public static string GetPropertyName(object objectWithProperty, string propertyName)
+        public static string GetPropertyName(this object objectWithProperty, string propertyName)
         {
             PropertyAttribute propertyAttribute = null;
 
@@ -104,7 +104,7 @@ namespace SelreBex.SoftwareConfiguration.Attributes
         /// </summary>
         /// <param name="specificObject">The object which should have the <see cref="SpecificObjectTypeAttribute"/></param>
         /// <returns>Returns the defined string or a empty string when <see cref="SpecificObjectTypeAttribute"/> is not defined on <paramref name="specificObject"/> </returns>
-        public static string GetSpecificObjectTypeValue(object specificObject)
+        public static string GetSpecificObjectTypeValue(this object specificObject)
         {
             if (specificObject == null)
             {

@@ -143,7 +143,7 @@ namespace SelreBex.SoftwareConfiguration
 
                 File.WriteAllText(ConfigurationFile.FullName, ToString(saveUnregisteredRootNodes, targetConverter));
                 ConfigurationFile.Refresh();
-                MessageLogger.Log(string.Empty, "Configuration saved: " + ConfigurationFile.FullName, MessageType.Info);
+                MessageLogger.Log(string.Empty, "Configuration saved: " + ConfigurationFile.FullName, MessageType.Notification);
 
                 OnConfigurationSaved();
                 return true;
@@ -224,7 +224,7 @@ namespace SelreBex.SoftwareConfiguration
             }
 
             LoadContent(File.ReadAllText(ConfigurationFile.FullName), converter);
-            MessageLogger.Log(string.Empty, "Configuration loaded.\r\nFile: " + ConfigurationFile.FullName, MessageType.Info);
+            MessageLogger.Log(string.Empty, "Configuration loaded.\r\nFile: " + ConfigurationFile.FullName, MessageType.Notification);
             return true;
         }
         #endregion
@@ -265,6 +265,7 @@ namespace SelreBex.SoftwareConfiguration
                 case ConfigurationFileType.XML:
                 case ConfigurationFileType.JSON:
                 case ConfigurationFileType.INI:
+                case ConfigurationFileType.Binary:
                     ConfigurationFile = file;
                     ConfigurationFileType = contentType;
                     break;
@@ -275,7 +276,7 @@ namespace SelreBex.SoftwareConfiguration
             }
 
             if (ConfigurationFile != null)
-                MessageLogger.Log(string.Empty, "Set file path: " + filePath, MessageType.Debuginfo);
+                MessageLogger.Log(string.Empty, "Set file path: " + filePath, MessageType.Debug);
             else
                 MessageLogger.Log(string.Empty, "FileType unknown: " + filePath, MessageType.Debug);
         }
@@ -462,6 +463,8 @@ namespace SelreBex.SoftwareConfiguration
             BaseConverter converter = null;
             if (ConfigurationFileType == ConfigurationFileType.XML)
                 converter = new XmlFileConverter();
+            else if (ConfigurationFileType == ConfigurationFileType.Binary)
+                converter = new BinaryFileConverter();
 
             return converter;
         }

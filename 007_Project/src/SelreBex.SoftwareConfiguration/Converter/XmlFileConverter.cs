@@ -1,4 +1,3 @@
-using SelreBex.SoftwareConfiguration.Exceptions;
 using SelreBex.SoftwareConfiguration.Items;
 using System;
 using System.Collections.Generic;

@@ -13,6 +13,7 @@ namespace SelreBex
         ADMA_ECO,
         ADMA_SPEED,
         ADMA_SLIM,
-        ADMA_MICRO
+        ADMA_MICRO,
+        Unknown
     }
 }

@@ -5,5 +5,6 @@ namespace SelreBex
         Unknown,
         WINDOWS,
         LINUX,
+        Android,
     }
 }

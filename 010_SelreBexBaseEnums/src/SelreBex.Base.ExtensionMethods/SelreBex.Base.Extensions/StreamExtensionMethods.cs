@@ -13,7 +13,7 @@ namespace SelreBex
         /// <param name="offsetStream">Offset from the current stream position from which to start reading bytes.</param>
         /// <param name="count">Number of bytes to read.</param>
         /// <param name="resetPosition">Boolean indicating if the stream position should been reset after reading</param>
-        public static int Read(this Stream data, byte[] buffer, int offsetBuffer, int offsetStream, int count, bool resetPosition)
+        public static int Read(this Stream data, byte[] buffer, int offsetBuffer, int offsetStream, int count, bool resetPosition = true)
         {
             int nBytesRead = 0;
             data.Seek(offsetStream, SeekOrigin.Current);

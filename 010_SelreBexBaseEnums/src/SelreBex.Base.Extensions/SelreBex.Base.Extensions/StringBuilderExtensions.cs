@@ -38,7 +38,7 @@ namespace SelreBex
                     sb.Remove(0, start);
                 }
 
-                if (end < sb.Length - 1)
+                if (end - start < sb.Length - 1)
                 {
                     sb.Remove(end + 1 - start, sb.Length - (end + 1 - start));
                 }

@@ -38,7 +38,7 @@ namespace SelreBex
             }
         }
 
-        public static string AdmaSNToString(uint serialNumber) => serialNumber >= 21000 ? serialNumber.ToString().Insert(2, "-") : $"{serialNumber}";
+        public static string AdmaSNToString(this uint serialNumber) => serialNumber >= 21000 ? serialNumber.ToString().Insert(2, "-") : $"{serialNumber}";
 
         public static string FormatIDToString(FormatID formatID)
         {

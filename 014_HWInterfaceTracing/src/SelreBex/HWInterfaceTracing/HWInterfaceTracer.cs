@@ -98,7 +98,7 @@ namespace SelreBex.HWInterfaceTracing
                 {
                     foreach (ETHSpecification eTHSpecification in specification.ETHInterfaces)
                     {
-                        MessageLogger.Log(string.Empty, $"Ethernet Adapter found IP:{eTHSpecification.IP} Subnet:{eTHSpecification.Mask}", MessageType.EvaluateOnly);
+                        MessageLogger.Log(string.Empty, $"Ethernet Adapter found IP:{eTHSpecification.IP} Subnet:{eTHSpecification.Mask}", MessageType.Debug);
                         tempETHInterface.Add(eTHSpecification);
                     }
                 }

@@ -40,7 +40,7 @@ namespace SelreBex.SoftwareConfiguration.Items
         /// <param name="name">The name.</param>
         /// <returns></returns>
         /// <exception cref="System.ArgumentNullException">nodeProperty</exception>
-        public static IPAddress GetPropertyValueIPAddress(Node nodeProperty, string name)
+        public static IPAddress GetPropertyValueIPAddress(this Node nodeProperty, string name)
         {
             Property property = GetProperty(nodeProperty, name);
             return property != null ? ((GenericProperty<IPAddress>)property).Value : throw new ArgumentNullException(nameof(nodeProperty));
@@ -231,7 +231,7 @@ namespace SelreBex.SoftwareConfiguration.Items
         /// <param name="name">The name.</param>
         /// <returns></returns>
         /// <exception cref="System.ArgumentNullException">nodeProperty</exception>
-        public static ObjectProperty GetObjectProperty(Node nodeProperty, string name)
+        public static ObjectProperty GetObjectProperty(this Node nodeProperty, string name)
         {
             Property property = GetProperty(nodeProperty, name);
             return property != null

@@ -17,7 +17,7 @@ namespace SelreBex
         /// <param name="versionToCompare">Version to Compare.</param>
         /// <param name="versions">List of versions.</param>
         /// <param name="EqualElements"> elements one or more enum or-ed. example : version.EqualOrHighest(listOfVersion, VersionElement.Major | VersionElement.Minor ) </param>
-        public static Version? EqualOrHighest(this Version versionToCompare, List<Version> versions, VersionElement EqualElements)
+        public static Version? EqualOrHighest(this Version versionToCompare, List<Version> versions, VersionElement EqualElements = VersionElement.Major)
         {
             var versionElements = new List<int>() { versionToCompare.Major, versionToCompare.Minor, versionToCompare.Build, versionToCompare.Revision };
 
@@ -27,6 +27,9 @@ namespace SelreBex
             {
                 versionLists.Add(new List<int>() { version.Major, version.Minor, version.Build, version.Revision });
             }
+
+            // once a higher element is below the asked one, the lower elements may take any value
+            bool lowerElementFree = false;
 
             foreach (VersionElement versionElement in Enum.GetValues(typeof(VersionElement)))
             {
@@ -46,13 +49,14 @@ namespace SelreBex
                 else
                 {
                     int highestElement = 0;
+                    int upperBound = lowerElementFree ? int.MaxValue : versionElements[_versionElementIndex[versionElement]];
 
                     versionLists = versionLists.OrderBy(x => x[_versionElementIndex[versionElement]]).ToList();
 
                     foreach (var element in versionLists)
                     {
 
-                        if ((element[_versionElementIndex[versionElement]] > highestElement) && (element[_versionElementIndex[versionElement]] <= versionElements[_versionElementIndex[versionElement]]))
+                        if ((element[_versionElementIndex[versionElement]] > highestElement) && (element[_versionElementIndex[versionElement]] <= upperBound))
                         {
                             highestElement = element[_versionElementIndex[versionElement]];
                             EqualOrHighestTmp.Clear();
@@ -64,6 +68,7 @@ namespace SelreBex
                         }
 
                     }
+                    lowerElementFree |= highestElement < versionElements[_versionElementIndex[versionElement]];
                 }
 
                 if (EqualOrHighestTmp.Count == 0)
