@@ -42,6 +42,14 @@ namespace SelreBex
         /// <summary>
         /// 0x20004000
         /// </summary>
-        ADMADebug = 0x20004000
+        ADMADebug = 0x20004000,
+
+        ADMA_ErrorDataFormat = 0x0002,
+
+        ADMA_LogMessage = 0x0003,
+
+        ADMA_LogMessageExtended = 0x0004,
+
+        UNAV = 0x0005
     }
 }
