@@ -1,5 +1,3 @@
-using SelreBex.Classes.DataInterpretation;
-
 namespace ADMAnet {
 	public static class GNSS_EVE {
 		public const uint PackageID = 3045;

@@ -1,5 +1,3 @@
-using SelreBex.Classes.DataInterpretation;
-
 namespace ADMAnet {
 	public static class GNSS_Receiver_Status_and_Error {
 		public const uint PackageID = 3092;

@@ -1,5 +1,3 @@
-using SelreBex.Classes.DataInterpretation;
-
 namespace ADMAnet {
 	public static class GNSS_Time_UTC {
 		public const uint PackageID = 3046;

@@ -1,5 +1,3 @@
-using SelreBex.Classes.DataInterpretation;
-
 namespace ADMAnet {
 	public static class GNSS_Velocity_frame {
 		public const uint PackageID = 3044;

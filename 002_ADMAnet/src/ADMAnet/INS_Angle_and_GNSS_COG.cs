@@ -1,5 +1,3 @@
-using SelreBex.Classes.DataInterpretation;
-
 namespace ADMAnet {
 	public static class INS_Angle_and_GNSS_COG {
 		public const uint PackageID = 3049;

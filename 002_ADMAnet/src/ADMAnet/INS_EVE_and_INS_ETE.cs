@@ -1,5 +1,3 @@
-using SelreBex.Classes.DataInterpretation;
-
 namespace ADMAnet {
 	public static class INS_EVE_and_INS_ETE {
 		public const uint PackageID = 3089;

@@ -1,5 +1,3 @@
-using SelreBex.Classes.DataInterpretation;
-
 namespace ADMAnet {
 	public static class INS_Pos_Hgt_INS_YAW_rel {
 		public const uint PackageID = 3054;

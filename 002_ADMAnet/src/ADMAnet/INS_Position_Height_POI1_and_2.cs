@@ -1,5 +1,3 @@
-using SelreBex.Classes.DataInterpretation;
-
 namespace ADMAnet {
 	public static class INS_Position_Height_POI1_and_2 {
 		public const uint PackageID = 3055;

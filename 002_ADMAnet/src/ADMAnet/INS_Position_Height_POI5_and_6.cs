@@ -1,5 +1,3 @@
-using SelreBex.Classes.DataInterpretation;
-
 namespace ADMAnet {
 	public static class INS_Position_Height_POI5_and_6 {
 		public const uint PackageID = 3057;

@@ -1,5 +1,3 @@
-using SelreBex.Classes.DataInterpretation;
-
 namespace ADMAnet {
 	public static class INS_Position_Height_POI7_and_8 {
 		public const uint PackageID = 3058;

@@ -1,5 +1,3 @@
-using SelreBex.Classes.DataInterpretation;
-
 namespace ADMAnet {
 	public static class INS_Velocity_POI8_horizontal {
 		public const uint PackageID = 3087;

@@ -1,5 +1,3 @@
-using SelreBex.Classes.DataInterpretation;
-
 namespace ADMAnet {
 	public static class Miscellaneous_POI3 {
 		public const uint PackageID = 3032;

@@ -1,5 +1,3 @@
-using SelreBex.Classes.DataInterpretation;
-
 namespace ADMAnet {
 	public static class Rates_horizontal {
 		public const uint PackageID = 3004;

@@ -1,5 +1,3 @@
-using SelreBex.Classes.DataInterpretation;
-
 namespace ADMAnet {
 	public static class Sensors_body_X {
 		public const uint PackageID = 3000;

@@ -1,5 +1,3 @@
-using SelreBex.Classes.DataInterpretation;
-
 namespace ADMAnet {
 	public static class Triggers_1_and_2 {
 		public const uint PackageID = 3038;

@@ -1,5 +1,3 @@
-using SelreBex.Classes.DataInterpretation;
-
 namespace AddOnBraking {
 	public static class Braking_MFDD {
 		public const uint PackageID = 4003;

@@ -1,5 +1,3 @@
-using SelreBex.Classes.DataInterpretation;
-
 namespace AddOnBraking {
 	public static class Braking_Status {
 		public const uint PackageID = 4000;

@@ -1,5 +1,3 @@
-using SelreBex.Classes.DataInterpretation;
-
 namespace AddOnBraking {
 	public static class Ext_Trig_Interm_Braking_ {
 		public const uint PackageID = 4006;

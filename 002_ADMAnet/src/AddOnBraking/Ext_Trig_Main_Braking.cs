@@ -1,5 +1,3 @@
-using SelreBex.Classes.DataInterpretation;
-
 namespace AddOnBraking {
 	public static class Ext_Trig_Main_Braking {
 		public const uint PackageID = 4001;

@@ -1,5 +1,3 @@
-using SelreBex.Classes.DataInterpretation;
-
 namespace AddOnBraking {
 	public static class Vel_Trig_Interm_Window {
 		public const uint PackageID = 4007;

@@ -1,5 +1,3 @@
-using SelreBex.Classes.DataInterpretation;
-
 namespace AddOnBraking {
 	public static class Vel_Trig_Main_Window {
 		public const uint PackageID = 4002;

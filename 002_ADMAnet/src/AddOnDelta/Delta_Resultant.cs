@@ -1,5 +1,3 @@
-using SelreBex.Classes.DataInterpretation;
-
 namespace AddOnDelta {
 	public static class Delta_Resultant {
 		public const uint PackageID = 6005;

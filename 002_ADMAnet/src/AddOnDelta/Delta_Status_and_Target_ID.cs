@@ -1,5 +1,3 @@
-using SelreBex.Classes.DataInterpretation;
-
 namespace AddOnDelta {
 	public static class Delta_Status_and_Target_ID {
 		public const uint PackageID = 6010;

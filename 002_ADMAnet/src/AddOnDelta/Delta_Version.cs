@@ -1,5 +1,3 @@
-using SelreBex.Classes.DataInterpretation;
-
 namespace AddOnDelta {
 	public static class Delta_Version {
 		public const uint PackageID = 6002;

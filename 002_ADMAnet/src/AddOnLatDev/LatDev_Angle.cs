@@ -1,5 +1,3 @@
-using SelreBex.Classes.DataInterpretation;
-
 namespace AddOnLatDev {
 	public static class LatDev_Angle {
 		public const uint PackageID = 5006;

@@ -1,5 +1,3 @@
-using SelreBex.Classes.DataInterpretation;
-
 namespace AddOnLatDev {
 	public static class LatDev_Lat_Dist_Line_Left {
 		public const uint PackageID = 5013;

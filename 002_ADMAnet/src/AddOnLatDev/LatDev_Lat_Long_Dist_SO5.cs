@@ -1,5 +1,3 @@
-using SelreBex.Classes.DataInterpretation;
-
 namespace AddOnLatDev {
 	public static class LatDev_Lat_Long_Dist_SO5 {
 		public const uint PackageID = 5023;

@@ -1,5 +1,3 @@
-using SelreBex.Classes.DataInterpretation;
-
 namespace AddOnLatDev {
 	public static class LatDev_Long_dist_PA {
 		public const uint PackageID = 5007;

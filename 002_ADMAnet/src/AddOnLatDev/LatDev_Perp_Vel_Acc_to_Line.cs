@@ -1,5 +1,3 @@
-using SelreBex.Classes.DataInterpretation;
-
 namespace AddOnLatDev {
 	public static class LatDev_Perp_Vel_Acc_to_Line {
 		public const uint PackageID = 5010;

@@ -41,7 +41,7 @@ namespace SelreBex.DataInterpretation.ADMA
             { BasicDataPackageType.SteeringRobotTargetData, new byte[] { 192, 181, 62, 0 } },
         };
 
-        private FormatID _preferredFormatID = FormatID.GMMSteeringRobotTargetDataGeGaBe;
+        private FormatID _preferredFormatID = FormatID.TargetData;
         /// <summary>
         /// Gets and sets the preferred FormatID. Steering Target data can be interpreted either as
         /// GMMSteeringRobotTargetDataGeGaBe or as GMMSteeringRobotTargetDataGeGaMon; other values are ignored.
@@ -53,7 +53,7 @@ namespace SelreBex.DataInterpretation.ADMA
             get { return _preferredFormatID; }
             set
             {
-                if (_preferredFormatID != value && (value == FormatID.GMMSteeringRobotTargetDataGeGaBe || value == FormatID.GMMSteeringRobotTargetDataGeGaMon))
+                if (_preferredFormatID != value && (value == FormatID.TargetData || value == FormatID.SRData))
                 {
                     _preferredFormatID = value;
                 }
@@ -115,6 +115,48 @@ namespace SelreBex.DataInterpretation.ADMA
         {
             using var stream = new MemoryStream(data);
             return createFromStream(stream);
+        }
+
+        /// <summary>
+        /// Not supported!
+        /// </summary>
+        /// <exception cref="NotSupportedException"></exception>
+        public override ADMADataSample CreateDataSample(string data)
+        {
+            throw new NotSupportedException();
+        }
+
+        /// <summary>
+        /// Decodes every package of the received data in turn and queues the samples.
+        /// </summary>
+        /// <param name="data">ReceivedData</param>
+        public override void CreateMultiDataSample(ReceivedData data) => CreateMultiDataSample(data.ReceivedBytes.ToArray());
+
+        /// <summary>
+        /// Decodes every package of the byte array in turn and queues the samples.
+        /// </summary>
+        /// <param name="data">byte array</param>
+        public override void CreateMultiDataSample(byte[] data)
+        {
+            using var stream = new MemoryStream(data);
+            while (stream.Position < stream.Length)
+            {
+                ADMADataSample sample = createFromStream(stream);
+                if (sample == null)
+                {
+                    break;
+                }
+                _sampleQueue.Enqueue(sample);
+            }
+        }
+
+        /// <summary>
+        /// Not supported!
+        /// </summary>
+        /// <exception cref="NotSupportedException"></exception>
+        public override void CreateMultiDataSample(string data)
+        {
+            throw new NotSupportedException();
         }
 
         public override int GetMaxPackageSize()
@@ -586,39 +628,39 @@ namespace SelreBex.DataInterpretation.ADMA
             for (int i = 0; i < NrOfUints; i++)
             {
                 channelCollection.AddChannel(new ChannelNumeric(
-                        name: $"DebugUINT32_{i}",
-                        id: (uint)(99000 + i),
-                        packageId: 0,// UNKNOWN
-                        dataType: DataType.Unsigned32,
-                        arraylength: 1,
-                        widthX: 1,
-                        description: "DebugUINT32",
-                        minValue: 0,
-                        maxValue: uint.MaxValue,
-                        scaling: 1,
-                        unit: Unit.NoQuantity,
-                        memoryAddress: (uint)(channelStartPointer + i * 4),
-                        period: 0,// UNKNOWN
-                        width: 32));
+                        $"DebugUINT32_{i}",
+                        (uint)(99000 + i),
+                        0,// UNKNOWN
+                        DataType.UINT,
+                        1,
+                        1,
+                        "DebugUINT32",
+                        0,
+                        uint.MaxValue,
+                        1,
+                        Unit.none,
+                        (uint)(channelStartPointer + i * 4),
+                        0,// UNKNOWN
+                        32));
             }
 
             for (int i = 0; i < NrOfFloats; i++)
             {
                 channelCollection.AddChannel(new ChannelNumeric(
-                        name: $"DebugFLOAT_{i}",
-                        id: (uint)(99500 + i),
-                        packageId: 0,// UNKNOWN
-                        dataType: DataType.Float,
-                        arraylength: 1,
-                        widthX: 1,
-                        description: "DebugFLOAT",
-                        minValue: decimal.MinValue,
-                        maxValue: decimal.MaxValue,
-                        scaling: 1,
-                        unit: Unit.NoQuantity,
-                        memoryAddress: (uint)(channelStartPointer + (NrOfUints * 4) + (i * 4)),
-                        period: 0,// UNKNOWN
-                        width: 32));
+                        $"DebugFLOAT_{i}",
+                        (uint)(99500 + i),
+                        0,// UNKNOWN
+                        DataType.IEEEFloat,
+                        1,
+                        1,
+                        "DebugFLOAT",
+                        decimal.MinValue,
+                        decimal.MaxValue,
+                        1,
+                        Unit.none,
+                        (uint)(channelStartPointer + (NrOfUints * 4) + (i * 4)),
+                        0,// UNKNOWN
+                        32));
             }
 
 
@@ -660,7 +702,7 @@ namespace SelreBex.DataInterpretation.ADMA
             var index = indexCodeVersion(4000, generateMemoryOffset(revRawData));
             Version receivedVersion = new System.Version(revRawData.ReceivedBytes[index + 2], revRawData.ReceivedBytes[index + 3], revRawData.ReceivedBytes[index], revRawData.ReceivedBytes[index + 1]);
 
-            ADMADataSample sample = messageFormats.GetClonedMessageFormat(FormatID.GMMDebugDataDelta, receivedVersion);
+            ADMADataSample sample = messageFormats.GetClonedMessageFormat(FormatID.AddOnDelta, receivedVersion);
             sample.SetRawData(revRawData);
             sample.Alias = string.Empty;
             sample.FormatVersionExpected = receivedVersion;
@@ -691,7 +733,7 @@ namespace SelreBex.DataInterpretation.ADMA
 
             var versionUsed = new System.Version(major, minor, 0, 0);
 
-            ADMADataSample sample = messageFormats.GetClonedMessageFormat(FormatID.GMMDebugDataDelta, versionUsed);
+            ADMADataSample sample = messageFormats.GetClonedMessageFormat(FormatID.AddOnDelta, versionUsed);
             sample.PackageSizeInByte = sample.HeaderSizeInByte + sample.DataSizeInByte;
 
             // The whole package is read into a buffer and handed over as ReceivedData.
@@ -727,10 +769,10 @@ namespace SelreBex.DataInterpretation.ADMA
                     receivedVersion = new Version(7, 0, 0, 0);
                     break;
                 default:
-                    throw new DataFormatUnknownException($"Data Format {FormatID.GMMSteeringRobotTargetDataGeGaBe} available. Data Format Version not available.");
+                    throw new DataFormatUnknownException($"Data Format {FormatID.TargetData} available. Data Format Version not available.");
             }
 
-            ADMADataSample sample = messageFormats.GetClonedMessageFormat(FormatID.GMMSteeringRobotTargetDataGeGaBe, receivedVersion);
+            ADMADataSample sample = messageFormats.GetClonedMessageFormat(FormatID.TargetData, receivedVersion);
             sample.SetRawData(revRawData);
             sample.SerialNumber = (uint)sample.GetChannel(7031).Value;
             sample.Alias = string.Empty;
@@ -763,17 +805,17 @@ namespace SelreBex.DataInterpretation.ADMA
                     receivedVersion = new Version(7, 0, 0, 0);
                     break;
                 default:
-                    throw new DataFormatUnknownException($"Data Format {FormatID.GMMSteeringRobotTargetDataGeGaBe} available. Data Format Version not available.");
+                    throw new DataFormatUnknownException($"Data Format {FormatID.TargetData} available. Data Format Version not available.");
             }
 
             ADMADataSample sample = null;
-            if (_preferredFormatID == FormatID.GMMSteeringRobotTargetDataGeGaMon)
+            if (_preferredFormatID == FormatID.SRData)
             {
-                sample = messageFormats.GetClonedMessageFormat(FormatID.GMMSteeringRobotTargetDataGeGaMon, receivedVersion);
+                sample = messageFormats.GetClonedMessageFormat(FormatID.SRData, receivedVersion);
             }
             else
             {
-                sample = messageFormats.GetClonedMessageFormat(FormatID.GMMSteeringRobotTargetDataGeGaBe, receivedVersion);
+                sample = messageFormats.GetClonedMessageFormat(FormatID.TargetData, receivedVersion);
             }
 
             sample.PackageSizeInByte = sample.HeaderSizeInByte + sample.DataSizeInByte;

@@ -18,6 +18,6 @@ namespace SelreBex.DeviceSettingsIO
         /// <summary>
         /// All ethernet interfaces
         /// </summary>
-        internal const ADMAInterface _admaEthernetInterfaces = ADMAInterface.ETHERNET_CONFIG | ADMAInterface.ETHERNET_DATA0 | ADMAInterface.ETHERNET_DATA1;
+        internal const ADMAInterface _admaEthernetInterfaces = ADMAInterface.ETH1 | ADMAInterface.ETH2 | ADMAInterface.ETH3;
     }
 }

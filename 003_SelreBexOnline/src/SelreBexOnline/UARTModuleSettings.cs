@@ -31,7 +31,7 @@ namespace SelreBex.DeviceSettingsIO
                 if (_uartSettingsList.Count == 0)
                 {
                     UARTInterfaceSettings[] placeholder = new UARTInterfaceSettings[1];
-                    placeholder[0] = new UARTInterfaceSettings(ADMAInterface.UART_RECEIVE);
+                    placeholder[0] = new UARTInterfaceSettings(ADMAInterface.COM);
                     return placeholder;
                 }
                 else

@@ -13,15 +13,15 @@ namespace LoggerEngine
     [RootNode("Application Configuration", "1.0.2")]
     public class ApplicationConfiguration : IManuallyCreateRootProperty
     {
-        [ListProperty("Project Paths")] private List<string> _lastProjectPaths = [];
+        [ListProperty("Project Paths", PropertyDataType.GENERIC)] private List<string> _lastProjectPaths = [];
         private readonly MainOperations _mainOperations;
 
-        [GenericProperty("Application Language")]
+        [GenericProperty("Application Language", GenericDataType.CULTUREINFO)]
         public CultureInfo AppLanguage { get; set; } = new CultureInfo("en-US");
 
         public ConfigurationOperations SaveOperations { get; private set; }
 
-        [GenericProperty("Enable global log file")]
+        [GenericProperty("Enable global log file", GenericDataType.BOOL)]
 
         public bool EnableGlobalLogFile
         {
@@ -36,16 +36,16 @@ namespace LoggerEngine
 
         private bool _enableGlobalLogFile = true;
 
-        [GenericProperty("Enable auto recording")]
+        [GenericProperty("Enable auto recording", GenericDataType.BOOL)]
         public bool EnableAutoRecording { get; set; } = false;
 
-        [GenericProperty("Enable load last project")]
+        [GenericProperty("Enable load last project", GenericDataType.BOOL)]
         public bool EnableLoadLastProject { get; set; } = true;
 
-        [GenericProperty("Enable auto load device configurations")]
+        [GenericProperty("Enable auto load device configurations", GenericDataType.BOOL)]
         public bool EnableAutoLoadDeviceSettings { get; set; } = true;
 
-        [GenericProperty("Enable auto restart recording")]
+        [GenericProperty("Enable auto restart recording", GenericDataType.BOOL)]
         public bool EnableAutoRestartRecording { get; set; } = true;
 
         public int ProjectPathsCount => _lastProjectPaths.Count;
@@ -103,7 +103,7 @@ namespace LoggerEngine
         {
             RootProperty root;
 
-            if (_mainOperations.Enviroment.Application == SelreBex.ApplicationType.Playback)
+            if (_mainOperations.Enviroment.Application == SelreBex.ApplicationType.ADMAPP)
             {
                 root = new RootProperty(AttributHelper.GetRootAttributName(this), new Version("1.0.1.0"));
 

@@ -35,13 +35,13 @@ namespace LoggerEngine
         {
             if (RuntimeInformation.IsOSPlatform(OSPlatform.Windows))
             {
-                OperatingSystem = OSType.Windows;
+                OperatingSystem = OSType.WINDOWS;
             }
             else if (RuntimeInformation.IsOSPlatform(OSPlatform.Linux))
             {
-                OperatingSystem = OSType.Linux;
+                OperatingSystem = OSType.LINUX;
             }
-            else OperatingSystem = OSType.Undefined;
+            else OperatingSystem = OSType.Unknown;
         }
 
         private void DiscoverApplicationArguments()

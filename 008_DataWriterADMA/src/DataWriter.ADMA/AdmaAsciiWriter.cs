@@ -1,4 +1,3 @@
-using SelreBex.Base;
 using SelreBex.DataInterpretation.ADMA;
 using SelreBex.DataWriter.SampleWriter;
 using System.Diagnostics.CodeAnalysis;
@@ -17,7 +16,7 @@ public class AdmaAsciiWriter : DataSampleAsciiWriter<ADMADataSample>
   /// </summary>
   public AdmaAsciiWriter()
   {
-    Header = new AdmaAsciiHeader(this, FormatID.Unknown);
+    Header = new AdmaAsciiHeader(this, FormatID.UNKNOWN);
   }
 
   /// <summary>
@@ -38,7 +37,7 @@ public class AdmaAsciiWriter : DataSampleAsciiWriter<ADMADataSample>
   [SuppressMessage("Style", "IDE0046:Auf bedingten Ausdruck umsetzen", Justification = "<Ausstehend>")]
   protected override void PreprocessDataSampleInformation(ADMADataSample dataSample)
   {
-    if ((Header as AdmaAsciiHeader).FormatID == FormatID.Unknown)
+    if ((Header as AdmaAsciiHeader).FormatID == FormatID.UNKNOWN)
     {
       (Header as AdmaAsciiHeader).FormatID = dataSample.FormatID;
     }

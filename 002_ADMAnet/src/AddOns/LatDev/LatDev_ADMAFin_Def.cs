@@ -1,5 +1,3 @@
-using SelreBex.DataInterpretation.ADMA.Addon;
-
 namespace AddOnLatDev
 {
   public static class LatDev_Status

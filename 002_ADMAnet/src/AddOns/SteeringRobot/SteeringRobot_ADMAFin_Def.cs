@@ -1,5 +1,3 @@
-using SelreBex.DataInterpretation.ADMA.Addon;
-
 namespace SteeringRobot
 {
   public static class Longitude_Position

@@ -1,5 +1,3 @@
-using SelreBex.DataInterpretation.ADMA.Addon;
-
 namespace TargetData
 {
   public static class Longitude_Position

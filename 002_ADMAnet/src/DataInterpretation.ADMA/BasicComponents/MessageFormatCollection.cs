@@ -87,7 +87,7 @@ namespace SelreBex.DataInterpretation.ADMA
 
         private void loadExternalDefinitions()
         {
-            DirectoryInfo directoryInfo = new(AppDomain.CurrentDomain.BaseDirectory + @"XMLDefinitions\");
+            DirectoryInfo directoryInfo = new(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "XMLDefinitions"));
             if (!directoryInfo.Exists)
             {
                 return;

@@ -10,7 +10,7 @@ namespace SelreBex.DeviceSettingsIO.ADMA;
 
 public class DeltaDataOutputSettings : GenericDataOutputSettings
 {
-    public DeltaDataOutputSettings(uint[] channelKeys)
+    public DeltaDataOutputSettings(params uint[] channelKeys)
     {
         if (channelKeys == null || channelKeys.Length == 0)
         {
@@ -43,7 +43,7 @@ public class DeltaDataOutputSettings : GenericDataOutputSettings
     }
     public ContentState ResultState { get; internal set; } = ContentState.NotRequested;
     public System.Version FormatVersion { get; internal set; } = new System.Version();
-    public ADMAPOIs ReferencePointForCalc { get; internal set; } = ADMAPOIs.GNSS1;
+    public ADMAPOIs ReferencePointForCalc { get; internal set; } = ADMAPOIs.None;
     public ADMADataRates DataRate { get; internal set; } = ADMADataRates.Hz_100;
     public uint CANSourceTarget { get; internal set; } = 0;
     public int CANResendTime { get; internal set; } = 0;
@@ -56,7 +56,7 @@ public class DeltaDataTargetOutputSettings : GenericDataOutputSettings
 {
     public ContentState ResultState { get; internal set; } = ContentState.NotRequested;
     public System.Version FormatVersion { get; internal set; } = new System.Version();
-    public ADMAPOIs ReferencePointForCalc { get; internal set; } = ADMAPOIs.GNSS1;
+    public ADMAPOIs ReferencePointForCalc { get; internal set; } = ADMAPOIs.None;
     public ADMADataRates DataRate { get; internal set; } = ADMADataRates.Hz_100;
 
 }
@@ -96,7 +96,7 @@ public class GNSSReceiverInformation
                 switch (this.Model.Substring(1, 1))
                 {
                     case "G":
-                        return GNSSSystem.Gps;
+                        return GNSSSystem.GPS;
                     case "D":
                         return GNSSSystem.Dgps;
                     case "W":
@@ -104,16 +104,16 @@ public class GNSSReceiverInformation
                     case "P":
                         return GNSSSystem.Psr;
                     case "T":
-                        return GNSSSystem.Glonass;
+                        return GNSSSystem.GLO;
                     case "C":
                         return GNSSSystem.Combined;
                     case "F":
                         return GNSSSystem.Firewall;
                     default:
-                        return GNSSSystem.Gps;
+                        return GNSSSystem.GPS;
                 }
             }
-            return GNSSSystem.Gps;
+            return GNSSSystem.GPS;
         }
     }
     public GNSSVendor Vendor { get; internal set; }
@@ -154,7 +154,7 @@ public class POISettingsCollection
     {
         foreach (ADMAPOIs p in Enum.GetValues(typeof(ADMAPOIs)))
         {
-            if (p != ADMAPOIs.NULL)
+            if (p != ADMAPOIs.None)
             {
                 _pois.Add(p, new POISettings(p));
                 this._poisList.Add(new POISettings(p));
@@ -167,7 +167,7 @@ public class POISettingsCollection
     /// </summary>
     public POISettings? GetPOI(ADMAPOIs poi)
     {
-        if (poi == ADMAPOIs.NULL)
+        if (poi == ADMAPOIs.None)
         {
             return null;
         }
@@ -177,7 +177,7 @@ public class POISettingsCollection
     {
         foreach (ADMAPOIs p in Enum.GetValues(typeof(ADMAPOIs)))
         {
-            if (p != ADMAPOIs.NULL)
+            if (p != ADMAPOIs.None)
             {
                 yield return this._pois[p];
             }
@@ -185,7 +185,7 @@ public class POISettingsCollection
     }
     public void SetPOI(POISettings poiSettings)
     {
-        if (poiSettings.POI == ADMAPOIs.NULL)
+        if (poiSettings.POI == ADMAPOIs.None)
         {
             return;
         }
@@ -213,7 +213,7 @@ public class SteeringRobotDataOutputSettings : GenericDataOutputSettings
     public ContentState ResultState { get; internal set; } = ContentState.NotRequested;
     public System.Version ProtocolVersion { get; internal set; } = new System.Version();
     public ADMADataRates DataRate { get; internal set; } = ADMADataRates.Hz_100;
-    public ADMAPOIs ReferencePointForCalc { get; internal set; } = ADMAPOIs.GNSS1;
+    public ADMAPOIs ReferencePointForCalc { get; internal set; } = ADMAPOIs.None;
     public SteeringRobotVendor Vendor { get; internal set; }
 }
 public class ADMASystemBehaviour

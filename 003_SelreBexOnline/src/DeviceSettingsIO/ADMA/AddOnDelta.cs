@@ -472,6 +472,7 @@ public enum JSONTag
     SensorInformation_GyroTypeX = 466,
     SensorInformation_GyroTypeY = 467,
     SensorInformation_GyroTypeZ = 468,
+    SystemState = 469,
 }
 
 /// <summary>

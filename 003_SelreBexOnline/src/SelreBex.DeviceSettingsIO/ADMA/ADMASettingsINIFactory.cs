@@ -1,4 +1,5 @@
 using SelreBex.DeviceSettingsIO.ADMA.ADMASettingObjects;
+using SelreBex.DeviceSettingsIO.ContentProvider;
 using SelreBex.DeviceSettingsIO.ContentProvider.INI;
 using SelreBex.DeviceSettingsIO.GenericSettingObjects;
 using System.Net;
@@ -28,7 +29,7 @@ internal class ADMASettingsINIFactory
             case "1.8.0.0":
                 return extractINIVersion1800(provider);
             default:
-                return null;
+                return new ADMASettings() { ResultState = ContentState.ParsingError };
         }
     }
 
@@ -49,6 +50,7 @@ internal class ADMASettingsINIFactory
         admaSettings.POIs = extractPOISettings(provider);
         admaSettings.MountingOffsetSettings = extractMoutingOffsetSettings(provider);
 
+        admaSettings.ResultState = admaSettings.SystemInformation.ResultState;
         return admaSettings;
     }
 
@@ -74,6 +76,7 @@ internal class ADMASettingsINIFactory
         admaSettings.GNSSCorrectionDataSettings = extractGNSSCorrectionDataSettings(provider);
         admaSettings.SensorInformation = extractSensorInformation(provider);
         admaSettings.ThresholdSettings = ExtractThresholdSettings(provider);
+        admaSettings.ResultState = admaSettings.SystemInformation.ResultState;
         return admaSettings;
     }
 
@@ -100,6 +103,7 @@ internal class ADMASettingsINIFactory
         admaSettings.GNSSCorrectionDataSettings = extractGNSSCorrectionDataSettings(provider);
         admaSettings.SensorInformation = extractSensorInformation(provider);
         admaSettings.ThresholdSettings = ExtractThresholdSettings(provider);
+        admaSettings.ResultState = admaSettings.SystemInformation.ResultState;
         return admaSettings;
     }
 
@@ -127,13 +131,16 @@ internal class ADMASettingsINIFactory
         admaSettings.GNSSCorrectionDataSettings = extractGNSSCorrectionDataSettings(provider);
         admaSettings.SensorInformation = extractSensorInformation(provider);
         admaSettings.ThresholdSettings = ExtractThresholdSettings(provider);
+        admaSettings.ResultState = admaSettings.SystemInformation.ResultState;
         return admaSettings;
     }
 
     private ADMASystemInformation extractADMASystemInformation(INIProvider provider)
     {
         var systemInformation = new ADMASystemInformation();
-        systemInformation.SerialNumber = provider.ParseINIValue<uint>("ADMA Serial Number", "ADMA Serial No.", systemInformation.SerialNumber).Item;
+        var serialNumber = provider.ParseINIValue<uint>("ADMA Serial Number", "ADMA Serial No.", systemInformation.SerialNumber);
+        systemInformation.SerialNumber = serialNumber.Item;
+        systemInformation.ResultState = serialNumber.ResultState;
         systemInformation.ADMAType = provider.ParseINIValue<ADMAType>("ADMA System Type", "ADMA System Type - (enum)", systemInformation.ADMAType).Item;
         systemInformation.FWVersion = provider.ParseINIValue<Version>("ADMA Firmware Version", "FW-Version", systemInformation.FWVersion).Item;
         systemInformation.HWVersion = provider.ParseINIValue<Version>("ADMA Hardware Version", "HW-Version", systemInformation.HWVersion).Item;
@@ -156,14 +163,14 @@ internal class ADMASettingsINIFactory
         CANModuleSettings canModuleSetting = new CANModuleSettings();
         foreach (ADMAInterface canInterface in Enum.GetValues(typeof(ADMAInterface)))
         {
-            if (ADMAInterface.AllCans.HasFlag(canInterface) && canInterface != ADMAInterface.None && canInterface.CountFlagsSet() == 1)
+            if (ADMAInterface.AllCAN.HasFlag(canInterface) && canInterface != ADMAInterface.NONE && canInterface.CountFlagsSet() == 1)
             {
                 string itemName = $"{canInterface}";
                 string groupKey = itemName.Substring(0, 1) + itemName.Substring(1, 2).ToLower() + itemName.Substring(3, 1);
 
 
                 var canInterfaceSettings = extractCANInterfaceSettings(provider, groupKey, canInterface);
-                if (canInterface == ADMAInterface.Can1)
+                if (canInterface == ADMAInterface.CAN1)
                 {
                     canInterfaceSettings.TerminatingEnabled = provider.ParseINIValue<bool>(groupKey, "Terminating Resistor Enabled", canInterfaceSettings.TerminatingEnabled).Item;
                     canModuleSetting.Identifier = provider.ParseINIValue<CANIndentifier>(groupKey, "Identifier", canModuleSetting.Identifier).Item;
@@ -205,7 +212,7 @@ internal class ADMASettingsINIFactory
         var ethernetModuleSetting = new GenericSettingObjects.EthernetModuleSettings();
         foreach (ADMAInterface canInterface in Enum.GetValues(typeof(ADMAInterface)))
         {
-            if (ADMAInterface.Lans.HasFlag(canInterface) && canInterface != ADMAInterface.None && canInterface.CountFlagsSet() == 1)
+            if (ADMAInterface.AllETH.HasFlag(canInterface) && canInterface != ADMAInterface.NONE && canInterface.CountFlagsSet() == 1)
             {
                 string itemName = $"{canInterface}";
                 string groupKey = itemName.Substring(0, 1) + itemName.Substring(1, 2).ToLower() + itemName.Substring(3, 1);
@@ -247,7 +254,7 @@ internal class ADMASettingsINIFactory
         systemBehaviour.PrealigmentDuration = provider.ParseINIValue<uint>("Prealignment", "Prealignment Duration - (s)", systemBehaviour.PrealigmentDuration).Item;
         try
         {
-            systemBehaviour.CoordinateSystem = provider.GetINIGroup("Coordinates").GetItem("Output of Coordinates in DIN 70000 Enabled") == "0" ? CoordinateSystems.DIN70000 : CoordinateSystems.ISO8855;
+            systemBehaviour.CoordinateSystem = provider.GetINIGroup("Coordinates").GetItem("Output of Coordinates in DIN 70000 Enabled") == "1" ? CoordinateSystems.DIN70000 : CoordinateSystems.Navigation;
         }
         catch
         {
@@ -262,11 +269,12 @@ internal class ADMASettingsINIFactory
         var admaNetDataOutputSetting = new ADMANetDataOutputSettings();
         admaNetDataOutputSetting.DataOutputEnabled = provider.ParseINIValue<bool>("Eth1", "Data Output Enabled", admaNetDataOutputSetting.DataOutputEnabled).Item;
         admaNetDataOutputSetting.DataRate = provider.ParseINIValue<ADMADataRates>("Update Frequency", "Frequency - (enum)", admaNetDataOutputSetting.DataRate).Item;
-        admaNetDataOutputSetting.SendViaInterface = ADMAInterface.Lan1;
+        admaNetDataOutputSetting.SendViaInterface = ADMAInterface.ETH1;
 
         admaNetDataOutputSetting.SetIPAddress(provider.ParseINIValue<IPAddress>("Data", "Ethernet Destination IP", admaNetDataOutputSetting.DestinationIP).Item);
         admaNetDataOutputSetting.SetPort(provider.ParseINIValue<int>("Data", "Ethernet Destination Port", admaNetDataOutputSetting.DestinationPort).Item);
 
+        admaNetDataOutputSetting.FormatID = provider.ParseINIValue<FormatID>("Data", "Ethernet Data Format", admaNetDataOutputSetting.FormatID).Item;
         int ethDataFormatVersion = provider.ParseINIValue<int>("Data", "Ethernet Data Format Version", 0).Item;
         admaNetDataOutputSetting.FormatVersion = new Version((int)((ethDataFormatVersion & 0xFF000000) >> 24), (ethDataFormatVersion & 0x00FF0000) >> 16, (ethDataFormatVersion & 0x0000FF00) >> 8, ethDataFormatVersion & 0x000000FF);
 
@@ -293,7 +301,7 @@ internal class ADMASettingsINIFactory
             deltaDataInterfaceNo = provider.ParseINIValue<int>(deltaDataGroupKey, "Data Aquisition Ethernet Interface No.", -1).Item;
         }
 
-        deltaDataOutputSettting.SendViaInterface = deltaDataInterfaceNo == 0 ? ADMAInterface.Lan1 : deltaDataInterfaceNo == 1 ? ADMAInterface.Lan2 : deltaDataInterfaceNo == 2 ? ADMAInterface.Lan3 : ADMAInterface.None;
+        deltaDataOutputSettting.SendViaInterface = deltaDataInterfaceNo == 0 ? ADMAInterface.ETH1 : deltaDataInterfaceNo == 1 ? ADMAInterface.ETH2 : deltaDataInterfaceNo == 2 ? ADMAInterface.ETH3 : ADMAInterface.NONE;
 
 
         if (Version.Parse("1.8.0.0").CompareTo(this._iniVersion) > 0)
@@ -336,7 +344,7 @@ internal class ADMASettingsINIFactory
         deltaDataOutputSettting.SetPort(provider.ParseINIValue<int>(deltaDataGroupKey, "Data Aquisition Ethernet Destination Port", deltaDataOutputSettting.DestinationPort).Item);
         int deltaDataInterfaceNo = provider.ParseINIValue<int>(deltaDataGroupKey, "Data Aquisition Ethernet Interface No.", -1).Item;
 
-        deltaDataOutputSettting.SendViaInterface = deltaDataInterfaceNo == 0 ? ADMAInterface.Lan1 : deltaDataInterfaceNo == 1 ? ADMAInterface.Lan2 : deltaDataInterfaceNo == 2 ? ADMAInterface.Lan3 : ADMAInterface.None;
+        deltaDataOutputSettting.SendViaInterface = deltaDataInterfaceNo == 0 ? ADMAInterface.ETH1 : deltaDataInterfaceNo == 1 ? ADMAInterface.ETH2 : deltaDataInterfaceNo == 2 ? ADMAInterface.ETH3 : ADMAInterface.NONE;
 
         deltaDataOutputSettting.DataOutputEnabled = provider.ParseINIValue<bool>(deltaDataGroupKey, "Delta Calculation and DAQ Output Enabled", deltaDataOutputSettting.DataOutputEnabled).Item;
         deltaDataOutputSettting.ReferencePointForCalc = provider.ParseINIValue<ADMAPOIs>(deltaDataGroupKey, "Reference Point for Calculation", deltaDataOutputSettting.ReferencePointForCalc).Item;
@@ -365,16 +373,16 @@ internal class ADMASettingsINIFactory
         switch (ethernetInterfaceNo)
         {
             case 0:
-                deltaDataTargetOutputSetting.SendViaInterface = ADMAInterface.Lan1;
+                deltaDataTargetOutputSetting.SendViaInterface = ADMAInterface.ETH1;
                 break;
             case 1:
-                deltaDataTargetOutputSetting.SendViaInterface = ADMAInterface.Lan2;
+                deltaDataTargetOutputSetting.SendViaInterface = ADMAInterface.ETH2;
                 break;
             case 2:
-                deltaDataTargetOutputSetting.SendViaInterface = ADMAInterface.Lan3;
+                deltaDataTargetOutputSetting.SendViaInterface = ADMAInterface.ETH3;
                 break;
             default:
-                deltaDataTargetOutputSetting.SendViaInterface = ADMAInterface.None;
+                deltaDataTargetOutputSetting.SendViaInterface = ADMAInterface.NONE;
                 break;
         }
 
@@ -393,16 +401,16 @@ internal class ADMASettingsINIFactory
         switch (ethernetInterfaceNo)
         {
             case 0:
-                steeringRobotDataSetting.SendViaInterface = ADMAInterface.Lan1;
+                steeringRobotDataSetting.SendViaInterface = ADMAInterface.ETH1;
                 break;
             case 1:
-                steeringRobotDataSetting.SendViaInterface = ADMAInterface.Lan2;
+                steeringRobotDataSetting.SendViaInterface = ADMAInterface.ETH2;
                 break;
             case 2:
-                steeringRobotDataSetting.SendViaInterface = ADMAInterface.Lan3;
+                steeringRobotDataSetting.SendViaInterface = ADMAInterface.ETH3;
                 break;
             default:
-                steeringRobotDataSetting.SendViaInterface = ADMAInterface.None;
+                steeringRobotDataSetting.SendViaInterface = ADMAInterface.NONE;
                 break;
         }
 
@@ -411,29 +419,29 @@ internal class ADMASettingsINIFactory
         steeringRobotDataSetting.Vendor = provider.ParseINIValue<SteeringRobotVendor>(srDataGroupKey, "Protocol Format", steeringRobotDataSetting.Vendor).Item;
         switch (steeringRobotDataSetting.Vendor)
         {
-            case SteeringRobotVendor.SELREBEX:
+            case SteeringRobotVendor.ABD:
                 var steeringRobotVersionsPlugV30 = ADMASettingsFactory.ABDSteeringRobotVersions.Keys.ToList();
                 if (fwVersion.Major == 30)
                 {
                     for (int i = 0; i < steeringRobotVersionsPlugV30.Count; i++)
                     {
-                        if (i == steeringRobotVersionsPlugV30.Count - 1)
+                        if (fwVersion.Minor < steeringRobotVersionsPlugV30[i].Minor)
+                        {
+                            if (i > 0)
+                            {
+                                steeringRobotDataSetting.ProtocolVersion = ADMASettingsFactory.ABDSteeringRobotVersions[steeringRobotVersionsPlugV30[i - 1]];
+                            }
+                            break;
+                        }
+                        else if (i == steeringRobotVersionsPlugV30.Count - 1)
                         {
                             steeringRobotDataSetting.ProtocolVersion = ADMASettingsFactory.ABDSteeringRobotVersions[steeringRobotVersionsPlugV30[i]];
                             break;
                         }
-                        else
-                        {
-                            if (fwVersion.Minor < steeringRobotVersionsPlugV30[i].Minor)
-                            {
-                                steeringRobotDataSetting.ProtocolVersion = ADMASettingsFactory.ABDSteeringRobotVersions[steeringRobotVersionsPlugV30[i - 1]];
-                                break;
-                            }
-                        }
                     }
                 }
                 break;
-            case SteeringRobotVendor.PARKER:
+            case SteeringRobotVendor.VEHICO:
                 steeringRobotDataSetting.ProtocolVersion = new Version(1, 0, 0, 0);
                 break;
             default:
@@ -454,16 +462,16 @@ internal class ADMASettingsINIFactory
         switch (ethernetInterfaceNo)
         {
             case 0:
-                addOnBrakingSetting.SendViaInterface = ADMAInterface.Lan1;
+                addOnBrakingSetting.SendViaInterface = ADMAInterface.ETH1;
                 break;
             case 1:
-                addOnBrakingSetting.SendViaInterface = ADMAInterface.Lan2;
+                addOnBrakingSetting.SendViaInterface = ADMAInterface.ETH2;
                 break;
             case 2:
-                addOnBrakingSetting.SendViaInterface = ADMAInterface.Lan3;
+                addOnBrakingSetting.SendViaInterface = ADMAInterface.ETH3;
                 break;
             default:
-                addOnBrakingSetting.SendViaInterface = ADMAInterface.None;
+                addOnBrakingSetting.SendViaInterface = ADMAInterface.NONE;
                 break;
         }
 
@@ -517,16 +525,16 @@ internal class ADMASettingsINIFactory
         switch (ethernetInterfaceNo)
         {
             case 0:
-                latDevDataSetting.SendViaInterface = ADMAInterface.Lan1;
+                latDevDataSetting.SendViaInterface = ADMAInterface.ETH1;
                 break;
             case 1:
-                latDevDataSetting.SendViaInterface = ADMAInterface.Lan2;
+                latDevDataSetting.SendViaInterface = ADMAInterface.ETH2;
                 break;
             case 2:
-                latDevDataSetting.SendViaInterface = ADMAInterface.Lan3;
+                latDevDataSetting.SendViaInterface = ADMAInterface.ETH3;
                 break;
             default:
-                latDevDataSetting.SendViaInterface = ADMAInterface.None;
+                latDevDataSetting.SendViaInterface = ADMAInterface.NONE;
                 break;
         }
         return latDevDataSetting;
@@ -544,22 +552,22 @@ internal class ADMASettingsINIFactory
         switch (outputInterface)
         {
             case 0:
-                gnssRawDataSetting.SendViaInterface = ADMAInterface.Serial3;
+                gnssRawDataSetting.SendViaInterface = ADMAInterface.Aux;
                 break;
             case 1:
-                gnssRawDataSetting.SendViaInterface = ADMAInterface.Serial2;
+                gnssRawDataSetting.SendViaInterface = ADMAInterface.Modem;
                 break;
             case 2:
-                gnssRawDataSetting.SendViaInterface = ADMAInterface.Lan1;
+                gnssRawDataSetting.SendViaInterface = ADMAInterface.ETH1;
                 break;
             case 3:
-                gnssRawDataSetting.SendViaInterface = ADMAInterface.Lan2;
+                gnssRawDataSetting.SendViaInterface = ADMAInterface.ETH2;
                 break;
             case 4:
-                gnssRawDataSetting.SendViaInterface = ADMAInterface.Lan3;
+                gnssRawDataSetting.SendViaInterface = ADMAInterface.ETH3;
                 break;
             default:
-                gnssRawDataSetting.SendViaInterface = ADMAInterface.None;
+                gnssRawDataSetting.SendViaInterface = ADMAInterface.NONE;
                 break;
         }
         return gnssRawDataSetting;
@@ -568,10 +576,10 @@ internal class ADMASettingsINIFactory
     private UARTModuleSettings extractUARTModuleSettings(INIProvider provider)
     {
         var uartModuleSetting = new UARTModuleSettings();
-        UARTInterfaceSettings serial1InterfaceSetting = new(ADMAInterface.Uart) { BaudRate = UARTBaudrates.B9600, DataBits = 8, Handshake = 0 };
+        UARTInterfaceSettings serial1InterfaceSetting = new(ADMAInterface.COM) { BaudRate = UARTBaudrates.Bps_9600, DataBits = 8, Handshake = 0 };
         uartModuleSetting.AddUARTInterfaceSetting(serial1InterfaceSetting);
-        uartModuleSetting.AddUARTInterfaceSetting(extractUARTInterfaceSettings(provider, ADMAInterface.Serial2));
-        uartModuleSetting.AddUARTInterfaceSetting(extractUARTInterfaceSettings(provider, ADMAInterface.Serial3));
+        uartModuleSetting.AddUARTInterfaceSetting(extractUARTInterfaceSettings(provider, ADMAInterface.Modem));
+        uartModuleSetting.AddUARTInterfaceSetting(extractUARTInterfaceSettings(provider, ADMAInterface.Aux));
         return uartModuleSetting;
     }
 
@@ -581,10 +589,10 @@ internal class ADMASettingsINIFactory
         string groupKey = string.Empty;
         switch (uartInterface)
         {
-            case ADMAInterface.Serial2:
+            case ADMAInterface.Modem:
                 groupKey = "Modem Port";
                 break;
-            case ADMAInterface.Serial3:
+            case ADMAInterface.Aux:
                 groupKey = "Aux-System-Port";
                 break;
             default:
@@ -721,6 +729,9 @@ internal class ADMASettingsINIFactory
         systemSetting.StandstillMaxVelRest = provider.ParseINIValue<int>(groupKey, "Standstill Detection - Max. Velocity - (0.01*m/s)", systemSetting.StandstillMaxVelRest).Item;
         systemSetting.MinVelForAutoInit = provider.ParseINIValue<int>(groupKey, "AutoInit - Min. Velocity for Execution - (m/s)", systemSetting.MinVelForAutoInit).Item;
         systemSetting.MinVelForHeadingControl = provider.ParseINIValue<int>(groupKey, "Heading Control - Min. Velocity for Execution - (m/s)", systemSetting.MinVelForHeadingControl).Item;
+        var dualAntennaMode = provider.ParseINIValue<DualAntennaMode>(groupKey, "Use of Dual-Antenna", systemSetting.DualAntennaMode);
+        systemSetting.DualAntennaMode = dualAntennaMode.Item;
+        systemSetting.ResultState = dualAntennaMode.ResultState;
         return systemSetting;
     }
 
@@ -767,7 +778,7 @@ internal class ADMASettingsINIFactory
         thresholdSetting.TiltGreenToYellow = provider.ParseINIValue<int>(tiltQualityGroupKey, "Threshold Green to Yellow - (0.01*deg)", thresholdSetting.TiltGreenToYellow).Item;
         thresholdSetting.TiltYellowToRed = provider.ParseINIValue<int>(tiltQualityGroupKey, "Threshold Yellow to Red - (0.01*deg)", thresholdSetting.TiltYellowToRed).Item;
 
-        thresholdSetting.MaxSsa = provider.ParseINIValue<int>("Parameters", "Standstill Detection - Max. Velocity - (0.01*m/s)", thresholdSetting.MaxSsa).Item;
+        thresholdSetting.MaxSsa = provider.ParseINIValue<int>("Parameters", "Skid Detection - Max. Side Slip Angle - (deg)", thresholdSetting.MaxSsa).Item;
         return thresholdSetting;
     }
 }

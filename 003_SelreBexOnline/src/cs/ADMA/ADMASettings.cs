@@ -140,4 +140,6 @@ namespace SelreBex.DeviceSettingsIO.ADMA
     }
 
     public enum GyroType { FIBER_OPTIC_0, MEMS, FIBER_OPTIC_MEMS, FIBER_OPTIC_4, FIBER_OPTIC_5 }
+
+    public enum SettingsFormat { JSON, INI }
 }

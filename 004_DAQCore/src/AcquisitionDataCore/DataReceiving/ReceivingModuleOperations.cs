@@ -161,7 +161,7 @@ namespace LoggerEngine.DAQCore.DataReceiving
                     }
                     if (m.ModuleState == ReceivingModuleState.Occupied)
                     {
-                        MessageLogger.Log(string.Empty, $"Can't open UDP Client\r\nIP: {orgIpAddress.IP}\r\nBroadcast:{orgIpAddress.Broadcast}\r\nUDP Client is already in use.", MessageType.FatalError);
+                        MessageLogger.Log(string.Empty, $"Can't open UDP Client\r\nIP: {orgIpAddress.IP}\r\nBroadcast:{orgIpAddress.Broadcast}\r\nUDP Client is already in use.", MessageType.Error);
                     }
                     else if (m.ModuleState == ReceivingModuleState.Open)
                     {

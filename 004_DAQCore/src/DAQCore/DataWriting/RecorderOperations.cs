@@ -41,7 +41,7 @@ public abstract class ScheduledWriterBase : IDisposable
     protected List<WriterJob> _writerJobs = new( );
 
     public Device Device { get; private set; }
-    [GenericProperty( "Enabled", GenericDataType.Bool, false, false )]
+    [GenericProperty( "Enabled", GenericDataType.BOOL, false, false )]
     public bool Enabled
     {
         get
@@ -122,7 +122,7 @@ public abstract class ScheduledWriterBase : IDisposable
             DateTime currentTime = DateTime.Now;
             lock ( _lockWriterJobs )
             {
-                foreach ( WriterJob job in _writerJobs.Where( job => job.Writer.State == WriterState.Stopped || job.Writer.State == WriterState.NullState ).Where( job =>
+                foreach ( WriterJob job in _writerJobs.Where( job =>
                 {
                     if ( job.StopTime == DateTime.MaxValue )
                         return false;
@@ -139,7 +139,7 @@ public abstract class ScheduledWriterBase : IDisposable
         }
         catch ( Exception ex )
         {
-            MessageLogger.Log( string.Empty, "Failure close writer job:\r\nMessage: " + ex.Message + "\r\nInner Exception: " + ex.InnerException + "\r\nStack Trace: " + ex.StackTrace, MessageType.Failure );
+            MessageLogger.Log( string.Empty, "Failure close writer job:\r\nMessage: " + ex.Message + "\r\nInner Exception: " + ex.InnerException + "\r\nStack Trace: " + ex.StackTrace, MessageType.Error );
             return;
         }
     }

@@ -1,7 +1,6 @@
 using SelreBex;
 
-using LoggerEngine.DAQCore.DataSaving.ADMA;
-using LoggerEngine.DAQCore.DataSaving.SR;
+using LoggerEngine.DAQCore.Devices.ADMA;
 using LoggerEngine.DAQCore.Devices;
 
 
@@ -33,14 +32,14 @@ namespace LoggerEngine
         {
             return admaDataLink switch
             {
-                ADMADataLinkID.ADMAnet => FormatID.AdmaNetLog,
+                ADMADataLinkID.ADMAnet => FormatID.ADMAnet,
                 ADMADataLinkID.AddOnLatDev => FormatID.AddOnLatDev,
                 ADMADataLinkID.AddOnBraking => FormatID.AddOnBraking,
                 ADMADataLinkID.AddOnDelta => FormatID.AddOnDelta,
                 ADMADataLinkID.AddOnMultiDelta => FormatID.AddOnDelta,
                 ADMADataLinkID.SRData => FormatID.SRData,
                 ADMADataLinkID.TargetData => FormatID.TargetData,
-                ADMADataLinkID.ADMADebug => FormatID.AdmaDebug,
+                ADMADataLinkID.ADMADebug => FormatID.ADMADebug,
                 ADMADataLinkID.GNSSRawData => throw new ArgumentException("GNSSRawData"),
                 ADMADataLinkID.ACOM => throw new ArgumentException("ACOM"),
                 _ => throw new ArgumentException("Unknown"),
@@ -51,14 +50,14 @@ namespace LoggerEngine
         {
             return formatID switch
             {
-                FormatID.Default => throw new ArgumentException("Unknown"),
-                FormatID.AdmaNetLog => ADMADataLinkID.ADMAnet,
+                FormatID.UNKNOWN => throw new ArgumentException("Unknown"),
+                FormatID.ADMAnet => ADMADataLinkID.ADMAnet,
                 FormatID.AddOnLatDev => ADMADataLinkID.AddOnLatDev,
                 FormatID.AddOnBraking => ADMADataLinkID.AddOnBraking,
                 FormatID.AddOnDelta => ADMADataLinkID.AddOnDelta,
                 FormatID.TargetData => ADMADataLinkID.TargetData,
                 FormatID.SRData => ADMADataLinkID.SRData,
-                FormatID.AdmaDebug => ADMADataLinkID.ADMADebug,
+                FormatID.ADMADebug => ADMADataLinkID.ADMADebug,
                 _ => throw new ArgumentException("Unknown"),
             };
         }

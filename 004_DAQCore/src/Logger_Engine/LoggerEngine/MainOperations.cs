@@ -1,3 +1,4 @@
+using SelreBex;
 using SelreBex.Logging;
 using SelreBex.SoftwareConfiguration;
 
@@ -77,10 +78,7 @@ namespace LoggerEngine
                         adma.DeviceSettingsLoadingTimeout += Adma_DeviceSettingsLoadingTimeout;
                         Task.Run(async () =>
                         {
-                            await adma.LoadSettingsOnlineAsync(SelreBex.DeviceSettingsIO.ADMA.ADMASettingGroups.GlobalSettings
-                                    | SelreBex.DeviceSettingsIO.ADMA.ADMASettingGroups.ChannelSettings
-                                    | SelreBex.DeviceSettingsIO.ADMA.ADMASettingGroups.DataInterfaceSettings
-                                    | SelreBex.DeviceSettingsIO.ADMA.ADMASettingGroups.VehicleInterpretationSettings);
+                            await adma.LoadSettingsOnlineAsync(SelreBex.DeviceSettingsIO.ADMA.ADMASettingGroups.AllSettings);
                         });
                     }
                 }
@@ -198,7 +196,7 @@ namespace LoggerEngine
                     }
                 }
 
-                messageRecorder = new GlobalLogMessageWriter(log_oldPath);
+                messageRecorder = new GlobalLogMessageWriter(logPath);
                 if (ApplicationConfiguration != null)
                 {
                     messageRecorder.Enabled = ApplicationConfiguration.EnableGlobalLogFile;
@@ -218,14 +216,14 @@ namespace LoggerEngine
 
         private void InitProgramConfiguration()
         {
-            if (Enviroment.Application == SelreBex.ApplicationType.MATLAB)
+            if (Enviroment.Application == SelreBex.ApplicationType.MATLABDataLogger)
             {
                 ApplicationConfiguration = new ApplicationConfiguration(this);
             }
             else
             {
                 ConfigurationOperations appCfgOp = new ConfigurationOperations();
-                appCfgOp.SetFilePath(Enviroment.ApplicationConfigFilePath + "ApplicationConfig.xml", SelreBex.SoftwareConfiguration.ConfigurationFileType.HumanReadable);
+                appCfgOp.SetFilePath(Enviroment.ApplicationConfigFilePath + "ApplicationConfig.xml", SelreBex.SoftwareConfiguration.ConfigurationFileType.XML);
 
                 ApplicationConfiguration = new ApplicationConfiguration(this, appCfgOp);
 
@@ -257,7 +255,7 @@ namespace LoggerEngine
                     }
                     else
                     {
-                        MessageLogger.Log("", "Application configuration loaded.", MessageType.Debug2);
+                        MessageLogger.Log("", "Application configuration loaded.", MessageType.Debug);
 
                     }
                 }
@@ -271,8 +269,8 @@ namespace LoggerEngine
                     }
                 }
 
-                if ((Enviroment.Application == SelreBex.ApplicationType.ExportTestLogger) ||
-                    (Enviroment.Application == SelreBex.ApplicationType.ExportTestLoggerCLI))
+                if ((Enviroment.Application == SelreBex.ApplicationType.EthernetLogger) ||
+                    (Enviroment.Application == SelreBex.ApplicationType.ADMADataLoggerCLI))
                 {
                     DAQOperations.SetConfigurationOperations(ApplicationConfiguration.SaveOperations);
                     ApplicationConfiguration.SaveOperations.RegisterRootNode(DAQOperations);
@@ -293,7 +291,7 @@ namespace LoggerEngine
 
                     if (ApplicationConfiguration.EnableLoadLastProject)
                     {
-                        string path = ApplicationConfiguration.GetProjectPath();
+                        string path = ApplicationConfiguration.GetProjectPath(0);
                         if (path != string.Empty)
                         {
                             ProjectConfiguration.SetFilePath(path, SelreBex.SoftwareConfiguration.ConfigurationFileType.Binary);
@@ -306,15 +304,15 @@ namespace LoggerEngine
 
         private void SetDefaultconfiguration()
         {
-            if (Enviroment.Application == SelreBex.ApplicationType.ExportTestLogger)
+            if (Enviroment.Application == SelreBex.ApplicationType.EthernetLogger)
             {
                 SetDefaultETLLegacyConfiguration();
             }
-            else if (Enviroment.Application == SelreBex.ApplicationType.MATLAB)
+            else if (Enviroment.Application == SelreBex.ApplicationType.MATLABDataLogger)
             {
                 SetDefaultMATLABConfiguration();
             }
-            else if (Enviroment.Application == SelreBex.ApplicationType.ExportTestLoggerCLI)
+            else if (Enviroment.Application == SelreBex.ApplicationType.ADMADataLoggerCLI)
             {
                 SetDefaultETLCLIConfiguration();
             }

@@ -76,7 +76,7 @@ namespace LoggerEngine.DAQCore
             //Prüfu standard Operations auf dispose, falls neue Operations initalisiert werden.
             if (RecorderOperations != null && RecorderOperations.Recording)
             {
-                MessageLogger.Log(string.Empty, "Can't init new project while recording.", MessageType.ERROR);
+                MessageLogger.Log(string.Empty, "Can't init new project while recording.", MessageType.Error);
                 return;
             }
 
@@ -117,16 +117,15 @@ namespace LoggerEngine.DAQCore
         {
             switch (_mainOperations.Enviroment.Application)
             {
-                case ApplicationType.ETL:
+                case ApplicationType.EthernetLogger:
                 {
                     return GetRootPropertyETL();
                 }
-                case ApplicationType.DLCLI:
-                case ApplicationType.LCLI:
+                case ApplicationType.ADMADataLoggerCLI:
                 {
                     return GetRootPropertyETLCLI();
                 }
-                case ApplicationType.ADMADL:
+                case ApplicationType.ADMADataLogger:
                 {
                     return GetRootPropertyADMADataLogger();
                 }
@@ -150,18 +149,17 @@ namespace LoggerEngine.DAQCore
             {
                 switch (_mainOperations.Enviroment.Application)
                 {
-                    case ApplicationType.ETL:
+                    case ApplicationType.EthernetLogger:
                         {
                             SetRootPropertyETL(rootProperty);
                             break;
                         }
-                    case ApplicationType.DLCLI:
-                    case ApplicationType.LCLI:
+                    case ApplicationType.ADMADataLoggerCLI:
                         {
                             SetRootPropertyETLCLI(rootProperty);
                             break;
                         }
-                    case ApplicationType.ADMADL:
+                    case ApplicationType.ADMADataLogger:
                         {
                             SetRootPropertyADMADataLogger(rootProperty);
                             break;

@@ -12,7 +12,7 @@ public class AdmaAsciiHeader : DataSampleAsciiHeader<ADMADataSample>
   /// <summary>
   /// The current FormatID of this header.
   /// </summary>
-  private FormatID _formatID = FormatID.Unknown;
+  private FormatID _formatID = FormatID.UNKNOWN;
 
   /// <summary>
   /// The data format of this header.
@@ -115,7 +115,7 @@ public class AdmaAsciiHeader : DataSampleAsciiHeader<ADMADataSample>
   /// </summary>
   /// <param name="writer"> The ADMA writer that this header belongs to. </param>
   /// <param name="formatID"> The format that this header is created for. </param>
-  public AdmaAsciiHeader(AdmaAsciiWriter? writer, FormatID formatID = FormatID.Unknown) : base(writer)
+  public AdmaAsciiHeader(AdmaAsciiWriter? writer, FormatID formatID = FormatID.UNKNOWN) : base(writer)
   {
     FormatID = formatID;
   }
@@ -148,7 +148,7 @@ public class AdmaAsciiHeader : DataSampleAsciiHeader<ADMADataSample>
   public override IEnumerable<string> GetDataDescriptionHeader()
   {
     List<string> deviceString = new();
-    if (FormatID == FormatID.Unknown)
+    if (FormatID == FormatID.UNKNOWN)
       return deviceString;
     else
     {

@@ -241,7 +241,7 @@ namespace SelreBex.DataWriter.Generic
         private string GetProgramHeader()
         {
             // Check if header writing is enabled and a valid executing program is specified.
-            if (EnableWriteHeader && ExecutingProgram != ApplicationType.None)
+            if (EnableWriteHeader && ExecutingProgram != ApplicationType.Unknown)
             {
                 // Format the program header string including program name and version.
                 return $"{GenericDefinitions.ApplicationNames[ExecutingProgram]} V{ExecutingProgramVersion.Major}.{ExecutingProgramVersion.Minor}.{ExecutingProgramVersion.Build}";

@@ -29,7 +29,7 @@ public class ChannelBool : Channel
     internal ChannelBool(string name, uint channelID, uint packageID, uint decimalPlaces,
         uint preDecimalPlaces, string description, uint byteOffset, uint bitOffset) : base(name, channelID, packageID,
         decimalPlaces, preDecimalPlaces,
-        description, Unit.TRUE, ChannelType.Bool)
+        description, Unit.none, ChannelType.Bool)
     {
         ByteOffset = byteOffset;
         BitOffset = bitOffset;

@@ -10,27 +10,27 @@ public class ChannelCollectionFactory
 
     private readonly Dictionary<string, Unit> _unitMap = new()
     {
-        { "1/m", Unit.INVMETER },
-        { "m-1", Unit.INVMETER },
-        { "m", Unit.METER },
-        { "m/s", Unit.METER_PER_SECOND },
-        { "m/s²", Unit.METER_PER_SECOND_SQUARED },
-        { "m/s2", Unit.METER_PER_SECOND_SQUARED },
-        { "°", Unit.DEGREE },
-        { "deg", Unit.DEGREE },
-        { "°/s", Unit.DEGREE_PER_SECOND },
-        { "°/s2", Unit.DEGREE_PER_SECOND_SQUARED },
-        { "°C", Unit.DEGREE_CELSIUS },
-        { "s", Unit.SECOND },
-        { "ms", Unit.MILLISECOND },
-        { "µs", Unit.MICROSECOND },
-        { "g", Unit.G },
-        { "mBar", Unit.MBAR },
-        { "%", Unit.PERCENT },
-        { "week", Unit.WEEK },
-        { "Ta", Unit.TA },
-        { "V", Unit.VOLT },
-        { "", Unit.NONE }
+        { "1/m", Unit.InvMeter },
+        { "m-1", Unit.InvMeter },
+        { "m", Unit.Meter },
+        { "m/s", Unit.MeterPerSec },
+        { "m/s²", Unit.MeterPerSec2 },
+        { "m/s2", Unit.MeterPerSec2 },
+        { "°", Unit.Deg },
+        { "deg", Unit.Deg },
+        { "°/s", Unit.DegPerSec },
+        { "°/s2", Unit.DegPerSec2 },
+        { "°C", Unit.DegCelcius },
+        { "s", Unit.Sec },
+        { "ms", Unit.mSec },
+        { "µs", Unit.uSec },
+        { "g", Unit.g },
+        { "mBar", Unit.mBar },
+        { "%", Unit.PerCent },
+        { "week", Unit.Week },
+        { "Ta", Unit.Ta },
+        { "V", Unit.Volt },
+        { "", Unit.none }
     };
 
     private ChannelCollectionFactory()

@@ -1,7 +1,6 @@
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Text.Json;
-using SelreBex.Base.DataIF;
 
 namespace SelreBex.DataInterpretation.ADMA.Header;
 
@@ -118,7 +117,7 @@ public class ADMAHeader
         if (rawData.Read(headerBytes, 0, 0, STATIC_HEADER_SIZES[headerVersionUsed]) != STATIC_HEADER_SIZES[headerVersionUsed])
             throw new RawDataIncompleteException();
         ExtractStaticProperties(headerBytes, headerVersionUsed);
-        if (SelreBexID == MessageTypeID.CommandResponseMessage)
+        if (SelreBexID == MessageTypeID.GBIN)
         {
             byte[] dynamicHeaderBytes = new byte[DYNAMIC_HEADER_SIZES[headerVersionUsed]];
             if (rawData.Read(dynamicHeaderBytes, 0, STATIC_HEADER_SIZES[headerVersionUsed], DYNAMIC_HEADER_SIZES[headerVersionUsed]) != DYNAMIC_HEADER_SIZES[headerVersionUsed])
@@ -132,7 +131,7 @@ public class ADMAHeader
         if (rawData.Length < STATIC_HEADER_SIZES[headerVersionUsed])
             throw new RawDataIncompleteException();
         ExtractStaticProperties(rawData, headerVersionUsed);
-        if (SelreBexID == MessageTypeID.CommandResponseMessage)
+        if (SelreBexID == MessageTypeID.GBIN)
         {
             if (rawData.Length < HEADER_SIZES[headerVersionUsed])
                 throw new RawDataIncompleteException();
@@ -244,7 +243,7 @@ public class ADMAHeader
         {
             switch (SelreBexID)
             {
-                case MessageTypeID.DataMessage:
+                case MessageTypeID.GRnD:
                     HeaderSizeInByte = (uint)STATIC_HEADER_SIZES[HeaderVersionUsed];
                     break;
                 default:

@@ -13,7 +13,7 @@ namespace SelreBex.DeviceSettingsIO.ADMA
 
         public ContentState ResultState { get; internal set; } = ContentState.NotRequested;
 
-        public FormatID FormatID { get; set; } = FormatID.Config;
+        public FormatID FormatID { get; set; } = FormatID.UNKNOWN;
 
         public Version FormatVersion { get; internal set; } = new Version();
     }

@@ -48,7 +48,7 @@ public abstract class GenericDataOutputSettings
         }
         return 0;
     }
-    public void SetIPAddress(IPAddress ipAddress, int streamIndex)
+    public void SetIPAddress(IPAddress ipAddress, int streamIndex = 0)
     {
         if (ipAddress == null)
         {
@@ -64,7 +64,7 @@ public abstract class GenericDataOutputSettings
         }
         this._destinationIPs[streamIndex] = ipAddress;
     }
-    public void SetPort(int port, int streamIndex)
+    public void SetPort(int port, int streamIndex = 0)
     {
         if (streamIndex >= this.StreamCount)
         {

@@ -330,21 +330,21 @@ namespace SelreBex.DeviceSettingsIO.ADMA
             ADMALicenses licenses = new ADMALicenses();
             Dictionary<JSONTag, ADMALicenses> licenceURL = new Dictionary<JSONTag, ADMALicenses>
                 {
-                { JSONTag.SystemInformation_LicenseSpeedFullData, ADMALicenses.SpeedFullDataLicenese},
-                { JSONTag.SystemInformation_LicenseDeltaData, ADMALicenses.DeltaDataLicense},
-                { JSONTag.SystemInformation_LicenseBraking, ADMALicenses.BrakingLicenes},
-                { JSONTag.SystemInformation_LicenseMultiCAN, ADMALicenses.MultiCANLicenese},
-                { JSONTag.SystemInformation_LicenseRawDataViaEthernet, ADMALicenses.RawDataViaEthernet},
-                { JSONTag.SystemInformation_LicenseCorrectionDataViaEthernet, ADMALicenses.CorrectionDataViaEthernetLicense},
-                { JSONTag.SystemInformation_License1kHz, ADMALicenses.License1kHz},
-                { JSONTag.SystemInformation_LicenseFlexAnt, ADMALicenses.FlexAntennaLicense},
-                { JSONTag.SystemInformation_LicenseAcceleration, ADMALicenses.AccelerationLicense},
-                { JSONTag.SystemInformation_LicenseDualAnt, ADMALicenses.DualAntennaLicense},
-                { JSONTag.SystemInformation_LicenseDebug, ADMALicenses.DebugLicense},
-                { JSONTag.SystemInformation_LicenseFilters, ADMALicenses.FiltersLicense},
-                { JSONTag.SystemInformation_LicenseACOM, ADMALicenses.ACOMLicense},
-                { JSONTag.SystemInformation_LicenseSmoothing, ADMALicenses.SmoothingLicense},
-                { JSONTag.SystemInformation_LicenseLateralDeviation, ADMALicenses.LateralDeviationLicense },
+                { JSONTag.SystemInformation_LicenseSpeedFullData, ADMALicenses.SpeedFullData},
+                { JSONTag.SystemInformation_LicenseDeltaData, ADMALicenses.DeltaData},
+                { JSONTag.SystemInformation_LicenseBraking, ADMALicenses.BrakingData},
+                { JSONTag.SystemInformation_LicenseMultiCAN, ADMALicenses.MultiCAN},
+                { JSONTag.SystemInformation_LicenseRawDataViaEthernet, ADMALicenses.GPSRawDataViaEthernet},
+                { JSONTag.SystemInformation_LicenseCorrectionDataViaEthernet, ADMALicenses.GPSCorrectionDataViaEthernet},
+                { JSONTag.SystemInformation_License1kHz, ADMALicenses.SampleRate1kHzData},
+                { JSONTag.SystemInformation_LicenseFlexAnt, ADMALicenses.SpeedFlexAntenna},
+                { JSONTag.SystemInformation_LicenseAcceleration, ADMALicenses.AccelerationData},
+                { JSONTag.SystemInformation_LicenseDualAnt, ADMALicenses.DualAntenna},
+                { JSONTag.SystemInformation_LicenseDebug, ADMALicenses.DebugData},
+                { JSONTag.SystemInformation_LicenseFilters, ADMALicenses.Filters},
+                { JSONTag.SystemInformation_LicenseACOM, ADMALicenses.ACOM},
+                { JSONTag.SystemInformation_LicenseSmoothing, ADMALicenses.Smoothing},
+                { JSONTag.SystemInformation_LicenseLateralDeviation, ADMALicenses.LateralDeviation },
             };
             foreach (JSONTag tag in licenceURL.Keys)
             {
@@ -559,7 +559,7 @@ namespace SelreBex.DeviceSettingsIO.ADMA
 
             (ContinueFlag, ContentItem<String> coordinateSystem) = AnalyseResult(await provider.GetStringAsync(ADMASettingsJSONPathsCollection.GetJSONPath(JSONTag.SystemBehaviour_CoordinateSystem, fwVersion), token), "0", token);
             system.ResultState = coordinateSystem.ResultState;
-            system.CoordinateSystem = (coordinateSystem.Item == "0") ? CoordinateSystems.UTM : CoordinateSystems.WGS84;
+            system.CoordinateSystem = (coordinateSystem.Item == "0") ? CoordinateSystems.Navigation : CoordinateSystems.DIN70000;
 
             return system;
         }
@@ -635,14 +635,14 @@ namespace SelreBex.DeviceSettingsIO.ADMA
                 }
             }
 
-            (ContinueFlag, ContentItem<uint> formatID) = AnalyseResult(await provider.GetUIntAsync(ADMASettingsJSONPathsCollection.GetJSONPath(JSONTag.ADMAnet_Format, fwVersion), token), 0, token);
+            (ContinueFlag, ContentItem<uint> formatID) = AnalyseResult(await provider.GetUIntAsync(ADMASettingsJSONPathsCollection.GetJSONPath(JSONTag.ADMAnet_Format, fwVersion), token), 0u, token);
             settings.ResultState = formatID.ResultState;
             settings.FormatID = (FormatID)formatID.Item;
 
             if (!ContinueFlag)
                 return settings;
 
-            if (settings.FormatID == FormatID.ADMA)
+            if (settings.FormatID == FormatID.ADMAnet)
             {
                 (ContinueFlag, ContentItem<int> formatVersion) = AnalyseResult(await provider.GetIntAsync(ADMASettingsJSONPathsCollection.GetJSONPath(JSONTag.ADMAnet_FormatVersion, fwVersion), token), 0, token);
                 settings.ResultState = formatVersion.ResultState;
@@ -1181,22 +1181,23 @@ namespace SelreBex.DeviceSettingsIO.ADMA
                     {
                         for (int i = 0; i < abdVersions.Count; i++)
                         {
+                            if (fwVersion.Minor < abdVersions[i].Minor)
+                            {
+                                if (i > 0)
+                                    settings.ProtocolVersion = ADMASettingsFactory.ABDSteeringRobotVersions[abdVersions[i - 1]];
+                                break;
+                            }
+
                             if (i == abdVersions.Count - 1)
                             {
                                 settings.ProtocolVersion = ADMASettingsFactory.ABDSteeringRobotVersions[abdVersions[i]];
                                 break;
                             }
 
-                            if (fwVersion.Minor < abdVersions[i].Minor)
-                            {
-                                settings.ProtocolVersion = ADMASettingsFactory.ABDSteeringRobotVersions[abdVersions[i - 1]];
-                                break;
-                            }
-
                         }
                     }
                     break;
-                case SteeringRobotVendor.ABT:
+                case SteeringRobotVendor.VEHICO:
                     settings.ProtocolVersion = new Version(1, 0, 0, 0);
                     break;
             }
@@ -1510,8 +1511,8 @@ namespace SelreBex.DeviceSettingsIO.ADMA
             settings.ResultState = viaInterface.ResultState;
             settings.SendViaInterface = (viaInterface.Item) switch
             {
-                0 => ADMAInterface.UART3,
-                1 => ADMAInterface.UART2,
+                0 => ADMAInterface.Aux,
+                1 => ADMAInterface.Modem,
                 2 => ADMAInterface.ETH1,
                 3 => ADMAInterface.ETH2,
                 4 => ADMAInterface.ETH3,
@@ -1527,9 +1528,9 @@ namespace SelreBex.DeviceSettingsIO.ADMA
         {
             UARTModuleSettings settings = new UARTModuleSettings();
 
-            settings.AddUARTInterfaceSetting(await extractUARTInterfaceSettings(provider, ADMAInterface.UART1));
-            settings.AddUARTInterfaceSetting(await extractUARTInterfaceSettings(provider, ADMAInterface.UART2));
-            settings.AddUARTInterfaceSetting(await extractUARTInterfaceSettings(provider, ADMAInterface.UART3));
+            settings.AddUARTInterfaceSetting(await extractUARTInterfaceSettings(provider, ADMAInterface.COM));
+            settings.AddUARTInterfaceSetting(await extractUARTInterfaceSettings(provider, ADMAInterface.Modem));
+            settings.AddUARTInterfaceSetting(await extractUARTInterfaceSettings(provider, ADMAInterface.Aux));
 
             return settings;
         }

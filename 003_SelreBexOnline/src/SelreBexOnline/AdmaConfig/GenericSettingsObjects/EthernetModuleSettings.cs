@@ -15,13 +15,13 @@ namespace SelreBex.DeviceSettingsIO.GenericSettingObjects
 
         public EthernetModuleSettings() 
         {
-            SetEthernetInterfaceSetting(new EthernetInterfaceSettings(ADMAInterface.ETHERNET_CONFIG));
-            SetEthernetInterfaceSetting(new EthernetInterfaceSettings(ADMAInterface.ETHERNET_DATA0));
-            SetEthernetInterfaceSetting(new EthernetInterfaceSettings(ADMAInterface.ETHERNET_DATA1));
+            SetEthernetInterfaceSetting(new EthernetInterfaceSettings(ADMAInterface.ETH1));
+            SetEthernetInterfaceSetting(new EthernetInterfaceSettings(ADMAInterface.ETH2));
+            SetEthernetInterfaceSetting(new EthernetInterfaceSettings(ADMAInterface.ETH3));
             EthernetSettings = new EthernetInterfaceSettings[3];
-            EthernetSettings[0] = _ethernetSettings[ADMAInterface.ETHERNET_CONFIG];
-            EthernetSettings[1] = _ethernetSettings[ADMAInterface.ETHERNET_DATA0];
-            EthernetSettings[2] = _ethernetSettings[ADMAInterface.ETHERNET_DATA1];
+            EthernetSettings[0] = _ethernetSettings[ADMAInterface.ETH1];
+            EthernetSettings[1] = _ethernetSettings[ADMAInterface.ETH2];
+            EthernetSettings[2] = _ethernetSettings[ADMAInterface.ETH3];
         }
 
         /// <summary>

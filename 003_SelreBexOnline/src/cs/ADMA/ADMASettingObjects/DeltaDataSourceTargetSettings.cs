@@ -25,6 +25,7 @@ namespace SelreBex.DeviceSettingsIO.ADMA.ADMASettingObjects
                 SourceSerialNumber = SourceSerialNumber,
                 LateralDistanceOffset = LateralDistanceOffset,
                 LongitudinalDistanceOffset = LongitudinalDistanceOffset,
+                Status = Status,
                 ResultState = ResultState
             };
             return cloned;

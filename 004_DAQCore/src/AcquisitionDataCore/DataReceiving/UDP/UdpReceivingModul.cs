@@ -2,7 +2,6 @@ using SelreBex;
 using SelreBex.DataInterpretation;
 using SelreBex.HWInterfaceTracing.GenericSpecification;
 using SelreBex.Logging;
-using LoggerEngine.DAQCore.Indicators;
 using System;
 using System.Collections.Generic;
 using System.Net;
@@ -27,9 +26,9 @@ namespace LoggerEngine.DAQCore.DataReceiving.UDP
         public int       LocalPort       { get { return _settings.Port;      } }
 
         public ReceivingModuleState ModuleState { get; private set; } = ReceivingModuleState.NotInitialised;
-        public InterfaceType InterfaceType { get; } = InterfaceType.UDP;
+        public InterfaceType InterfaceType { get; } = InterfaceType.ETH;
 
-        public InterfaceProtokoll ProtokollType { get; } = InterfaceProtokoll.Unknown;
+        public InterfaceProtokoll ProtokollType { get; } = InterfaceProtokoll.UDP;
 
         private readonly Task _receivingTask;
         private readonly CancellationTokenSource _cancellation = new CancellationTokenSource();
@@ -66,16 +65,16 @@ namespace LoggerEngine.DAQCore.DataReceiving.UDP
         public bool Equals(InterfaceSpecification settings)
         {
 
-            if (settings.InterfaceType != InterfaceType.UDP) 
+            if (settings.InterfaceType != InterfaceType.ETH) 
                 return false;
             switch (_mainOperations.Enviroment.OperatingSystem)
             {
-                case OSType.Windows:
+                case OSType.WINDOWS:
                     if (this._settings.Port != (settings as ETHSpecification).Port) return false;
                     if (this._settings.IP.Equals((settings as ETHSpecification).IP)) return true;
                     if (this._settings.Broadcast.Equals((settings as ETHSpecification).IP)) return true;
                     break;
-                case OSType.Linux:
+                case OSType.LINUX:
                     if (this.LocalBroadcast.Equals(this.LocalIPAddress))
                     {
                         if (this._settings.Port != (settings as ETHSpecification).Port) return false;

@@ -123,7 +123,7 @@ namespace LoggerEngine.DAQCore.DataWriting.ADMA
             try
             {
                 ArgumentNullException.ThrowIfNull(currentFile, nameof(currentFile));
-                if (currentFile.Exists && _mainOperations.ApplicationConfiguration.OverrideBehaviour != OverrideBehaviour.OperateWithDifferentFilenames)
+                if (currentFile.Exists && _mainOperations.ApplicationConfiguration.OverrideBehaviour != FileOverrideBehaviour.Overwrite)
                 {
                     MessageLogger.Log(string.Empty, "Filename already exists. Recorder type: GNSS BIN\r\nFilename: " + currentFile.FullName, MessageType.Debug);
                     return null;
@@ -136,7 +136,7 @@ namespace LoggerEngine.DAQCore.DataWriting.ADMA
             }
             catch (Exception ex)
             {
-                MessageLogger.Log(string.Empty, $"Can't create recorder job. Recorder type: GNSS BIN\r\nMessage: {ex.Message}\r\nInner Exception: {ex.InnerException}\r\nStack Trace: {ex.StackTrace}", MessageType.FatalError);
+                MessageLogger.Log(string.Empty, $"Can't create recorder job. Recorder type: GNSS BIN\r\nMessage: {ex.Message}\r\nInner Exception: {ex.InnerException}\r\nStack Trace: {ex.StackTrace}", MessageType.Error);
             }
             return new WriterJob(writer, startTime);
         }
@@ -163,17 +163,17 @@ namespace LoggerEngine.DAQCore.DataWriting.ADMA
 
                         try
                         {
-                            if (writer.State == WriterState.WaitingForDataSample)
+                            if (writer.State == WriterState.Configuration)
                                 writer.OpenFile(true);
                         }
                         catch (Exception ex)
                         {
-                            MessageLogger.Log(string.Empty, $"Can't create file:{writer.CurrentFile.FullName}\r\nMessage: {ex.Message}\r\nInner Exception: {ex.InnerException}\r\nStack Trace: {ex.StackTrace}", MessageType.FatalError);
-                            MessageLogger.Log(string.Empty, "Recording is terminated due to an error.", MessageType.FatalError);
+                            MessageLogger.Log(string.Empty, $"Can't create file:{writer.CurrentFile.FullName}\r\nMessage: {ex.Message}\r\nInner Exception: {ex.InnerException}\r\nStack Trace: {ex.StackTrace}", MessageType.Error);
+                            MessageLogger.Log(string.Empty, "Recording is terminated due to an error.", MessageType.Error);
                             _recorderOperations.StopRecording();
                         }
 
-                        if (writer.State == WriterState.Busy || writer.State == WriterState.WaitingForDataSample)
+                        if (writer.State == WriterState.Armed || writer.State == WriterState.CreateFile || writer.State == WriterState.Writing)
                         {
                             (writerJob.Writer as DataSampleBinWriter).WriteDataSample(data);
                             wasDataWritten = true;
@@ -194,7 +194,7 @@ namespace LoggerEngine.DAQCore.DataWriting.ADMA
                 var writerJob = this.CreateWriterJob(eventTime, CurrentFile);
                 if (writerJob == null || writerJob.Writer == null)
                 {
-                    MessageLogger.Log(string.Empty, "Failure generate GNSS BIN recorder job.", MessageType.FatalError);
+                    MessageLogger.Log(string.Empty, "Failure generate GNSS BIN recorder job.", MessageType.Error);
                     return;
                 }
                 else

@@ -51,7 +51,7 @@ public class ProgramMessageScheduledWriter : ScheduledWriter<LogMessage>, ILogge
         {
             if (currentFile == null)
                 throw new ArgumentNullException("currentFile");
-            if ( currentFile.Exists && _mainOperations.ApplicationConfiguration.OverrideBehaviour != Configuration.OverrideFileBehaviour.Override)
+            if ( currentFile.Exists && _mainOperations.ApplicationConfiguration.OverrideBehaviour != FileOverrideBehaviour.Overwrite)
             {
                 MessageLogger.Log( string.Empty, $"Filename already exists. Recorder type: Program message\r\nFilename: {currentFile.FullName}", MessageType.Debug );
                 return null;
@@ -64,7 +64,7 @@ public class ProgramMessageScheduledWriter : ScheduledWriter<LogMessage>, ILogge
         }
         catch ( Exception ex )
         {
-            MessageLogger.Log( string.Empty, $"Can't create recorder job. Recorder type: Program message\r\nMessage: {ex.Message}\r\nInner Exception: {ex.InnerException}\r\nStack Trace: {ex.StackTrace}", MessageType.Failure );
+            MessageLogger.Log( string.Empty, $"Can't create recorder job. Recorder type: Program message\r\nMessage: {ex.Message}\r\nInner Exception: {ex.InnerException}\r\nStack Trace: {ex.StackTrace}", MessageType.Error );
         }
         return new WriterJob( programMessageWriter, startTime );
     }
@@ -94,19 +94,19 @@ public class ProgramMessageScheduledWriter : ScheduledWriter<LogMessage>, ILogge
                 }
                 try
                 {
-                    if ( programMessageWriter.State == SelreBex.DataWriter.WriterState.NullState )
+                    if ( programMessageWriter.State == SelreBex.DataWriter.WriterState.Configuration )
                     {
                         programMessageWriter.OpenFile( true );
                     }
                 }
                 catch ( Exception ex )
                 {
-                    MessageLogger.Log( string.Empty, $"Can't create file:{programMessageWriter.CurrentFile.FullName}\r\nMessage: {ex.Message}\r\nInner Exception: {ex.InnerException}\r\nStack Trace: {ex.StackTrace}", MessageType.Failure );
-                    MessageLogger.Log( string.Empty, $"Recording is terminated due to an error.", MessageType.Failure );
+                    MessageLogger.Log( string.Empty, $"Can't create file:{programMessageWriter.CurrentFile.FullName}\r\nMessage: {ex.Message}\r\nInner Exception: {ex.InnerException}\r\nStack Trace: {ex.StackTrace}", MessageType.Error );
+                    MessageLogger.Log( string.Empty, $"Recording is terminated due to an error.", MessageType.Error );
                     _recorderOperations.StopRecording();
                 }
                 
-                if ( programMessageWriter.State == SelreBex.DataWriter.WriterState.Ready || programMessageWriter.State == SelreBex.DataWriter.WriterState.Stopped || programMessageWriter.State == SelreBex.DataWriter.WriterState.Run )
+                if ( programMessageWriter.State == SelreBex.DataWriter.WriterState.Armed || programMessageWriter.State == SelreBex.DataWriter.WriterState.CreateFile || programMessageWriter.State == SelreBex.DataWriter.WriterState.Writing )
                 {
                     if ( data.Sender != string.Empty )
                     {
@@ -133,7 +133,7 @@ public class ProgramMessageScheduledWriter : ScheduledWriter<LogMessage>, ILogge
             WriterJob? writeJob = CreateWriterJob( eventTime, CurrentFile );
             if ( writeJob == null || writeJob.Writer == null)
             {
-                MessageLogger.Log( string.Empty, $"Failure generate Program message recorder job.", MessageType.Failure );
+                MessageLogger.Log( string.Empty, $"Failure generate Program message recorder job.", MessageType.Error );
                 return;
             }
             _writerJobs.Add( writeJob );

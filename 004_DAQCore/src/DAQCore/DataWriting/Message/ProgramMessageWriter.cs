@@ -16,6 +16,12 @@ internal class ProgramMessageWriter : GenericAsciiWriter
     public Device Device { get { return _device; } }
     public IEnumerable<MessageType> Whitelist { get; set; }
 
+    public ProgramMessageWriter( MainOperations mainOperations, Device device )
+    {
+        _mainOperations = mainOperations;
+        _device = device;
+    }
+
     public void WriteProgramMessage( LogMessage message )
     {
         try
@@ -46,18 +52,18 @@ internal class ProgramMessageWriter : GenericAsciiWriter
                 case SelreBex.DeviceType.ADMA:
                     if ( ( _device as AdmaDevice ).SettingsApplied )
                     {
-                        MessageLogger.Log( string.Empty, $"Can't write recording run log file.\r\nADMA SN: {(_device as AdmaDevice).SettingsInUse.SystemInformation.SerialNumber}\r\n{ex.Message} ", MessageType.Failure );
+                        MessageLogger.Log( string.Empty, $"Can't write recording run log file.\r\nADMA SN: {(_device as AdmaDevice).SettingsInUse.SystemInformation.SerialNumber}\r\n{ex.Message} ", MessageType.Error );
                     }
                     else
                     {
-                        MessageLogger.Log( string.Empty, $"Can't write recording run log file.\r\nDevice Type: {_device.DeviceType}\r\nSettings not applied.\r\n{ex.Message}", MessageType.Failure );
+                        MessageLogger.Log( string.Empty, $"Can't write recording run log file.\r\nDevice Type: {_device.DeviceType}\r\nSettings not applied.\r\n{ex.Message}", MessageType.Error );
                     }
                     break;
                 case SelreBex.DeviceType.GNSS:
-                    MessageLogger.Log( string.Empty, $"Can't write recording run log file.\r\nDevice Type: {_device.DeviceType}\r\n{ex.Message} ", MessageType.Failure );
+                    MessageLogger.Log( string.Empty, $"Can't write recording run log file.\r\nDevice Type: {_device.DeviceType}\r\n{ex.Message} ", MessageType.Error );
                     break;
                 default:
-                    MessageLogger.Log( string.Empty, $"Can't write recording run log file.\r\nDevice Type: unknown", MessageType.Failure);
+                    MessageLogger.Log( string.Empty, $"Can't write recording run log file.\r\nDevice Type: unknown", MessageType.Error);
                     break;
             }
         }

@@ -67,9 +67,9 @@ namespace LoggerEngine.DAQCore.Devices.ADMA
         {
             bool isDualAntenna = false;
 
-            if (_adma.SettingsInProgress.ADMASystemSettings.ResultState == SelreBex.DeviceSettingsIO.ContentProvider.ContentState.Interpreted)
+            if (_adma.SettingsInProgress.ADMASystemSettings.ResultState == SelreBex.DeviceSettingsIO.ContentProvider.ContentState.Valid)
             {
-                isDualAntenna = _adma.SettingsInProgress.ADMASystemSettings.DualAntennaMode == DualAntennaMode.e_2HWPrimary_2SWPrimary || _adma.SettingsInProgress.ADMASystemSettings.DualAntennaMode == DualAntennaMode.e_2HWSecondary_2SWSecondary;
+                isDualAntenna = _adma.SettingsInProgress.ADMASystemSettings.DualAntennaMode == DualAntennaMode.INITIAL || _adma.SettingsInProgress.ADMASystemSettings.DualAntennaMode == DualAntennaMode.ALWAYS;
             }
 
             //evaluate communication error

@@ -2,7 +2,6 @@ namespace LoggerEngine.DAQCore.Devices.ADMA
 {
     using SelreBex.DataInterpretation;
     using SelreBex.DataInterpretation.ADMA;
-    using SelreBex.DataInterpretation.DataSources.DataLinks;
     using SelreBex.DataWriter;
     using SelreBex.Logging;
     using LoggerEngine.DAQCore.DataWriting;
@@ -128,7 +127,7 @@ namespace LoggerEngine.DAQCore.Devices.ADMA
                 if (sample.GetType() == typeof(ADMADataSample))
                 {
                     ADMADataSample admaSample = sample as ADMADataSample;
-                    if (admaSample.FormatID != FormatId.Dummy)
+                    if (admaSample.FormatID != SelreBex.FormatID.AddOnBraking)
                     {
                         return;
                     }
@@ -200,7 +199,7 @@ namespace LoggerEngine.DAQCore.Devices.ADMA
                             OnBrakingEventOccured(Devices.ADMA.BrakeEvent.BrakingFailed);
                         }
 
-                        _ = MessageLogger.Log($"{_adma.ID}", $"[{_adma.GetDeviceID()}] Braking occured No.: {brakingCounter}", MessageType.Message);
+                        MessageLogger.Log($"{_adma.ID}", $"[{_adma.GetDeviceID()}] Braking occured No.: {brakingCounter}", MessageType.Notification);
                     }
                 }
             }
@@ -237,7 +236,7 @@ namespace LoggerEngine.DAQCore.Devices.ADMA
 #pragma warning disable CS0162 //Code kann hier erreichbar sein je nach konfiguration
             if (CounterResetSignal && _brakingResults.Count > 0 && _daqOps.RecorderOperations.Recording)
             {
-                _ = MessageLogger.Log($"{_adma.ID}", $"[{_adma.GetDeviceID()}] Automated restart recording. Reason: Braking counter reset", MessageType.Message);
+                MessageLogger.Log($"{_adma.ID}", $"[{_adma.GetDeviceID()}] Automated restart recording. Reason: Braking counter reset", MessageType.Notification);
                 _daqOps.RecorderOperations.RestartRecording(admaSample.RawData.TimeStamp);
             }
 #pragma warning restore CS0162
@@ -272,7 +271,7 @@ namespace LoggerEngine.DAQCore.Devices.ADMA
 
         private void RecOperations_RecordCommandOccured(object sender, RecordCommandEventArgs e)
         {
-            if (e.Command == RecordCommand.Start)
+            if (e.Command == RecordingCommand.StartRecording)
             {
                 //Only when a recording is start and add-on-braking restart is requested
                 PrivateResetBrakingResults();
@@ -299,7 +298,7 @@ namespace LoggerEngine.DAQCore.Devices.ADMA
                 }
                 catch (Exception ex)
                 {
-                    _ = MessageLogger.Log(string.Empty, $"BrakingEvent Exception occured. Exception: {ex.Message}\r\nStackTrace: {ex.StackTrace}", MessageType.Exception);
+                    MessageLogger.Log(string.Empty, $"BrakingEvent Exception occured. Exception: {ex.Message}\r\nStackTrace: {ex.StackTrace}", MessageType.Error);
                 }
             });
         }

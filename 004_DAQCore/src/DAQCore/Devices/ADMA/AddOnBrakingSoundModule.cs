@@ -5,7 +5,6 @@ namespace LoggerEngine.DAQCore.Devices.ADMA
     using SelreBex.SoftwareConfiguration;
     using SelreBex.SoftwareConfiguration.Attributes;
     using SelreBex.SoftwareConfiguration.Items;
-    using SelreBex.SoftwareConfiguration.Operations;
     using System;
     using System.Collections.Generic;
     using System.IO;
@@ -17,7 +16,7 @@ namespace LoggerEngine.DAQCore.Devices.ADMA
     public class AddOnBrakingSoundModule : AddOnBrakingSoundModuleBase, IDisposable
     {
         #region Properties, Indexers
-        [GenericProperty("Sound enabled", GenericDataType.BooleanData)]
+        [GenericProperty("Sound enabled", GenericDataType.BOOL)]
         public override bool SoundEnabled
         {
             get => _soundEnabled;
@@ -108,7 +107,7 @@ namespace LoggerEngine.DAQCore.Devices.ADMA
 
             if (!_player.ContainsKey(brakeEvent))
             {
-                _ = MessageLogger.Log(string.Empty, $"Sound event unknown", MessageType.Exception);
+                MessageLogger.Log(string.Empty, $"Sound event unknown", MessageType.Error);
                 return;
             }
 
@@ -121,7 +120,7 @@ namespace LoggerEngine.DAQCore.Devices.ADMA
 
                 if (_settings[brakeEvent].Enabled | forcePlay)
                 {
-                    _ = MessageLogger.Log(string.Empty, $"Play {_soundNames[brakeEvent]} sound", MessageType.Message);
+                    MessageLogger.Log(string.Empty, $"Play {_soundNames[brakeEvent]} sound", MessageType.Notification);
                     _currentSound = _player[brakeEvent];
                 }
                 _playSoundEvent.Set();
@@ -155,7 +154,7 @@ namespace LoggerEngine.DAQCore.Devices.ADMA
                     {
                         if (!LoadSoundFile(_settings[brakeEvent].Path, ref memStrm))
                         {
-                            _ = MessageLogger.Log(string.Empty, $"{_soundNames[brakeEvent]} Sound File not_loaded", MessageType.Warning);
+                            MessageLogger.Log(string.Empty, $"{_soundNames[brakeEvent]} Sound File not_loaded", MessageType.Warning);
                             defaultSound = true;
                         }
                     }
@@ -295,7 +294,7 @@ namespace LoggerEngine.DAQCore.Devices.ADMA
             }
             catch (Exception ex)
             {
-                _ = MessageLogger.Log(string.Empty, $"Play sound failed.\r\n{ex.Message}\r\n{ex.StackTrace}", MessageType.Exception);
+                MessageLogger.Log(string.Empty, $"Play sound failed.\r\n{ex.Message}\r\n{ex.StackTrace}", MessageType.Error);
             }
         }
         #endregion ctor, dtor
@@ -324,8 +323,8 @@ namespace LoggerEngine.DAQCore.Devices.ADMA
             if (version.CompareTo(System.Version.Parse("1.0.2.0")) >= 0)
             {
                 AdmaDevice adma = null;
-                if (_mainOps.Enviroment.Application == SelreBex.ApplicationType.Develop ||
-                    _mainOps.Enviroment.Application == SelreBex.ApplicationType.Client)
+                if (_mainOps.Enviroment.Application == SelreBex.ApplicationType.ADMADataLogger ||
+                    _mainOps.Enviroment.Application == SelreBex.ApplicationType.ADMADataLogger)
                 {
                     int admaID = PropertyHelper.GetPropertyValueInt(parentProperty, AttributHelper.GetPropertyName(this, nameof(ADMAID)));
                     adma = _mainOps.DAQOperations.DeviceOperations.GetADMADevice(admaID);

@@ -21,7 +21,7 @@ namespace LoggerEngine.DAQCore.Devices.ADMA
         /// <summary>
         /// Gets or sets if the sound of the specific ADMA device shall be played.
         /// </summary>
-        [GenericProperty("Enabled", GenericDataType.BooleanValue)]
+        [GenericProperty("Enabled", GenericDataType.BOOL)]
         public bool Enabled
         {
             get
@@ -42,7 +42,7 @@ namespace LoggerEngine.DAQCore.Devices.ADMA
         /// <summary>
         /// Gets or sets if the default sound of the specific ADMA device shall be used.
         /// </summary>
-        [GenericProperty("Use default sound", GenericDataType.BooleanValue)]
+        [GenericProperty("Use default sound", GenericDataType.BOOL)]
         public bool DefaultSound
         {
             get
@@ -63,7 +63,7 @@ namespace LoggerEngine.DAQCore.Devices.ADMA
         /// <summary>
         /// Gets or sets the file path of  an audio file which can be played once the ADMADevice activation state changes.
         /// </summary>
-        [GenericProperty("Path", GenericDataType.Text)]
+        [GenericProperty("Path", GenericDataType.STRING)]
         public string Path
         {
             get

@@ -30,11 +30,11 @@ public class AdmaDataLink : DataLink<ADMADataSample>
 
         if (Configuration.DataLinkID == ADMADataLinkID.SRData)
         {
-            admaInterpreter.PreferredFormatID = FormatID.DiagnosticSteeringRobotDataRequested;
+            admaInterpreter.PreferredFormatID = FormatID.SRData;
         }
         else if (Configuration.DataLinkID == ADMADataLinkID.TargetData)
         {
-            admaInterpreter.PreferredFormatID = FormatID.DiagnosticDeltaTargetDataRequested;
+            admaInterpreter.PreferredFormatID = FormatID.TargetData;
         }
 
         ReinitReceivingChain += (s,e) =>
@@ -42,7 +42,7 @@ public class AdmaDataLink : DataLink<ADMADataSample>
             if (receivingModule != null || interfaceDataLinkSetting == null || !interfaceDataLinkSetting.Enabled) return; //No fire if data link connection is disabled
             if (interfaceDataLinkSetting is UdpDataLinkSetting udpInterfaceDataLinkSetting)
             {
-                MessageLogger.Log($"{Adma.ID}", log: $"[{Adma.GetDeviceID()}] Receiving Module not existing or ADMA not connected.\r\nLinkName: {Configuration.DataLinkID}\r\nIP: {udpInterfaceDataLinkSetting.DestinationSetting.IP}\r\nPort: {udpInterfaceDataLinkSetting.DestinationSetting.Port}\r\nBroadcast: {udpInterfaceDataLinkSetting.DestinationSetting.Broadcast}", MessageType.Info);
+                MessageLogger.Log($"{Adma.ID}", text: $"[{Adma.GetDeviceID()}] Receiving Module not existing or ADMA not connected.\r\nLinkName: {Configuration.DataLinkID}\r\nIP: {udpInterfaceDataLinkSetting.DestinationSetting.IP}\r\nPort: {udpInterfaceDataLinkSetting.DestinationSetting.Port}\r\nBroadcast: {udpInterfaceDataLinkSetting.DestinationSetting.Broadcast}", MessageType.Notification);
             }
         };
 
@@ -54,7 +54,7 @@ public class AdmaDataLink : DataLink<ADMADataSample>
 
         mainOps.DAQOperations.RecorderOperations.InternalRecordCommandOccured += (s, e) =>
         {
-            if (e.Command == RecordCommandEventArgs.RecordCommandEnum.InitDatabase)
+            if (e.Command == RecordingCommand.StartRecording)
             {
                 previousTimeSinceInit = decimal.MinusOne;
             }
@@ -88,7 +88,7 @@ public class AdmaDataLink : DataLink<ADMADataSample>
         }
         catch (Exception ex)
         {
-            MessageLogger.Log($"{Adma.ID}", log: $"[{Adma.GetDeviceID()}] Error Data Link: Exception {ex.Message}\r\nStack Trace: {ex.StackTrace}", MessageType.Error);
+            MessageLogger.Log($"{Adma.ID}", text: $"[{Adma.GetDeviceID()}] Error Data Link: Exception {ex.Message}\r\nStack Trace: {ex.StackTrace}", MessageType.Error);
         }
         return dataSample;
     }
@@ -115,11 +115,11 @@ public class AdmaDataLink : DataLink<ADMADataSample>
         try
         {
             if (Configuration.DataLinkID == ADMADataLinkID.ADMAnet
-                && admaSample.SelreBexID == MessageTypeID.AdmaOutputStatus //MessageType = 0
-                && admaSample.FormatID == FormatID.InformationAndState) //0x800 = FormatID == "Info&State"
+                && admaSample.SelreBexID == MessageTypeID.GBIN //MessageType = 0
+                && admaSample.FormatID == FormatID.ADMAnet) //0x800 = FormatID == "Info&State"
             {
 
-                decimal sinceInitOfSyncModule = admaSample.GetChannel(ADMAnetChannelKeys.SinceInitOfSyncModule).Value;
+                decimal sinceInitOfSyncModule = admaSample.GetChannel(ADMAnet.System_Data.System_TimeSinceInit).Value;
                 if (sinceInitOfSyncModule < previousTimeSinceInit - 3)
                 {   //Detect ADMA restart by decrease of SinceInitOfSyncModule > 3 sec
                     DataLinkBase.RequestBuffering(this);
@@ -129,17 +129,17 @@ public class AdmaDataLink : DataLink<ADMADataSample>
                         {
                             if (mainOps.DAQOperations.DeviceOperations.AllDevicesReceivingData)
                             {
-                                MessageLogger.Log($"{Adma.ID}", log: $"[{Adma.GetDeviceID()}] Automated restart recording. Reason: ADMA restart", MessageType.Info);
+                                MessageLogger.Log($"{Adma.ID}", text: $"[{Adma.GetDeviceID()}] Automated restart recording. Reason: ADMA restart", MessageType.Notification);
                                 mainOps.DAQOperations.RecorderOperations.RestartRecording(admaSample.RawData.TimeStamp);
                             }
                             else
                             {
-                                MessageLogger.Log($"{Adma.ID}", log: $"[{Adma.GetDeviceID()}] [{admaSample.GetChannel(ADMAnetChannelKeys.AdmaTimestamp).Value}] Automatic restart of data logging was ignored because not all ADMAs have sent data yet.", MessageType.Info);
+                                MessageLogger.Log($"{Adma.ID}", text: $"[{Adma.GetDeviceID()}] [{admaSample.GetChannel(ADMAnet.INS_Time_UTC.INS_Time_msec).Value}] Automatic restart of data logging was ignored because not all ADMAs have sent data yet.", MessageType.Notification);
                             }
                         }
                         else
                         {
-                            MessageLogger.Log($"{Adma.ID}", log: $"[{Adma.GetDeviceID()}] [{admaSample.GetChannel(ADMAnetChannelKeys.AdmaTimestamp).Value}] ADMA restart occured. No automatic restart of the data logging has been set.", MessageType.Info);
+                            MessageLogger.Log($"{Adma.ID}", text: $"[{Adma.GetDeviceID()}] [{admaSample.GetChannel(ADMAnet.INS_Time_UTC.INS_Time_msec).Value}] ADMA restart occured. No automatic restart of the data logging has been set.", MessageType.Notification);
                         }
                     }
                     DataLinkBase.ReleaseBuffering(this);
@@ -154,7 +154,7 @@ public class AdmaDataLink : DataLink<ADMADataSample>
         }
         catch (Exception ex)
         {
-            MessageLogger.Log($"{Adma.ID}", log: $"[{Adma.GetDeviceID()}] Error Data Link: Exception {ex.Message}\r\nStack Trace: {ex.StackTrace}", MessageType.Error);
+            MessageLogger.Log($"{Adma.ID}", text: $"[{Adma.GetDeviceID()}] Error Data Link: Exception {ex.Message}\r\nStack Trace: {ex.StackTrace}", MessageType.Error);
             DataLinkBase.ReleaseBuffering(this);
             previousTimeSinceInit = decimal.MinusOne;
         }
@@ -166,7 +166,7 @@ public class AdmaDataLink : DataLink<ADMADataSample>
 
         try
         {
-            if (Configuration.DataLinkID != ADMADataLinkID.AddOnMultiDelta || admaSample.SelreBexID != MessageTypeID.AdmaOutputStatus || admaSample.FormatID != FormatID.AddOnDelta || admaSample.FormatVersionUsed.CompareTo(Version.Parse("7.1.0.0")) < 0)
+            if (Configuration.DataLinkID != ADMADataLinkID.AddOnMultiDelta || admaSample.SelreBexID != MessageTypeID.GBIN || admaSample.FormatID != FormatID.AddOnDelta || admaSample.FormatVersionUsed.CompareTo(Version.Parse("7.1.0.0")) < 0)
             {
                 return; //Only v7.1.0.0 with Delta multi functionality is supported.
             }
@@ -186,7 +186,7 @@ public class AdmaDataLink : DataLink<ADMADataSample>
                     Configuration.SetChannelCompareValue(targetID, delta15Value);
                     if (mainOps.DAQOperations.RecorderOperations.Recording && mainOps.DAQOperations.DeviceOperations.AllDevicesReceivingData)
                     {
-                        MessageLogger.Log($"{Adma.ID}", log: $"[{Adma.GetDeviceID()}] Automated restart recording. Reason: Delta Data Configuration 1:5 changed", MessageType.Info);
+                        MessageLogger.Log($"{Adma.ID}", text: $"[{Adma.GetDeviceID()}] Automated restart recording. Reason: Delta Data Configuration 1:5 changed", MessageType.Notification);
                         mainOps.DAQOperations.RecorderOperations.RestartRecording(admaSample.RawData.TimeStamp);
                     }
                 }
@@ -213,12 +213,12 @@ public class AdmaDataLink : DataLink<ADMADataSample>
         {
             switch (sample.SelreBexID)
             {
-                case MessageTypeID.AdmaOutputStatus:
+                case MessageTypeID.GBIN:
                     {
                         switch (Configuration.DataLinkID)
                         {
                             case ADMADataLinkID.ADMAnet:
-                                if (sample.FormatID == FormatID.InformationAndState)
+                                if (sample.FormatID == FormatID.ADMAnet)
                                 {   //Forward sample to outputStartBlock
                                     dataPackageTypeFilterBlock.Post(sample);
                                 }
@@ -248,13 +248,13 @@ public class AdmaDataLink : DataLink<ADMADataSample>
                                 }
                                 break;
                             case ADMADataLinkID.TargetData:
-                                if (sample.FormatID == FormatID.DiagnosticDeltaTargetData)
+                                if (sample.FormatID == FormatID.TargetData)
                                 {   //Forward sample to outputStartBlock
                                     dataPackageTypeFilterBlock.Post(sample);
                                 }
                                 break;
                             case ADMADataLinkID.SRData:
-                                if (sample.FormatID == FormatID.DiagnosticSteeringRobotData)
+                                if (sample.FormatID == FormatID.SRData)
                                 {   //Forward sample to outputStartBlock
                                     dataPackageTypeFilterBlock.Post(sample);
                                 }
@@ -262,7 +262,7 @@ public class AdmaDataLink : DataLink<ADMADataSample>
                         }
                         break;
                     }
-                case MessageTypeID.AdmaLog:
+                case MessageTypeID.GRnD:
                     {
                         switch(Configuration.DataLinkID)
                         {
@@ -283,7 +283,7 @@ public class AdmaDataLink : DataLink<ADMADataSample>
         SelreBex.DeviceSettingsIO.ADMA.GenericDataOutputSettings outputSettings = null;
         if (Adma.SettingsInUse is null) return udpSetting; //No settings in use => No link available
 
-        MessageLogger.Log($"{Adma.ID}", log: $"[{Adma.GetDeviceID()}] Collect link settings {Configuration.DataLinkID}", MessageType.Debug);
+        MessageLogger.Log($"{Adma.ID}", text: $"[{Adma.GetDeviceID()}] Collect link settings {Configuration.DataLinkID}", MessageType.Debug);
         switch (Configuration.DataLinkID)
         {
             case ADMADataLinkID.ADMAnet:
@@ -316,7 +316,7 @@ public class AdmaDataLink : DataLink<ADMADataSample>
             MessageLogger.Log($"{Adma.ID}", $"[{Adma.GetDeviceID()}] {Configuration.DataLinkID} settings is not found.", MessageType.Warning);
             return null;
         }
-        if (!(ADMAInterface.Ethernet1 | ADMAInterface.Ethernet2 | ADMAInterface.Ethernet3).HasFlag(outputSettings.SendViaInterface))
+        if (!(ADMAInterface.ETH1 | ADMAInterface.ETH2 | ADMAInterface.ETH3).HasFlag(outputSettings.SendViaInterface))
         {
             MessageLogger.Log($"{Adma.ID}", $"[{Adma.GetDeviceID()}] {Configuration.DataLinkID} not configured sending data via ethernet port.", MessageType.Warning);
             return null;
@@ -385,7 +385,7 @@ public class AdmaDataLink : DataLink<ADMADataSample>
         {
             if (!dataInterpretationFailureFired)
             {
-                MessageLogger.Log($"{Adma.ID}", log: $"[{Adma.GetDeviceID()}] {Configuration.DataLinkID}: Not possible to interpretate DataSample.", MessageType.Error);
+                MessageLogger.Log($"{Adma.ID}", text: $"[{Adma.GetDeviceID()}] {Configuration.DataLinkID}: Not possible to interpretate DataSample.", MessageType.Error);
                 dataInterpretationFailureFired = true;
             }
             return;
@@ -400,10 +400,10 @@ public class AdmaDataLink : DataLink<ADMADataSample>
     {
         UdpDataLinkSetting udpSetting = ExtractUDPSettings();
         if (udpSetting == null) return udpSetting;
-        MessageLogger.Log($"{Adma.ID}", log: $"[{Adma.GetDeviceID()}] {Configuration.DataLinkID} enabled in ADMA: {udpSetting.Enabled}", MessageType.Debug);
+        MessageLogger.Log($"{Adma.ID}", text: $"[{Adma.GetDeviceID()}] {Configuration.DataLinkID} enabled in ADMA: {udpSetting.Enabled}", MessageType.Debug);
         if (!udpSetting.Enabled) return udpSetting; //Link got disabled within ADMA configuration
 
-        MessageLogger.Log($"{Adma.ID}", log: $"[{Adma.GetDeviceID()}] Start init input chain: \r\nLinkName: {Configuration.DataLinkID}", MessageType.Debug);
+        MessageLogger.Log($"{Adma.ID}", text: $"[{Adma.GetDeviceID()}] Start init input chain: \r\nLinkName: {Configuration.DataLinkID}", MessageType.Debug);
         return udpSetting;
     }
     #endregion

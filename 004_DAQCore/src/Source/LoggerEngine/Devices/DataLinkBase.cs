@@ -1,5 +1,4 @@
 using SelreBex.DataInterpretation;
-using SelreBex.DataInterpretation.Channels;
 using SelreBex.HWInterfaceTracing.GenericSpecification;
 using SelreBex.Logging;
 using SelreBex.SoftwareConfiguration.Attributes;
@@ -109,7 +108,7 @@ namespace LoggerEngine.DAQCore.Devices
         {
             if (receivingModule != null)
             {
-                MessageLogger.Log($"{Device.ID}", $"[{Device.GetDeviceID()}] Deregister to destination:\r\nIP: {(receivingModule as UdpReceivingModule).LocalIPAddress}\r\nPort: {(receivingModule as UdpReceivingModule).LocalPort}\r\nBroadcast: {(receivingModule as UdpReceivingModule).LocalBroadcast}", MessageType.DEBUG);
+                MessageLogger.Log($"{Device.ID}", $"[{Device.GetDeviceID()}] Deregister to destination:\r\nIP: {(receivingModule as UdpReceivingModule).LocalIPAddress}\r\nPort: {(receivingModule as UdpReceivingModule).LocalPort}\r\nBroadcast: {(receivingModule as UdpReceivingModule).LocalBroadcast}", MessageType.Debug);
             }
             receivingModule?.DeRegister(inputBufferBlock);
             receivingModule = null;
@@ -151,34 +150,34 @@ namespace LoggerEngine.DAQCore.Devices
                 return;
             }
 
-            MessageLogger.Log($"{Device.ID}", $"[{Device.GetDeviceID()}] Expected Destination: \r\nName: {destinationSetting.Name}\r\nIP: {destinationSetting.IP}\r\nSubnet: {destinationSetting.Mask}\r\nPort: {destinationSetting.Port}\r\nBroadcast: {destinationSetting.Broadcast}", MessageType.DEBUG);
+            MessageLogger.Log($"{Device.ID}", $"[{Device.GetDeviceID()}] Expected Destination: \r\nName: {destinationSetting.Name}\r\nIP: {destinationSetting.IP}\r\nSubnet: {destinationSetting.Mask}\r\nPort: {destinationSetting.Port}\r\nBroadcast: {destinationSetting.Broadcast}", MessageType.Debug);
             UdpReceivingModule newDestinationModule = mainOps.DAQOperations.ReceivingModuleOperations.GetUDPReceivingModule(destinationSetting);
 
             if (newDestinationModule != null)
             {
-                MessageLogger.Log($"{Device.ID}", $"[{Device.GetDeviceID()}] Used Destination:\r\nIP: {newDestinationModule.LocalIPAddress}\r\nSubnet: {newDestinationModule.LocalSubnet}\r\nPort: {newDestinationModule.LocalPort}\r\nBroadcast: {newDestinationModule.LocalBroadcast}\r\nUsed Address:{newDestinationModule.UsedAddress}", MessageType.DEBUG);
+                MessageLogger.Log($"{Device.ID}", $"[{Device.GetDeviceID()}] Used Destination:\r\nIP: {newDestinationModule.LocalIPAddress}\r\nSubnet: {newDestinationModule.LocalSubnet}\r\nPort: {newDestinationModule.LocalPort}\r\nBroadcast: {newDestinationModule.LocalBroadcast}\r\nUsed Address:{newDestinationModule.UsedAddress}", MessageType.Debug);
 
                 if (receivingModule == null)
                 {
                     receivingModule = newDestinationModule;
-                    MessageLogger.Log($"{Device.ID}", $"[{Device.GetDeviceID()}] Register to destination", MessageType.DEBUG);
+                    MessageLogger.Log($"{Device.ID}", $"[{Device.GetDeviceID()}] Register to destination", MessageType.Debug);
                     receivingModule.Register(inputBufferBlock);
                     return;
                 }
 
                 if (receivingModule != newDestinationModule)
                 {
-                    MessageLogger.Log($"{Device.ID}", $"[{Device.GetDeviceID()}] Deregister old Receiving Module to destination", MessageType.DEBUG);
+                    MessageLogger.Log($"{Device.ID}", $"[{Device.GetDeviceID()}] Deregister old Receiving Module to destination", MessageType.Debug);
                     DeInitLinkToReceivingModule();
                     receivingModule = newDestinationModule;
-                    MessageLogger.Log($"{Device.ID}", $"[{Device.GetDeviceID()}] Register to destination", MessageType.DEBUG);
+                    MessageLogger.Log($"{Device.ID}", $"[{Device.GetDeviceID()}] Register to destination", MessageType.Debug);
                     receivingModule.Register(inputBufferBlock);
 
                     return;
                 }
                 else
                 {
-                    MessageLogger.Log($"{Device.ID}", $"[{Device.GetDeviceID()}] Link to destiantion already existing", MessageType.DEBUG);
+                    MessageLogger.Log($"{Device.ID}", $"[{Device.GetDeviceID()}] Link to destiantion already existing", MessageType.Debug);
                     return;
                 }
             }

@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Collections.Generic;
 using SelreBex.SoftwareConfiguration.Attributes;
-using SelreBex.Base;
 
 namespace LoggerEngine.DAQCore.Devices
 {

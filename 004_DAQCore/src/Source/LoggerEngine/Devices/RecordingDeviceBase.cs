@@ -12,15 +12,9 @@ using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Threading.Tasks.Dataflow;
 using System;
-using LoggerEngine.DAQCore.DataWriting.Implementation;
-using SelreBex.HWInterfaceTracing.HWInterfaceSpecification;
-using SelreBex.DataInterpretation.Channels;
-using LoggerEngine.DAQCore.DataWriting.Routing;
 using SelreBex.DataInterpretation.ADMA;
 using SelreBex.DataInterpretation.ACOM;
 using LoggerEngine.DAQCore.Devices.ADMA;
-using SelreBex.SoftwareConfiguration.Items.DataObjects;
-using LoggerEngine.DAQCore.Channels;
 using System.Linq;
 
 namespace LoggerEngine.DAQCore.Devices
@@ -58,10 +52,10 @@ namespace LoggerEngine.DAQCore.Devices
         protected DAQOperations daqOperations = null;
         protected DeviceOperations deviceOperations = null;
 
-        [GenericProperty("Device ID", SelreBex.SoftwareConfiguration.GenericDataType.Int)]
+        [GenericProperty("Device ID", SelreBex.SoftwareConfiguration.GenericDataType.INT)]
         public int ID { get; private set; }
 
-        [GenericProperty("Praefix", SelreBex.SoftwareConfiguration.GenericDataType.String)]
+        [GenericProperty("Praefix", SelreBex.SoftwareConfiguration.GenericDataType.STRING)]
         public string Präfix { get; set; } = string.Empty;
 
         public SelreBex.DeviceType DeviceType { get; protected set; }
@@ -94,7 +88,7 @@ namespace LoggerEngine.DAQCore.Devices
         /// <summary>
         /// List with spezial writers.
         /// </summary>
-        [ListProperty("Standard Recorder", PropertyDataType.GenericObject)]
+        [ListProperty("Standard Recorder", PropertyDataType.OBJECT)]
         protected List<ScheduledWriterBase> standardWriters = new List<ScheduledWriterBase>();
 
         protected Device(MainOperations mainOperations)

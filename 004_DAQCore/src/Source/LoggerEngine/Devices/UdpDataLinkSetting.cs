@@ -1,5 +1,4 @@
 using SelreBex.HWInterfaceTracing.GenericSpecification;
-using SelreBex.HWInterfaceTracing.HWInterfaceSpecification;
 using LoggerEngine.DAQCore.DataReceiving;
 using LoggerEngine.DAQCore.DataReceiving.UDP;
 

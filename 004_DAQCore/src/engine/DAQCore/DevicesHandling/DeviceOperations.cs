@@ -12,7 +12,7 @@ namespace LoggerEngine.DAQCore
         private readonly MainOperations _mainOps;
         private RecorderOperations _daqRecordOperations;
 
-        [ListProperty("Devices", PropertyDataType.List, false)]
+        [ListProperty("Devices", PropertyDataType.OBJECT, false)]
         private List<Device> _devices = new List<Device>();
 
         public event EventHandler<DeviceRemovedEventArgs> DeviceRemoved = (c, d) => { };

@@ -18,31 +18,31 @@ namespace LoggerEngine.DAQCore
             }
         }
 
-        [GenericProperty("Record ADMAnet ASCII", GenericDataType.Boolean)]
+        [GenericProperty("Record ADMAnet ASCII", GenericDataType.BOOL)]
         public bool ADMAnetASCII { get; internal set; } = true;
 
-        [GenericProperty("Record AddOnBraking ASCII", GenericDataType.Boolean)]
+        [GenericProperty("Record AddOnBraking ASCII", GenericDataType.BOOL)]
         public bool AddOnBrakingASCII { get; internal set; } = true;
 
-        [GenericProperty("Record AddOnBraking Table", GenericDataType.Boolean)]
+        [GenericProperty("Record AddOnBraking Table", GenericDataType.BOOL)]
         public bool AddOnBrakingTable { get; internal set; } = true;
 
-        [GenericProperty("Record AddOnDelta ASCII", GenericDataType.Boolean)]
+        [GenericProperty("Record AddOnDelta ASCII", GenericDataType.BOOL)]
         public bool AddOnDeltaASCII { get; internal set; } = true;
 
-        [GenericProperty("Record AddOnLatDev ASCII", GenericDataType.Boolean)]
+        [GenericProperty("Record AddOnLatDev ASCII", GenericDataType.BOOL)]
         public bool AddOnLatDevASCII { get; internal set; } = true;
 
-        [GenericProperty("Record TargetData ASCII", GenericDataType.Boolean)]
+        [GenericProperty("Record TargetData ASCII", GenericDataType.BOOL)]
         public bool TargetDataASCII { get; internal set; } = true;
 
-        [GenericProperty("Record SR ASCII", GenericDataType.Boolean)]
+        [GenericProperty("Record SR ASCII", GenericDataType.BOOL)]
         public bool SrASCII { get; internal set; }
 
-        [GenericProperty("Record ADMA Binary", GenericDataType.Boolean)]
+        [GenericProperty("Record ADMA Binary", GenericDataType.BOOL)]
         public bool ADMABinary { get; internal set; } = true;
 
-        [GenericProperty("Record GNSS Binary", GenericDataType.Boolean)]
+        [GenericProperty("Record GNSS Binary", GenericDataType.BOOL)]
         public bool GNSSBinary { get; internal set; } = true;
 
         public void SetObjectProperties(ObjectProperty objectProperty)

@@ -62,7 +62,7 @@ namespace SelreBex.DataProcessing.ADMA
             if (sample.Contains(0x7E0))
                 configChanged = ((ChannelBool)sample.GetChannel(0x7E0)).ValueBool;
             if (configChanged && !_previousConfigChanged)
-                MessageLogger.Log(string.Empty, $"[{sample.GetChannel(0xC7C).Value}] ADMA configuration changed.", MessageType.INFO);
+                MessageLogger.Log(string.Empty, $"[{sample.GetChannel(0xC7C).Value}] ADMA configuration changed.", MessageType.Notification);
 
             // if the config changed then reset everything
             if ((configChanged && !_previousConfigChanged) || _resetCollection)
@@ -105,7 +105,7 @@ namespace SelreBex.DataProcessing.ADMA
                             if (_configData == null)
                             {
                                 _state = ConfigExtractionStates.INIT_COLLECTING;
-                                MessageLogger.Log(string.Empty, "ADMA configuration extraction failure. Resetting the state machine.", MessageType.ERROR);
+                                MessageLogger.Log(string.Empty, "ADMA configuration extraction failure. Resetting the state machine.", MessageType.Error);
                             }
                             else
                             {
@@ -115,7 +115,7 @@ namespace SelreBex.DataProcessing.ADMA
                                 OnConfigExtracted(newConfig);
 
                                 _state = ConfigExtractionStates.STAND_BY;
-                                MessageLogger.Log(string.Empty, $"[{sample.GetChannel(0xC7C).Value}] ADMA configuration extracted.", MessageType.INFO);
+                                MessageLogger.Log(string.Empty, $"[{sample.GetChannel(0xC7C).Value}] ADMA configuration extracted.", MessageType.Notification);
                             }
                         }
 
@@ -150,7 +150,7 @@ namespace SelreBex.DataProcessing.ADMA
             if (_configData == null || _configDataValid == null)
             {
                 _state = ConfigExtractionStates.INIT_COLLECTING;
-                MessageLogger.Log(string.Empty, "ADMA configuration extraction enviroment failure. Resetting the state machine.", MessageType.ERROR);
+                MessageLogger.Log(string.Empty, "ADMA configuration extraction enviroment failure. Resetting the state machine.", MessageType.Error);
                 return;
             }
 
@@ -170,7 +170,7 @@ namespace SelreBex.DataProcessing.ADMA
             if (_configDataValid == null)
             {
                 _state = ConfigExtractionStates.INIT_COLLECTING;
-                MessageLogger.Log(string.Empty, "ADMA configuration extraction enviroment failure. Resetting the state machine.", MessageType.ERROR);
+                MessageLogger.Log(string.Empty, "ADMA configuration extraction enviroment failure. Resetting the state machine.", MessageType.Error);
                 return false;
             }
 

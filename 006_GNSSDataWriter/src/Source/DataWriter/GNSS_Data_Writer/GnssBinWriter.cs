@@ -117,7 +117,8 @@ namespace SelreBex.DataWriter.GNSS
                 //Write the sample to file
                 base.WriteDataSample(sample);
                 //Increment the NMEACounter
-                _nmeaCounter[gnssSample.GNSSHeader.MessageID]++;
+                if (_nmeaCounter.ContainsKey(gnssSample.GNSSHeader.MessageID))
+                    _nmeaCounter[gnssSample.GNSSHeader.MessageID]++;
             }
         }
 

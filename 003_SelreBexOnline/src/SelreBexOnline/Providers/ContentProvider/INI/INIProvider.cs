@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -51,7 +52,7 @@ namespace SelreBex.DeviceSettingsIO.ContentProvider.INI
         }
         public void LoadContent(string content)
         {
-            var lines = content.Split(new[] { Environment.NewLine }, StringSplitOptions.None);
+            var lines = content.Split(new[] { "\r\n", "\r", "\n" }, StringSplitOptions.None);
             foreach (var line in lines)
             {
                 INIGroup group = tryExamineGroup(line);
@@ -143,13 +144,12 @@ namespace SelreBex.DeviceSettingsIO.ContentProvider.INI
                 {
                     case double:
                         {
-                            string value = itemValue.Replace(".", ",");
-                            return new ContentItem<T>(ContentState.Valid, (T)Convert.ChangeType(value, typeof(T)));
+                            return new ContentItem<T>(ContentState.Valid, (T)Convert.ChangeType(itemValue, typeof(T), CultureInfo.InvariantCulture));
                         }
                     case bool:
                         return new ContentItem<T>(ContentState.Valid, (T)(object)itemValue.Equals("1"));
                     case int or string or float or uint:
-                        return new ContentItem<T>(ContentState.Valid, (T)Convert.ChangeType(itemValue, typeof(T)));
+                        return new ContentItem<T>(ContentState.Valid, (T)Convert.ChangeType(itemValue, typeof(T), CultureInfo.InvariantCulture));
                     case IPAddress:
                         if (itemValue == "0")
                         {

@@ -171,7 +171,7 @@ namespace SelreBex.DeviceSettingsIO.ContentProvider.JSON
             }
             else
             {
-                return jsonString;
+                return new ContentItem<string>(jsonString.ResultState, jsonString.Item.Trim('"'));
             }
         }
 

@@ -1,6 +1,7 @@
 using LoggerEngine;
 using LoggerEngine.DAQCore.Devices;
 using LoggerEngine.DAQCore.Devices.ACOM.DataLink;
+using LoggerEngine.DAQCore.Devices.ADMA;
 
 namespace DAQCore.Devices.BaseDevice.DataLink
 {

@@ -74,7 +74,7 @@ namespace LoggerEngine.DAQCore.Devices.ADMA
 				}
 
 				System.IDisposable? disp = null;
-				if (dataLink.Configuration.DataLinkStreamType == DataLinkStreamType.fixedLength)
+				if (dataLink.Configuration.DataLinkStreamType == DataLinkStreamType.Single)
 				{
 					disp = dataLink.RegisterDataSampleCallback(s => { DataProcessingADMASample(s); }, 0);
 					packageCounters.Add(new InternalKey { ADMADataLinkID = linkID, ChannelKey = 0 }, new PackageCounter());
@@ -164,16 +164,16 @@ namespace LoggerEngine.DAQCore.Devices.ADMA
 
 					switch (admaSample.FormatID)
 					{
-						case FormatID.ADMAnetDataFormat:
+						case FormatID.ADMAnet:
 							DataProcessingADMALink(ADMADataLinkID.ADMAnet, admaSample);
 							DataProcessingLostPackages(admaSample);
 							break;
 
-						case FormatID.BrakingAddOn:
+						case FormatID.AddOnBraking:
 							DataProcessingADMALink(ADMADataLinkID.AddOnBraking, admaSample);
 							break;
 
-						case FormatID.LatDevAddOn:
+						case FormatID.AddOnLatDev:
 							DataProcessingADMALink(ADMADataLinkID.AddOnLatDev, admaSample);
 							break;
 
@@ -196,7 +196,7 @@ namespace LoggerEngine.DAQCore.Devices.ADMA
 				}
 				catch (Exception e)
 				{
-					MessageLogger.Log($"{_adma.ID}", $"[{_adma.GetDeviceID()}] Unknown exception ADMAReceivingStateDataProcessing\r\nException:{e.Message}\r\nStackTrace:{e.StackTrace}", MessageType.Exception);
+					MessageLogger.Log($"{_adma.ID}", $"[{_adma.GetDeviceID()}] Unknown exception ADMAReceivingStateDataProcessing\r\nException:{e.Message}\r\nStackTrace:{e.StackTrace}", MessageType.Error);
 				}
 			}
 			else if (dataSample is AcomDataSample acomSample)
@@ -256,13 +256,13 @@ namespace LoggerEngine.DAQCore.Devices.ADMA
 					{
 						_packagesLost += Math.Truncate(((sample.GetChannel(3196).Value - _previousADMATimestamp) / _admaTa) - 1M);
 
-						MessageLogger.Log($"{_adma.ID}", $"[{_adma.GetDeviceID()}] Packages lost [1]: {_packagesLost}", MessageType.ErrorAndCritical);
+						MessageLogger.Log($"{_adma.ID}", $"[{_adma.GetDeviceID()}] Packages lost [1]: {_packagesLost}", MessageType.Error);
 					}
 				}
 				else
 				{
 					_packagesLost += Math.Truncate(((sample.GetChannel(3196).Value - _previousADMATimestamp) / _admaTa) - 1M);
-					MessageLogger.Log($"{_adma.ID}", $"[{_adma.GetDeviceID()}] Packages lost [2]: {_packagesLost}", MessageType.ErrorAndCritical);
+					MessageLogger.Log($"{_adma.ID}", $"[{_adma.GetDeviceID()}] Packages lost [2]: {_packagesLost}", MessageType.Error);
 				}
 			}
 
@@ -288,31 +288,31 @@ namespace LoggerEngine.DAQCore.Devices.ADMA
 
 			switch (_adma.SettingsInUse.ADMAnetSettings.DataRate)
 			{
-				case SelreBex.DeviceSettingsIO.ADMADataRates.rate_50Hz:
+				case SelreBex.DeviceSettingsIO.ADMADataRates.Hz_50:
 					_admaTa = 20M;
 					return;
 
-				case SelreBex.DeviceSettingsIO.ADMADataRates.rate_100Hz:
+				case SelreBex.DeviceSettingsIO.ADMADataRates.Hz_100:
 					_admaTa = 10M;
 					return;
 
-				case SelreBex.DeviceSettingsIO.ADMADataRates.rate_200Hz:
+				case SelreBex.DeviceSettingsIO.ADMADataRates.Hz_200:
 					_admaTa = 5M;
 					return;
 
-				case SelreBex.DeviceSettingsIO.ADMADataRates.rate_250Hz:
+				case SelreBex.DeviceSettingsIO.ADMADataRates.Hz_250:
 					_admaTa = 4M;
 					return;
 
-				case SelreBex.DeviceSettingsIO.ADMADataRates.rate_400Hz:
+				case SelreBex.DeviceSettingsIO.ADMADataRates.Hz_400:
 					_admaTa = 2.5M;
 					return;
 
-				case SelreBex.DeviceSettingsIO.ADMADataRates.rate_500Hz:
+				case SelreBex.DeviceSettingsIO.ADMADataRates.Hz_500:
 					_admaTa = 2M;
 					return;
 
-				case SelreBex.DeviceSettingsIO.ADMADataRates.rate_1000Hz:
+				case SelreBex.DeviceSettingsIO.ADMADataRates.Hz_1000:
 					_admaTa = 1M;
 					return;
 			}
@@ -463,14 +463,14 @@ namespace LoggerEngine.DAQCore.Devices.ADMA
 		{
 			switch (sample.FormatID)
 			{
-				case FormatID.ADMAnetDataFormat:
+				case FormatID.ADMAnet:
 					TimeStamp = sample.GetChannel(3196).Value;
 					break;
-				case FormatID.BrakingAddOn:
+				case FormatID.AddOnBraking:
 					TimeStamp = sample.GetChannel(3196).Value;
 					break;
 
-				case FormatID.LatDevAddOn:
+				case FormatID.AddOnLatDev:
 					TimeStamp = sample.GetChannel(3196).Value;
 					break;
 
@@ -492,14 +492,14 @@ namespace LoggerEngine.DAQCore.Devices.ADMA
 
 			switch (sample.FormatID)
 			{
-				case FormatID.ADMAnetDataFormat:
+				case FormatID.ADMAnet:
 					timeStamp = sample.GetChannel(3196).Value;
 					break;
-				case FormatID.BrakingAddOn:
+				case FormatID.AddOnBraking:
 					timeStamp = sample.GetChannel(3196).Value;
 					break;
 
-				case FormatID.LatDevAddOn:
+				case FormatID.AddOnLatDev:
 					timeStamp = sample.GetChannel(3196).Value;
 					break;
 

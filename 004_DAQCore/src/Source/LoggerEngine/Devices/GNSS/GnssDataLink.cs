@@ -36,7 +36,7 @@ namespace LoggerEngine.DAQCore.Devices.GNSS
                 {
                     if (interfaceDataLinkSetting is UdpDataLinkSetting setting)
                     {
-                        MessageLogger.Log($"{ADMADevice.ID}", $"[{ADMADevice.GetDeviceID()}] Receiving Module not existing or ADMA not connected.\r\nLinkName: GNSSRawData\r\nIP: {setting.DestinationSetting.IP}\r\nPort: {setting.DestinationSetting.Port}\r\nBroadcast: {setting.DestinationSetting.Broadcast}", MessageType.INFO);
+                        MessageLogger.Log($"{ADMADevice.ID}", $"[{ADMADevice.GetDeviceID()}] Receiving Module not existing or ADMA not connected.\r\nLinkName: GNSSRawData\r\nIP: {setting.DestinationSetting.IP}\r\nPort: {setting.DestinationSetting.Port}\r\nBroadcast: {setting.DestinationSetting.Broadcast}", MessageType.Notification);
                     }
                 }
             };
@@ -62,7 +62,7 @@ namespace LoggerEngine.DAQCore.Devices.GNSS
             }
             catch (Exception e)
             {
-                MessageLogger.Log(string.Empty, "GNSS interpretation error\r\nException:" + e.Message + "\r\nStackTRace" + e.StackTrace, MessageType.ERROR);
+                MessageLogger.Log(string.Empty, "GNSS interpretation error\r\nException:" + e.Message + "\r\nStackTRace" + e.StackTrace, MessageType.Error);
             }
             return dataSamples;
         }
@@ -77,7 +77,7 @@ namespace LoggerEngine.DAQCore.Devices.GNSS
 
         protected override UdpDataLinkSetting GetUDPDataLinkSettings()
         {
-            MessageLogger.Log(string.Empty, "Collect link settings GNSSRawData", MessageType.DEBUG);
+            MessageLogger.Log(string.Empty, "Collect link settings GNSSRawData", MessageType.Debug);
             UdpDataLinkSetting result = ExtractUDPSettings();
 
             if (result is null)
@@ -85,14 +85,14 @@ namespace LoggerEngine.DAQCore.Devices.GNSS
                 return result;
             }
 
-            MessageLogger.Log($"{ADMADevice.ID}", $"[{ADMADevice.GetDeviceID()}] Enabled in ADMA: {result.Enabled}", MessageType.DEBUG);
+            MessageLogger.Log($"{ADMADevice.ID}", $"[{ADMADevice.GetDeviceID()}] Enabled in ADMA: {result.Enabled}", MessageType.Debug);
 
             if (!result.Enabled)
             {
                 return result;
             }
 
-            MessageLogger.Log($"{ADMADevice.ID}", $"[{ADMADevice.GetDeviceID()}] Start init input chain: \r\nLinkName: GNSSRawData", MessageType.DEBUG);
+            MessageLogger.Log($"{ADMADevice.ID}", $"[{ADMADevice.GetDeviceID()}] Start init input chain: \r\nLinkName: GNSSRawData", MessageType.Debug);
             return result;
         }
 
@@ -108,7 +108,7 @@ namespace LoggerEngine.DAQCore.Devices.GNSS
                 return result;
             }
 
-            MessageLogger.Log($"{ADMADevice.ID}", $"[{ADMADevice.GetDeviceID()}] Collect link settings GNSSRawData", MessageType.DEBUG);
+            MessageLogger.Log($"{ADMADevice.ID}", $"[{ADMADevice.GetDeviceID()}] Collect link settings GNSSRawData", MessageType.Debug);
 
             GenericDataOutputSettings setting = ADMADevice.SettingsInUse.GNSSRawDataSettings;
             if (setting != null)
@@ -122,7 +122,7 @@ namespace LoggerEngine.DAQCore.Devices.GNSS
                 
                 if (!EthernetInterfaces.HasFlag(setting.SendViaInterface))
                 {
-                    MessageLogger.Log($"{ADMADevice.ID}", $"[{ADMADevice.GetDeviceID()}] GNSS Raw Data not configured sending data via ethernet port.", MessageType.WARN);
+                    MessageLogger.Log($"{ADMADevice.ID}", $"[{ADMADevice.GetDeviceID()}] GNSS Raw Data not configured sending data via ethernet port.", MessageType.Warning);
                     return null;
                 }
                 result.SourceSetting.IP = ADMADevice.SettingsInUse.EthernetSettings.GetEthernetInterfaceSetting(setting.SendViaInterface).IP;

@@ -2,25 +2,12 @@ using System.Collections.Immutable;
 using System.Net;
 
 using SelreBex;
-using SelreBex.ApplicationBase;
-using SelreBex.ApplicationBase.Toolboxes;
-using SelreBex.Base.Form;
-using SelreBex.Base.Processing.Data;
-using SelreBex.Base.Processing.Hardware;
-using SelreBex.Base.Streaming;
-using SelreBex.Base.Streaming.TCP;
-using SelreBex.Base.Streaming.UDP;
-using SelreBex.Communication;
 using SelreBex.DataInterpretation;
 using SelreBex.DataInterpretation.ADMA;
-using SelreBex.DataInterpretation.InfoParsing;
 using SelreBex.DeviceSettingsIO;
 using SelreBex.DeviceSettingsIO.ADMA;
 using SelreBex.DeviceSettingsIO.ContentProvider;
 using SelreBex.DeviceSettingsIO.ContentProvider.JSON;
-using SelreBex.DeviceSettingsIO.ContentProvider.TMC;
-using SelreBex.DeviceSettingsIO.StorageProvider;
-using SelreBex.DeviceSettingsIO.StorageProvider.INI;
 using SelreBex.Logging;
 using SelreBex.SoftwareConfiguration;
 using SelreBex.SoftwareConfiguration.Attributes;
@@ -32,7 +19,6 @@ using LoggerEngine.DAQCore.DataWriting.ADMA;
 using LoggerEngine.DAQCore.DataWriting.Message;
 using LoggerEngine.DAQCore.Devices.ACOM.DataLink;
 using LoggerEngine.DAQCore.Devices.GNSS;
-using LoggerEngine.Measurement;
 
 namespace LoggerEngine.DAQCore.Devices.ADMA
 {
@@ -87,7 +73,7 @@ namespace LoggerEngine.DAQCore.Devices.ADMA
                 }
             }
         }
-        [GenericProperty("Default IP", GenericDataType.Ip4, false, false)]
+        [GenericProperty("Default IP", GenericDataType.IP, false, false)]
         public IPAddress? DefaultIP { get; set; }
         public override bool SettingsApplied { get; protected set; }
         public override bool SettingsLoading { get; protected set; }
@@ -123,7 +109,7 @@ namespace LoggerEngine.DAQCore.Devices.ADMA
         #endregion
 
         #region INTERFACE Methods
-        public async Task LoadSettingsOnlineAsync(ADMASettingGroups settingGroups = ADMASettingGroups.ALL, SettingsFormat settingSource = SettingsFormat.JSON, CancellationToken token = default)
+        public async Task LoadSettingsOnlineAsync(ADMASettingGroups settingGroups = ADMASettingGroups.AllSettings, SettingsFormat settingSource = SettingsFormat.JSON, CancellationToken token = default)
         {
 
             if (SettingsLoading)
@@ -149,12 +135,11 @@ namespace LoggerEngine.DAQCore.Devices.ADMA
                         SettingsInProgress = await _settingsFactory.LoadSettingsFromJSONAsync(DefaultIP, token, settingGroups);
                         switch (SettingsInProgress.ResultState)
                         {
-                            case ContentState.Successful:
+                            case ContentState.Valid:
                                 break;
-                            case ContentState.ParseFailed:
+                            case ContentState.ParsingError:
                                 MessageLogger.Log($"{ID}", $"Parsing error ADMA settings IP: {DefaultIP}", MessageType.Warning);
                                 break;
-                            case ContentState.NetworkTimeout:
                             case ContentState.Timeout:
                                 MessageLogger.Log($"{ID}", $"Timeout loading ADMA settings IP: {DefaultIP}", MessageType.Warning);
                                 OnSettingsLoadingTimeout();
@@ -173,12 +158,11 @@ namespace LoggerEngine.DAQCore.Devices.ADMA
                             SettingsInProgress = await _settingsFactory.LoadSettingsFromJSONAsync(DefaultIP, token, settingGroups);
                             switch (SettingsInProgress.ResultState)
                             {
-                                case ContentState.Successful:
+                                case ContentState.Valid:
                                     break;
-                                case ContentState.ParseFailed:
+                                case ContentState.ParsingError:
                                     MessageLogger.Log($"{ID}", $"Parsing error ADMA settings IP: {DefaultIP}", MessageType.Warning);
                                     break;
-                                case ContentState.NetworkTimeout:
                                 case ContentState.Timeout:
                                     MessageLogger.Log($"{ID}", $"Timeout loading ADMA settings IP: {DefaultIP}", MessageType.Warning);
                                     OnSettingsLoadingTimeout();
@@ -232,10 +216,10 @@ namespace LoggerEngine.DAQCore.Devices.ADMA
 
         public override void ApplySettings()
         {
-            if (SettingsInProgress.ResultState == ContentState.Successful)
+            if (SettingsInProgress.ResultState == ContentState.Valid)
             {
                 SettingsInUse = SettingsInProgress;
-                DefaultIP = SettingsInUse.EthernetSettings.GetEthernetInterfaceSetting(ADMAInterface.UDP1).IP;
+                DefaultIP = SettingsInUse.EthernetSettings.GetEthernetInterfaceSetting(ADMAInterface.ETH1).IP;
                 ApplyAddOnDeltaMultiData();
                 SettingsApplied = true;
                 OnDeviceSettingsApplied();
@@ -419,15 +403,15 @@ namespace LoggerEngine.DAQCore.Devices.ADMA
         {
             JSONProvider provider = new();
             provider.Init(DefaultIP);
-            ContentItem<Version?> firmware = await provider.GetVersionAsync(ADMASettingsJSONPathsCollection.GetJSONPath(JSONTag.FirmwareVersion));
+            ContentItem<Version?> firmware = await provider.GetVersionAsync(ADMASettingsJSONPathsCollection.GetJSONPath(JSONTag.SystemInformation_FWNo));
 
-            if (firmware.ResultState != ContentState.Successful)
+            if (firmware.ResultState != ContentState.Valid)
             {
                 return true;
             }
 
             ContentItem<uint> state = await provider.GetUIntAsync(ADMASettingsJSONPathsCollection.GetJSONPath(JSONTag.SystemState, firmware.Item));
-            if (state.ResultState != ContentState.Successful)
+            if (state.ResultState != ContentState.Valid)
             {
                 return true;
             }
@@ -639,12 +623,12 @@ namespace LoggerEngine.DAQCore.Devices.ADMA
                 {
                     SourceIP = DefaultIP,
                 };
-                if (mainOperations.Enviroment.Application == ApplicationType.Measurement)
+                if (mainOperations.Enviroment.Application == ApplicationType.ADMADataLogger)
                 {
                     mainOperations.ProjectConfiguration.Save(true, false);
                 }
-                else if (mainOperations.Enviroment.Application == ApplicationType.SelreBexLogger ||
-                         mainOperations.Enviroment.Application == ApplicationType.SelreBexLoggerService)
+                else if (mainOperations.Enviroment.Application == ApplicationType.EthernetLogger ||
+                         mainOperations.Enviroment.Application == ApplicationType.ADMADataLoggerCLI)
                 {
                     mainOperations.ApplicationConfiguration.SaveOperations.Save(true, false);
                 }
@@ -657,17 +641,17 @@ namespace LoggerEngine.DAQCore.Devices.ADMA
             SettingsInProgress.ADMAnetSettings.FormatID = (FormatID)0x10005000;
             SettingsInProgress.ADMAnetSettings.SetIPAddress(acomInterface.DestinationIP);
             SettingsInProgress.ADMAnetSettings.SetPort(acomInterface.DestinationPort);
-            SettingsInProgress.ADMAnetSettings.SendViaInterface = ADMAInterface.UDP1;
+            SettingsInProgress.ADMAnetSettings.SendViaInterface = ADMAInterface.ETH1;
 
 
             SettingsInProgress.SystemInformation.Alias = Präfix;
             SettingsInProgress.SystemInformation.SerialNumber = (uint)ID;
 
-            var udp1setting = SettingsInProgress.EthernetSettings.GetEthernetInterfaceSetting(ADMAInterface.UDP1);
+            var udp1setting = SettingsInProgress.EthernetSettings.GetEthernetInterfaceSetting(ADMAInterface.ETH1);
             udp1setting.IP = acomInterface.SourceIP;
             udp1setting.Mask = acomInterface.Subnet;
 
-            SettingsInProgress.ResultState = ContentState.Successful;
+            SettingsInProgress.ResultState = ContentState.Valid;
 
             SettingsLoading = false;
             OnSettingsLoaded();

@@ -44,7 +44,7 @@ namespace LoggerEngine.DAQCore.Devices.ACOM.DataLink
 							$"IP: {udpSettings.DestinationSetting.IP}\r\n" +
 							$"Port: {udpSettings.DestinationSetting.Port}\r\n" +
 							$"Broadcast: {udpSettings.DestinationSetting.Broadcast}",
-							MessageType.LocalError);
+							MessageType.Error);
 					}
 				}
 			};
@@ -59,7 +59,7 @@ namespace LoggerEngine.DAQCore.Devices.ACOM.DataLink
 
 			mainOps.DAQOperations.RecorderOperations.InternalRecordCommandOccured += (s, e) =>
 			{
-				if (e.Command == RecorderOperations.RecorderCommands.Start)
+				if (e.Command == RecordingCommand.StartRecording)
 				{
 					acomInterpreter.ResetInterpreter();
 				}
@@ -77,7 +77,7 @@ namespace LoggerEngine.DAQCore.Devices.ACOM.DataLink
 			}
 			catch (Exception e)
 			{
-				MessageLogger.Log(string.Empty, "Acom interpretation error\r\nException:" + e.Message + "\r\nStackTRace" + e.StackTrace, MessageType.Exception);
+				MessageLogger.Log(string.Empty, "Acom interpretation error\r\nException:" + e.Message + "\r\nStackTRace" + e.StackTrace, MessageType.Error);
 			}
 
 			return res;
@@ -92,7 +92,7 @@ namespace LoggerEngine.DAQCore.Devices.ACOM.DataLink
 				return res;
 			}
 
-			MessageLogger.Log($"{ADMADevice.ID}", "[" + ADMADevice.GetDeviceID() + "] Collect link settings Acom", MessageType.TechnicalInformation);
+			MessageLogger.Log($"{ADMADevice.ID}", "[" + ADMADevice.GetDeviceID() + "] Collect link settings Acom", MessageType.Debug);
 
 			var admaOutSetting = ADMADevice.SettingsInUse.ADMAnetSettings;
 
@@ -144,7 +144,7 @@ namespace LoggerEngine.DAQCore.Devices.ACOM.DataLink
 			{
 				if (!dataInterpretationFailureFired)
 				{
-					MessageLogger.Log($"{Device.ID}", $"[{Device.GetDeviceID()}] ACOM: Not possible to interpretate DataSample.", MessageType.Exception);
+					MessageLogger.Log($"{Device.ID}", $"[{Device.GetDeviceID()}] ACOM: Not possible to interpretate DataSample.", MessageType.Error);
 					dataInterpretationFailureFired = true;
 				}
 

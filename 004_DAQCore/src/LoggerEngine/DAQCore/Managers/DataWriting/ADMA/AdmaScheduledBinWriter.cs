@@ -61,7 +61,7 @@ namespace LoggerEngine.DAQCore.DataWriting.ADMA
             foreach (ADMADataLinkID linkID in _writingLinks)
             {
                 DataLinkBase dataLink = ADMA.GetDataLink(linkID);
-                if (dataLink.Configuration.DataLinkStreamType == DataLinkStreamType.Standard)
+                if (dataLink.Configuration.DataLinkStreamType == DataLinkStreamType.Single)
                 {
                     _linkDisposables.Add(dataLink.RegisterDataSampleCallback(s => DataProcessing(s), 0u));
                 }
@@ -136,7 +136,7 @@ namespace LoggerEngine.DAQCore.DataWriting.ADMA
 
                         try
                         {
-                            if (job.Writer.State == WriterState.None)
+                            if (job.Writer.State == WriterState.Configuration)
                             {
                                 job.Writer.OpenFile(true);
                             }
@@ -147,7 +147,7 @@ namespace LoggerEngine.DAQCore.DataWriting.ADMA
                             MessageLogger.Log($"{ADMA.ID}", $"[{this.ADMA.GetDeviceID()}] Recording is terminated due to an error.", MessageType.Error);
                             _recorderOperations.StopRecording();
                         }
-                        if (job.Writer.State == WriterState.Writing || job.Writer.State == WriterState.Idle)
+                        if (job.Writer.State == WriterState.Armed || job.Writer.State == WriterState.CreateFile || job.Writer.State == WriterState.Writing)
                         {
                             
                             byte [] rawData = new byte[data.RawData.ReceivedBytes.Count];
@@ -197,16 +197,16 @@ namespace LoggerEngine.DAQCore.DataWriting.ADMA
                     return null;
                 }
 
-                if (currentFile.Exists && _mainOperations.ApplicationConfiguration.OverrideBehaviour != OverrideBehaviour.Overwrite)
+                if (currentFile.Exists && _mainOperations.ApplicationConfiguration.OverrideBehaviour != FileOverrideBehaviour.Overwrite)
                 {
-                    MessageLogger.Log($"{ADMA.ID}", $"[{this.ADMA.GetDeviceID()}] Filename already exists. Recorder type: ADMA BIN\r\nFilename: {currentFile.FullName}", MessageType.DebugInfo);
+                    MessageLogger.Log($"{ADMA.ID}", $"[{this.ADMA.GetDeviceID()}] Filename already exists. Recorder type: ADMA BIN\r\nFilename: {currentFile.FullName}", MessageType.Debug);
 
                     return null;
                 }
 
                 if (!fileWriter.SetFileName(currentFile.FullName))
                 {
-                    MessageLogger.Log($"{ADMA.ID}", $"[{this.ADMA.GetDeviceID()}] Can't set Filename to ADMA BIN recorder job", MessageType.DebugInfo);
+                    MessageLogger.Log($"{ADMA.ID}", $"[{this.ADMA.GetDeviceID()}] Can't set Filename to ADMA BIN recorder job", MessageType.Debug);
                     return null;
                 }
             }

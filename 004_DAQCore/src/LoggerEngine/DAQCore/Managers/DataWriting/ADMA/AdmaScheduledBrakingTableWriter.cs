@@ -79,16 +79,16 @@ namespace LoggerEngine.DAQCore.DataWriting.ADMA
                     return null;
                 }
 
-                if (currentFile.Exists && _mainOperations.ApplicationConfiguration.OverrideBehaviour != OverrideBehaviour.Overwrite)
+                if (currentFile.Exists && _mainOperations.ApplicationConfiguration.OverrideBehaviour != FileOverrideBehaviour.Overwrite)
                 {
-                    MessageLogger.Log($"{ADMA.ID}", $"[{this.ADMA.GetDeviceID()}] Filename already exists. Recorder type: AddOn Braking table\r\nFilename: {currentFile.FullName}", MessageType.DebugInfo);
+                    MessageLogger.Log($"{ADMA.ID}", $"[{this.ADMA.GetDeviceID()}] Filename already exists. Recorder type: AddOn Braking table\r\nFilename: {currentFile.FullName}", MessageType.Debug);
 
                     return null;
                 }
 
                 if (!fileWriter.SetFileName(currentFile.FullName))
                 {
-                    MessageLogger.Log($"{ADMA.ID}", $"[{this.ADMA.GetDeviceID()}] Can't set Filename to AddOn Braking table recorder job.", MessageType.DebugInfo);
+                    MessageLogger.Log($"{ADMA.ID}", $"[{this.ADMA.GetDeviceID()}] Can't set Filename to AddOn Braking table recorder job.", MessageType.Debug);
                     return null;
                 }
             }
@@ -129,7 +129,7 @@ namespace LoggerEngine.DAQCore.DataWriting.ADMA
 
                     if (asciiWriter != null)
                     {
-                        if (asciiWriter.State == WriterState.Writing || asciiWriter.State == WriterState.None || asciiWriter.State == WriterState.Idle)
+                        if (asciiWriter.State == WriterState.Writing || asciiWriter.State == WriterState.CreateFile || asciiWriter.State == WriterState.Configuration || asciiWriter.State == WriterState.Armed)
                         {
 
                             if (job.StartTime.CompareTo(currentBrakingTimeStamp) <= 0 && job.StopTime.CompareTo(currentBrakingTimeStamp) > 0)
@@ -138,7 +138,7 @@ namespace LoggerEngine.DAQCore.DataWriting.ADMA
                                 {
                                     bool isSuccessfullyTruncated = true;
 
-                                    if (asciiWriter.State == WriterState.Writing)
+                                    if (asciiWriter.State == WriterState.Writing || asciiWriter.State == WriterState.CreateFile)
                                     {
                                         isSuccessfullyTruncated = asciiWriter.CloseFile();
                                     }
@@ -151,7 +151,7 @@ namespace LoggerEngine.DAQCore.DataWriting.ADMA
 
                                     asciiWriter.ResetWriter();
 
-                                    if (asciiWriter.State == WriterState.None)
+                                    if (asciiWriter.State == WriterState.Configuration)
                                     {
                                         asciiWriter.OpenFile(true);
                                     }

@@ -90,9 +90,9 @@ namespace LoggerEngine.DAQCore.DataWriting.ADMA
                 return null;
             }
 
-            if (currentFile.Exists && _mainOperations.ApplicationConfiguration.OverrideBehaviour != OverrideBehaviour.Overwrite)
+            if (currentFile.Exists && _mainOperations.ApplicationConfiguration.OverrideBehaviour != FileOverrideBehaviour.Overwrite)
             {
-                MessageLogger.Log($"{ADMA.ID}", $"[{this.ADMA.GetDeviceID()}] Filename already exists. Recorder type: Configuration writer\r\nFilename: {currentFile.FullName}", MessageType.DebugInfo);
+                MessageLogger.Log($"{ADMA.ID}", $"[{this.ADMA.GetDeviceID()}] Filename already exists. Recorder type: Configuration writer\r\nFilename: {currentFile.FullName}", MessageType.Debug);
 
                 return null;
             }
@@ -145,11 +145,11 @@ namespace LoggerEngine.DAQCore.DataWriting.ADMA
                         return;
                     }
 
-                    if (writerJob.Writer.State == WriterState.Idle || writerJob.Writer.State == WriterState.Writing)
+                    if (writerJob.Writer.State == WriterState.Armed || writerJob.Writer.State == WriterState.CreateFile || writerJob.Writer.State == WriterState.Writing)
                     {
                         SampleCount++;
                         ((GenericBinWriter)writerJob.Writer).AddDataToWrite(Encoding.UTF8.GetBytes(data.SettingsAsText));
-                        MessageLogger.Log($"{ADMA.ID}", $"[{this.ADMA.GetDeviceID()}] [{data.INSTimestamp}] Configuration file written.", MessageType.Info);
+                        MessageLogger.Log($"{ADMA.ID}", $"[{this.ADMA.GetDeviceID()}] [{data.INSTimestamp}] Configuration file written.", MessageType.Notification);
                     }
 
                     writerJob.SetStopTime(DateTime.Now);

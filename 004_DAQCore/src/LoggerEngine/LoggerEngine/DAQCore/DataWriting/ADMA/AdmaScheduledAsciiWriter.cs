@@ -1,4 +1,3 @@
-using SelreBex.DataContainer;
 using SelreBex.DataInterpretation;
 using SelreBex.DataInterpretation.ACOM;
 using SelreBex.DataInterpretation.ADMA;
@@ -8,7 +7,7 @@ using SelreBex.DeviceSettingsIO.ContentProvider;
 using SelreBex.Logging;
 using LoggerEngine.DAQCore.Devices;
 using LoggerEngine.DAQCore.Devices.ADMA;
-using LoggerEngine.DAQCore.DeviceSettings.ADMA;
+using SelreBex.DeviceSettingsIO.ADMA;
 
 namespace LoggerEngine.DAQCore.DataWriting.ADMA
 {
@@ -105,31 +104,31 @@ namespace LoggerEngine.DAQCore.DataWriting.ADMA
                     break;
 
                 case ADMADataLinkID.ADMAnet:
-                    availableChannelIDs = admaInterpreter.GetChannelIDs(SelreBex.FormatID.ADMAnetUDPPackage).ToList();
+                    availableChannelIDs = admaInterpreter.GetChannelIDs(SelreBex.FormatID.ADMAnet).ToList();
                     break;
 
                 case ADMADataLinkID.AddOnLatDev:
-                    availableChannelIDs = admaInterpreter.GetChannelIDs(SelreBex.FormatID.AddOnLatDevPackage).ToList();
+                    availableChannelIDs = admaInterpreter.GetChannelIDs(SelreBex.FormatID.AddOnLatDev).ToList();
                     break;
 
                 case ADMADataLinkID.AddOnBraking:
-                    availableChannelIDs = admaInterpreter.GetChannelIDs(SelreBex.FormatID.AddOnBrakingPackage).ToList();
+                    availableChannelIDs = admaInterpreter.GetChannelIDs(SelreBex.FormatID.AddOnBraking).ToList();
                     break;
 
                 case ADMADataLinkID.AddOnDelta:
-                    availableChannelIDs = admaInterpreter.GetChannelIDs(SelreBex.FormatID.AddOnDeltaPackage).ToList();
+                    availableChannelIDs = admaInterpreter.GetChannelIDs(SelreBex.FormatID.AddOnDelta).ToList();
                     break;
 
                 case ADMADataLinkID.AddOnMultiDelta:
-                    availableChannelIDs = admaInterpreter.GetChannelIDs(SelreBex.FormatID.AddOnDeltaPackage).ToList();
+                    availableChannelIDs = admaInterpreter.GetChannelIDs(SelreBex.FormatID.AddOnDelta).ToList();
                     break;
 
                 case ADMADataLinkID.SRData:
-                    availableChannelIDs = admaInterpreter.GetChannelIDs(SelreBex.FormatID.ADMASRPackage).ToList();
+                    availableChannelIDs = admaInterpreter.GetChannelIDs(SelreBex.FormatID.SRData).ToList();
                     break;
 
                 case ADMADataLinkID.TargetData:
-                    availableChannelIDs = admaInterpreter.GetChannelIDs(SelreBex.FormatID.ADMATargetPackage).ToList();
+                    availableChannelIDs = admaInterpreter.GetChannelIDs(SelreBex.FormatID.TargetData).ToList();
                     break;
 
                 default:
@@ -146,7 +145,7 @@ namespace LoggerEngine.DAQCore.DataWriting.ADMA
                 }
                 else
                 {
-                    SelreBex.FormatID formatID = SelreBex.FormatID.Unknown;
+                    SelreBex.FormatID formatID = SelreBex.FormatID.UNKNOWN;
                     try
                     {
                         formatID = LoggerEngineToolBox.GetFormatID(dataLinkID);
@@ -156,7 +155,7 @@ namespace LoggerEngine.DAQCore.DataWriting.ADMA
                         // keep the unknown format ID.
                     }
 
-                    if (formatID != SelreBex.FormatID.Unknown && formatID != SelreBex.FormatID.AddOnMultiDeltaPackage)
+                    if (formatID != SelreBex.FormatID.UNKNOWN && dataLinkID != ADMADataLinkID.AddOnMultiDelta)
                     {
                         SetChannelIDstoWrite(admaInterpreter.GetChannelIDs(formatID).ToList());
                     }
@@ -172,7 +171,7 @@ namespace LoggerEngine.DAQCore.DataWriting.ADMA
 
             // Registering data callback.
             DataLink = adma.GetDataLink(ADMADataLinkID);
-            _writingLinkDisposable = DataLink.RegisterDataSampleCallback((s) => DataProcessing(s), channelKey: filterChannelKey);
+            _writingLinkDisposable = DataLink.RegisterDataSampleCallback((s) => DataProcessing(s), channel: filterChannelKey);
         }
 
         /// <summary>
@@ -292,7 +291,7 @@ namespace LoggerEngine.DAQCore.DataWriting.ADMA
             foreach (WriterJob writerJob in _writerJobs)
             {
                 // when the writer is closed.
-                if (writerJob.Writer is AdmaAsciiWriter && writerJob.Writer.State == SelreBex.DataWriter.WriterState.Stopped)
+                if (writerJob.Writer is AdmaAsciiWriter && writerJob.Writer.State == SelreBex.DataWriter.WriterState.Configuration)
                 {
                     (writerJob.Writer as AdmaAsciiWriter).SetChannelIDsToWrite(channelIDsToWrite);
                 }
@@ -332,26 +331,26 @@ namespace LoggerEngine.DAQCore.DataWriting.ADMA
             {
                 case DataLinkStreamType.Single:
 
-                    filePath = filePathFactory.GetFilePathInfo(settings: _recorderOperations.GlobalFilePathConfiguration,
-                                                               transmitter: systemInfo.Alias,
+                    filePath = filePathFactory.GetFilePathInfo(filePathConfig: _recorderOperations.GlobalFilePathConfiguration,
+                                                               alias: systemInfo.Alias,
                                                                serialNumber: systemInfo.SerialNumber,
-                                                               dataType: LoggerEngineToolBox.DataLinkIDToString(ADMADataLinkID),
-                                                               fileExtension: "gsda",
-                                                               time: eventTime,
-                                                               counter: _recorderOperations.FileCounter,
-                                                               checkFileExisting: true).FullName;
+                                                               baseName: LoggerEngineToolBox.DataLinkIDToString(ADMADataLinkID),
+                                                               fileEnding: "gsda",
+                                                               recordStartTime: eventTime,
+                                                               fileCounter: _recorderOperations.FileCounter,
+                                                               separateFolder: true).FullName;
                     break;
 
                 case DataLinkStreamType.Interlaced:
 
-                    filePath = filePathFactory.GetFilePathInfo(settings: _recorderOperations.GlobalFilePathConfiguration,
-                                                               transmitter: systemInfo.Alias,
+                    filePath = filePathFactory.GetFilePathInfo(filePathConfig: _recorderOperations.GlobalFilePathConfiguration,
+                                                               alias: systemInfo.Alias,
                                                                serialNumber: systemInfo.SerialNumber,
-                                                               dataType: CreateSpecificFilenameBase(),
-                                                               fileExtension: "gsda",
-                                                               time: eventTime,
-                                                               counter: _recorderOperations.FileCounter,
-                                                               checkFileExisting: true).FullName;
+                                                               baseName: CreateSpecificFilenameBase(),
+                                                               fileEnding: "gsda",
+                                                               recordStartTime: eventTime,
+                                                               fileCounter: _recorderOperations.FileCounter,
+                                                               separateFolder: true).FullName;
                     break;
             }
 
@@ -408,9 +407,9 @@ namespace LoggerEngine.DAQCore.DataWriting.ADMA
                     // in every case try to open file - if file already exists: file will be appended
                     try
                     {
-                        if (writerJob.Writer.State == SelreBex.DataWriter.WriterState.Stopped)
+                        if (writerJob.Writer.State == SelreBex.DataWriter.WriterState.Configuration)
                         {
-                            writerJob.Writer.OpenFile(writePreambleHeader: true);
+                            writerJob.Writer.OpenFile(true);
                         }
                     }
                     catch (Exception ex)
@@ -421,9 +420,8 @@ namespace LoggerEngine.DAQCore.DataWriting.ADMA
                     }
 
                     // in the event of disposed or has been stopped file.
-                    if (writerJob.Writer.State == SelreBex.DataWriter.WriterState.Cancelled ||
-                        writerJob.Writer.State == SelreBex.DataWriter.WriterState.Completed ||
-                        writerJob.Writer.State == SelreBex.DataWriter.WriterState.Disposed)
+                    if (writerJob.Writer.State == SelreBex.DataWriter.WriterState.Flushing ||
+                        writerJob.Writer.State == SelreBex.DataWriter.WriterState.Closed)
                     {
                         continue;
                     }
@@ -521,7 +519,7 @@ namespace LoggerEngine.DAQCore.DataWriting.ADMA
                 { return null; }
 
                 // a file instance of this name is already there and OverrideBehaviour is on 'don't override'
-                if (currentFile.Exists && _mainOperations.ApplicationConfiguration.OverrideBehaviour != OverrideBehaviour.OverrideFile)
+                if (currentFile.Exists && _mainOperations.ApplicationConfiguration.OverrideBehaviour != FileOverrideBehaviour.Overwrite)
                 {
                     MessageLogger.Log($"{ADMA.ID}", $"[{ADMA.GetDeviceID()}] Filename already exists. Recorder type: ADMA ASCII\r\nDataLink: ({ADMADataLinkID})\r\nFilename: {currentFile.FullName}", MessageType.Warning);
                     return null;
@@ -541,9 +539,9 @@ namespace LoggerEngine.DAQCore.DataWriting.ADMA
                     // fill header with intern device settings
                     admaWriter.Header.ExecutingProgram = _mainOperations.Enviroment.Application;
                     admaWriter.Header.ExecutingProgramVersion = _mainOperations.Enviroment.ApplicationVersion;
-                    admaWriter.Header.AdmaType = ADMA.SettingsInUse.SystemInformation.ADMAType;
-                    admaWriter.Header.SerialNumber = ADMA.SettingsInUse.SystemInformation.SerialNumber;
-                    admaWriter.Header.Alias = ADMA.SettingsInUse.SystemInformation.Alias;
+                    (admaWriter.Header as AdmaAsciiHeader).AdmaType = ADMA.SettingsInUse.SystemInformation.ADMAType;
+                    (admaWriter.Header as AdmaAsciiHeader).SerialNumber = ADMA.SettingsInUse.SystemInformation.SerialNumber;
+                    (admaWriter.Header as AdmaAsciiHeader).Alias = ADMA.SettingsInUse.SystemInformation.Alias;
                 }
 
                 if (!admaWriter.SetFileName(currentFile.FullName))
@@ -573,7 +571,7 @@ namespace LoggerEngine.DAQCore.DataWriting.ADMA
                 { return null; }
 
                 // a file instance of this name is already there and OverrideBehaviour is on 'don't override'
-                if (currentFile.Exists && _mainOperations.ApplicationConfiguration.OverrideBehaviour != OverrideBehaviour.OverrideFile)
+                if (currentFile.Exists && _mainOperations.ApplicationConfiguration.OverrideBehaviour != FileOverrideBehaviour.Overwrite)
                 {
                     MessageLogger.Log($"{ADMA.ID}", $"[{ADMA.GetDeviceID()}] Filename already exists. Recorder type: ADMA ASCII\r\nDataLink: (ACOM)\r\nFilename: {currentFile.FullName}", MessageType.Warning);
                     return null;
@@ -593,9 +591,9 @@ namespace LoggerEngine.DAQCore.DataWriting.ADMA
                     // fill header with intern device settings
                     admaWriter.Header.ExecutingProgram = _mainOperations.Enviroment.Application;
                     admaWriter.Header.ExecutingProgramVersion = _mainOperations.Enviroment.ApplicationVersion;
-                    admaWriter.Header.AdmaType = ADMA.SettingsInUse.SystemInformation.ADMAType;
-                    admaWriter.Header.SerialNumber = ADMA.SettingsInUse.SystemInformation.SerialNumber;
-                    admaWriter.Header.Alias = ADMA.SettingsInUse.SystemInformation.Alias;
+                    (admaWriter.Header as AcomAsciiHeader).AdmaType = ADMA.SettingsInUse.SystemInformation.ADMAType;
+                    (admaWriter.Header as AcomAsciiHeader).SerialNumber = ADMA.SettingsInUse.SystemInformation.SerialNumber;
+                    (admaWriter.Header as AcomAsciiHeader).Alias = ADMA.SettingsInUse.SystemInformation.Alias;
                 }
 
                 if (!admaWriter.SetFileName(currentFile.FullName))
@@ -638,7 +636,7 @@ namespace LoggerEngine.DAQCore.DataWriting.ADMA
             // extend file name only if the multi delta settings are applied already.
             if (ADMADataLinkID == ADMADataLinkID.AddOnMultiDelta &&
                 ADMA.SettingsApplied &&
-                ADMA.SettingsInUse.ResultState == ContentState.Complete)
+                ADMA.SettingsInUse.ResultState == ContentState.Valid)
             {
                 basename += $" SN {DataLink.Configuration.GetChannelCompareValue(ChannelKey)}";
             }
@@ -661,25 +659,25 @@ namespace LoggerEngine.DAQCore.DataWriting.ADMA
                     return ValidateACOMChannelIDs(channelIDs);
 
                 case ADMADataLinkID.ADMAnet:
-                    return ValidateADMAChannelIDs(channelIDs, SelreBex.FormatID.ADMAnetUDPPackage);
+                    return ValidateADMAChannelIDs(channelIDs, SelreBex.FormatID.ADMAnet);
 
                 case ADMADataLinkID.AddOnLatDev:
-                    return ValidateADMAChannelIDs(channelIDs, SelreBex.FormatID.AddOnLatDevPackage);
+                    return ValidateADMAChannelIDs(channelIDs, SelreBex.FormatID.AddOnLatDev);
 
                 case ADMADataLinkID.AddOnBraking:
-                    return ValidateADMAChannelIDs(channelIDs, SelreBex.FormatID.AddOnBrakingPackage);
+                    return ValidateADMAChannelIDs(channelIDs, SelreBex.FormatID.AddOnBraking);
 
                 case ADMADataLinkID.AddOnDelta:
-                    return ValidateADMAChannelIDs(channelIDs, SelreBex.FormatID.AddOnDeltaPackage);
+                    return ValidateADMAChannelIDs(channelIDs, SelreBex.FormatID.AddOnDelta);
 
                 case ADMADataLinkID.AddOnMultiDelta:
-                    return ValidateADMAChannelIDs(channelIDs, SelreBex.FormatID.AddOnDeltaPackage);
+                    return ValidateADMAChannelIDs(channelIDs, SelreBex.FormatID.AddOnDelta);
 
                 case ADMADataLinkID.SRData:
-                    return ValidateADMAChannelIDs(channelIDs, SelreBex.FormatID.ADMASRPackage);
+                    return ValidateADMAChannelIDs(channelIDs, SelreBex.FormatID.SRData);
 
                 case ADMADataLinkID.TargetData:
-                    return ValidateADMAChannelIDs(channelIDs, SelreBex.FormatID.ADMATargetPackage);
+                    return ValidateADMAChannelIDs(channelIDs, SelreBex.FormatID.TargetData);
 
                 default:
                     return new List<uint>();
@@ -707,7 +705,7 @@ namespace LoggerEngine.DAQCore.DataWriting.ADMA
         private List<uint> ValidateADMAChannelIDs(List<uint> channelIDs, SelreBex.FormatID formatID)
         {
             // The current DataLink ist ADMAnet. This means we need to add the legacy package.
-            if (formatID == SelreBex.FormatID.ADMAnetUDPPackage)
+            if (formatID == SelreBex.FormatID.ADMAnet)
             {
                 // Determine which legacy package channel IDs are missing.
                 List<uint> missingLegacyChannelIDs = ADMAnet.ChannelIDCollection.LegacycyADMAPPMeasurementData.Where(c => !channelIDs.Contains(c)).ToList();
@@ -734,7 +732,7 @@ namespace LoggerEngine.DAQCore.DataWriting.ADMA
                 return acomInterpreter.CreateDataSample().GetPackage(packageID).ChannelIDs.ToList();
             }
 
-            SelreBex.FormatID formatID = SelreBex.FormatID.Unknown;
+            SelreBex.FormatID formatID = SelreBex.FormatID.UNKNOWN;
             try
             {
                 formatID = LoggerEngineToolBox.GetFormatID(ADMADataLinkID);
@@ -744,7 +742,7 @@ namespace LoggerEngine.DAQCore.DataWriting.ADMA
                 return null;
             }
 
-            if (formatID == SelreBex.FormatID.Unknown)
+            if (formatID == SelreBex.FormatID.UNKNOWN)
             {
                 return null;
             }

@@ -12,7 +12,6 @@ using SelreBex.DataWriter.ACOM;
 using SelreBex.DataWriter.ADMA;
 using SelreBex.DataInterpretation.ADMA;
 using System.Threading.Tasks;
-using SelreBex.SoftwareConfiguration.Editors;
 using SelreBex.SoftwareConfiguration.Attributes;
 using System.Linq;
 using System.Collections.Generic;
@@ -24,8 +23,6 @@ using LoggerEngine.DAQCore.DataWriting.Message;
 using LoggerEngine.DAQCore.Devices.ADMA;
 using LoggerEngine.DAQCore.Devices.ACOM;
 using System.Runtime.CompilerServices;
-using LoggerEngine.DAQCore.Builders;
-using LoggerEngine.DAQCore.Devices.Message;
 using LoggerEngine.DAQCore.Devices.GNSS;
 
 namespace LoggerEngine.DAQCore
@@ -93,7 +90,7 @@ namespace LoggerEngine.DAQCore
             this._mainOperations = mainOperations;                       
             this._daqDeviceOperations = daqOperations.DeviceOperations;          
 
-            if(this._mainOperations.Enviroment.Application == ApplicationType.Logger)
+            if(this._mainOperations.Enviroment.Application == ApplicationType.ADMADataLoggerCLI)
             {
                 this._daqDeviceOperations.DeviceAdded += (s, e) =>
                 {
@@ -197,7 +194,7 @@ namespace LoggerEngine.DAQCore
             GlobalFilePathConfiguration.SetObjectProperties(
                 objectProperty.GetObjectProperty(AttributHelper.GetPropertyName(this, nameof(GlobalFilePathConfiguration))), 
                 configVersion);
-            if(this._mainOperations.Enviroment.Application == ApplicationType.Logger)
+            if(this._mainOperations.Enviroment.Application == ApplicationType.ADMADataLoggerCLI)
             {
                 RecorderConfiguration.Instance.SetObjectProperties(objectProperty.GetObjectProperty("Recorder Configuration"));
                 this.EnableAllStandardWriters();
@@ -272,9 +269,9 @@ namespace LoggerEngine.DAQCore
             OnRecordCommandOccured(new RecordCommandEventArgs(RecordingCommand.StartRecording, RecordStartTime));            
             Thread.Sleep(105);
 
-            MessageLogger.Log(string.Empty, "Start recording", MessageType.Status);
-            MessageLogger.Log(string.Empty, $"{_mainOperations.Enviroment.Application} V{_mainOperations.Enviroment.ApplicationVersion}", MessageType.Info);
-            MessageLogger.Log(string.Empty, $"Logger Engine V{_mainOperations.Enviroment.LoggerEngineVersion}", MessageType.Info);
+            MessageLogger.Log(string.Empty, "Start recording", MessageType.Event);
+            MessageLogger.Log(string.Empty, $"{_mainOperations.Enviroment.Application} V{_mainOperations.Enviroment.ApplicationVersion}", MessageType.Notification);
+            MessageLogger.Log(string.Empty, $"Logger Engine V{_mainOperations.Enviroment.LoggerEngineVersion}", MessageType.Notification);
         }
 
         internal void StopRecording(DateTime StopTime)
@@ -288,8 +285,8 @@ namespace LoggerEngine.DAQCore
             Recording = false;
             this.RecordStopTime = StopTime;
 
-            MessageLogger.Log(string.Empty, "Stop recording", MessageType.Status);
-            MessageLogger.Log(string.Empty, $"Record duration: {RecordStopTime - RecordStartTime:hh\\:mm\\:ss\\.fff}", MessageType.Status);
+            MessageLogger.Log(string.Empty, "Stop recording", MessageType.Event);
+            MessageLogger.Log(string.Empty, $"Record duration: {RecordStopTime - RecordStartTime:hh\\:mm\\:ss\\.fff}", MessageType.Event);
             OnRecordCommandOccured(new RecordCommandEventArgs(RecordingCommand.StopRecording, RecordStopTime));
             FileCounter++;
         }
@@ -298,19 +295,19 @@ namespace LoggerEngine.DAQCore
         {
             if (Recording)
             {
-                MessageLogger.Log(string.Empty, "Stop recording", MessageType.Status);
-                MessageLogger.Log(string.Empty, $"Record duration: {RestartTime - RecordStartTime:hh\\:mm\\:ss\\.fff}", MessageType.Status);
+                MessageLogger.Log(string.Empty, "Stop recording", MessageType.Event);
+                MessageLogger.Log(string.Empty, $"Record duration: {RestartTime - RecordStartTime:hh\\:mm\\:ss\\.fff}", MessageType.Event);
                 this.RecordStartTime = RestartTime;
                 RecordStopTime = RestartTime;
                 FileCounter++;
                 OnRecordCommandOccured(new RecordCommandEventArgs(RecordingCommand.RestartRecording, RestartTime));
-                MessageLogger.Log(string.Empty, "Start recording", MessageType.Status);
+                MessageLogger.Log(string.Empty, "Start recording", MessageType.Event);
             }
         }
 
         internal void EnableAllStandardWriters()
         {
-            if (this._mainOperations.Enviroment.Application != ApplicationType.Logger)
+            if (this._mainOperations.Enviroment.Application != ApplicationType.ADMADataLoggerCLI)
                 return;
 
             foreach (var device in this._mainOperations.DAQOperations.DeviceOperations.GetADMADevices())

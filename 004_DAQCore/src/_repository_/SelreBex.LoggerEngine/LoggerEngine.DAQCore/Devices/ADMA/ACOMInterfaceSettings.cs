@@ -10,18 +10,18 @@ namespace LoggerEngine.DAQCore.Devices.ADMA;
 [SpecificObjectType("ACOM Interface Settings")]
 internal sealed class ACOMInterfaceSettings
 {
-    [GenericProperty("Source IP", GenericDataType.IPAddress)]
+    [GenericProperty("Source IP", GenericDataType.IP)]
     public IPAddress SourceIP { get; set; } = IPAddress.Parse(ipString: "203.0.113.29");
 
-    [GenericProperty("Source Port", GenericDataType.Integer)]
+    [GenericProperty("Source Port", GenericDataType.INT)]
     public int SourcePort { get; set; } = 5001;
 
-    [GenericProperty("Destination IP", GenericDataType.IPAddress)]
+    [GenericProperty("Destination IP", GenericDataType.IP)]
     public IPAddress DestinationIP { get; set; } = IPAddress.Parse(ipString: "255.255.255.255");
 
-    [GenericProperty("Subnet", GenericDataType.IPAddress)]
+    [GenericProperty("Subnet", GenericDataType.IP)]
     public IPAddress Subnet { get; set; } = IPAddress.Parse(ipString: "255.255.255.0");
 
-    [GenericProperty("Destination Port", GenericDataType.Integer)]
+    [GenericProperty("Destination Port", GenericDataType.INT)]
     public int DestinationPort { get; set; } = 3000;
 }

@@ -1,0 +1,10 @@
+using System;
+
+namespace LoggerEngine.DAQCore;
+
+[Flags]
+public enum DeviceDescriptionFlags
+{
+    SerialNumber = 1,
+    Alias = 2
+}

@@ -1,0 +1,8 @@
+namespace LoggerEngine.DAQCore.DataWriting;
+
+public enum RecordingCommand
+{
+    StartRecording,
+    StopRecording,
+    RestartRecording
+}

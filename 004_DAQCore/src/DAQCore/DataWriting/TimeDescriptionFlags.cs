@@ -1,0 +1,10 @@
+using System;
+
+namespace LoggerEngine.DAQCore;
+
+[Flags]
+public enum TimeDescriptionFlags
+{
+    Date = 1,
+    Time = 2
+}

@@ -1,0 +1,9 @@
+namespace LoggerEngine
+{
+    public enum FileOverrideBehaviour
+    {
+        AddDateTime,
+        Ask,
+        Overwrite
+    }
+}

@@ -1,0 +1,9 @@
+namespace LoggerEngine.DAQCore
+{
+    public enum FilenameState
+    {
+        Valid,
+        Existing,
+        Conflict
+    }
+}
