@@ -323,8 +323,7 @@ namespace LoggerEngine.DAQCore.Devices.ADMA
             if (version.CompareTo(System.Version.Parse("1.0.2.0")) >= 0)
             {
                 AdmaDevice adma = null;
-                if (_mainOps.Enviroment.Application == SelreBex.ApplicationType.ADMADataLogger ||
-                    _mainOps.Enviroment.Application == SelreBex.ApplicationType.ADMADataLogger)
+                if (_mainOps.Enviroment.Application == SelreBex.ApplicationType.ADMADataLogger)
                 {
                     int admaID = PropertyHelper.GetPropertyValueInt(parentProperty, AttributHelper.GetPropertyName(this, nameof(ADMAID)));
                     adma = _mainOps.DAQOperations.DeviceOperations.GetADMADevice(admaID);

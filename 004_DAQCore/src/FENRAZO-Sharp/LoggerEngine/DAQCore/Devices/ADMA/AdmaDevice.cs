@@ -421,7 +421,7 @@ namespace LoggerEngine.DAQCore.Devices.ADMA
         public override void SetObjectProperties(ObjectProperty objectProperty, Version? configVersion)
         {
             DefaultIP = objectProperty.GetPropertyValueIPAddress(this.GetPropertyName(nameof(DefaultIP)));
-            if (!configVersion.HigherOrEqual(new Version("1.0.2.0"), VersionElement.Build))
+            if (configVersion.CompareTo(new Version("1.0.2.0")) < 0)
             {
                 return;
             }
@@ -433,7 +433,7 @@ namespace LoggerEngine.DAQCore.Devices.ADMA
             {
                 Präfix = präfixProp.Value;
             }
-            if (!configVersion.HigherOrEqual(new Version("1.0.3.0"), VersionElement.Build))
+            if (configVersion.CompareTo(new Version("1.0.3.0")) < 0)
             {
                 return;
             }
