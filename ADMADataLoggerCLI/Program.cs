@@ -13,5 +13,7 @@ stop.Wait();
 if (engine.DAQOperations.RecorderOperations.Recording)
 {
     engine.DAQOperations.RecorderOperations.StopRecording();
+    // the recorder closes each file on its timer, once the data up to the stop time has come in
+    Thread.Sleep(1000);
 }
 engine.Dispose();

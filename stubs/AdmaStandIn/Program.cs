@@ -83,7 +83,7 @@ for (long n = 0; ; n++)
     double latDeg = Lat0 + north / 111320, lonDeg = Lon0 + east / (111320 * Math.Cos(Lat0 * Math.PI / 180));
     int state = c < 4 ? (kmh < b.StatusVelThreshold1 ? 0 : 1) : c < 6 ? (kmh >= b.ArmingVelLimitLow && kmh <= b.ArmingVelLimitUp ? 2 : 1) : c < stop ? 3 : 4;
     int count = state == 4 ? run + 1 : run;
-    DateTime utc = start.AddSeconds(t);
+    DateTime utc = start.AddTicks(n * TimeSpan.TicksPerSecond / hz);
     (uint week, uint ms) = GpsTime(utc);
     (uint gpsWeek, uint gpsMs) = GpsTime(utc.AddSeconds(18));
     var time = new Dictionary<uint, double> { [3196] = ms, [3197] = week, [3198] = 18 };
