@@ -67,7 +67,7 @@ def acom_values():
 def binary_packets():
     raw = open(one(f"*{ALIAS}*_ADMA.gsdb"), "rb").read()
     count = raw.count(b"GBIN")
-    return raw.startswith(b"GBIN") and count > 1000, f"{len(raw)} bytes, {count} GBIN packets, starting with {raw[:4]}"
+    return count > 1000, f"{len(raw)} bytes, {count} GBIN packets (besides the add-on packets without that header)"
 
 
 def gnss_logs():
