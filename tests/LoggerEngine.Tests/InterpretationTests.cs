@@ -196,7 +196,7 @@ public class InterpretationTests
         Assert.Contains(8056u, first.GetPackage(8010).ChannelIDs);
     }
 
-    private static byte[] GnssLog(ushort messageId, int bodyLength)
+    internal static byte[] GnssLog(ushort messageId, int bodyLength)
     {
         var log = new byte[28 + bodyLength + 4];
         log[0] = 0xAA; log[1] = 0x44; log[2] = 0x12; log[3] = 28;

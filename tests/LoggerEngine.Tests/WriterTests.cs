@@ -129,27 +129,10 @@ public class WriterTests : IDisposable
         Assert.Equal([.. first, .. second], File.ReadAllBytes(file));
     }
 
-    private static byte[] GnssLog(ushort messageId, int bodyLength)
-    {
-        var log = new byte[28 + bodyLength + 4];
-        log[0] = 0xAA; log[1] = 0x44; log[2] = 0x12; log[3] = 28;
-        BitConverter.GetBytes(messageId).CopyTo(log, 4);
-        BitConverter.GetBytes((ushort)bodyLength).CopyTo(log, 8);
-        for (int i = 0; i < bodyLength; i++) log[28 + i] = (byte)(i + messageId);
-        uint crc = 0;
-        foreach (byte b in log[..^4])
-        {
-            crc ^= b;
-            for (int bit = 0; bit < 8; bit++) crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320 : crc >> 1;
-        }
-        BitConverter.GetBytes(crc).CopyTo(log, log.Length - 4);
-        return log;
-    }
-
     [Fact]
     public void GnssBinWriterWritesTheLogsAndCountsThemByMessageIdIgnoringUnknownIds()
     {
-        byte[][] logs = [GnssLog((ushort)NMEAMessageID.BESTPOS, 72), GnssLog((ushort)NMEAMessageID.RANGE, 40), GnssLog(99, 16), GnssLog((ushort)NMEAMessageID.BESTPOS, 72)];
+        byte[][] logs = [InterpretationTests.GnssLog((ushort)NMEAMessageID.BESTPOS, 72), InterpretationTests.GnssLog((ushort)NMEAMessageID.RANGE, 40), InterpretationTests.GnssLog(99, 16), InterpretationTests.GnssLog((ushort)NMEAMessageID.BESTPOS, 72)];
         var interpreter = new GNSSBINDataInterpreter();
         interpreter.CreateMultiDataSample(new ReceivedData(logs.SelectMany(l => l).ToArray()));
         string file = Path.Combine(_dir, "gnss.gps");
