@@ -1,4 +1,6 @@
 using System.Text;
+using LoggerEngine.DAQCore;
+using LoggerEngine.DAQCore.DataWriting;
 using SelreBex;
 using SelreBex.DataInterpretation;
 using SelreBex.DataInterpretation.ACOM;
@@ -144,5 +146,18 @@ public class WriterTests : IDisposable
 
         Assert.Equal(logs.SelectMany(l => l), File.ReadAllBytes(file));
         Assert.Equal(new uint[] { 2, 1, 0 }, new[] { NMEAMessageID.BESTPOS, NMEAMessageID.RANGE, NMEAMessageID.GPALM }.Select(writer.GetNMEACounter));
+    }
+
+    [Fact]
+    public void FilePathsFollowThePathConfigurationWithSeparatorsTrimmed()
+    {
+        Assert.Equal("ab", new StringBuilder("__ab_").Trim('_').ToString());
+        var config = new FilePathConfiguration
+        {
+            BasePath = "/data/", AddTimeSubfolder = TimeDescriptionFlags.Date, AddDeviceDescriptionSubfolder = DeviceDescriptionFlags.SerialNumber | DeviceDescriptionFlags.Alias,
+            AddTimeFilename = TimeDescriptionFlags.Time, CustomFilename = "drive:1", AddFileCounter = true,
+        };
+        FilePathInfo info = new FilePathFactory(OSType.LINUX).GetFilePathInfo(config, "Front Bumper", 27230, "ADMAnet", "gsda", new DateTime(2026, 12, 10, 14, 5, 6), 3);
+        Assert.Equal("/data/2026-12-10/SN 27-230_Front Bumper/14-05-06_drive_1_ADMAnet_003.gsda", info.FullName);
     }
 }
