@@ -28,7 +28,7 @@ namespace SelreBex.SoftwareConfiguration.Converter
 
         public override List<RootProperty> Deserialize(string content)
         {
-            using GZipStream zip = new GZipStream(new MemoryStream(Convert.FromBase64String(content.Trim())), CompressionMode.Decompress);
+            using GZipStream zip = new GZipStream(new MemoryStream(Convert.FromBase64String(content)), CompressionMode.Decompress);
             using StreamReader reader = new StreamReader(zip, Encoding.UTF8);
             return xmlConverter.Deserialize(reader.ReadToEnd());
         }

@@ -44,12 +44,24 @@ namespace SelreBex
         /// </summary>
         ADMADebug = 0x20004000,
 
+        /// <summary>
+        /// 0x0002
+        /// </summary>
         ADMA_ErrorDataFormat = 0x0002,
 
+        /// <summary>
+        /// 0x0003
+        /// </summary>
         ADMA_LogMessage = 0x0003,
 
+        /// <summary>
+        /// 0x0004
+        /// </summary>
         ADMA_LogMessageExtended = 0x0004,
 
+        /// <summary>
+        /// 0x0005
+        /// </summary>
         UNAV = 0x0005
     }
 }

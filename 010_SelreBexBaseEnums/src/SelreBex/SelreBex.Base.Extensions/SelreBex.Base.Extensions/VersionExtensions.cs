@@ -23,7 +23,7 @@ namespace SelreBex
 
             var versionLists = new List<List<int>>();
 
-            foreach (var version in versions)
+            foreach (var version in versions.Where(v => v.CompareTo(versionToCompare) <= 0))
             {
                 versionLists.Add(new List<int>() { version.Major, version.Minor, version.Build, version.Revision });
             }
