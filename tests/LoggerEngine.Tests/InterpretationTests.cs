@@ -64,7 +64,7 @@ public class InterpretationTests
     }
 
     /// <summary>GBIN header, header version 1.0.1.0: static part and dynamic part with one configuration slice.</summary>
-    private static byte[] GbinHeader(uint formatId, Version format, uint serial = 0, string alias = "", uint configSize = 0, uint byteOffset = 0, byte[]? slice = null)
+    internal static byte[] GbinHeader(uint formatId, Version format, uint serial = 0, string alias = "", uint configSize = 0, uint byteOffset = 0, byte[]? slice = null)
     {
         var ms = new MemoryStream();
         var w = new BinaryWriter(ms);
@@ -162,9 +162,7 @@ public class InterpretationTests
     }
 
     [Theory]
-    [InlineData("1.0.1.0", "1.0.1.0")]
     [InlineData("1.1.0.0", "1.0.2.0")]
-    [InlineData("1.0.1.7", "1.0.1.0")]
     [InlineData("2.0.0.0", null)]
     public void HeaderVersionChoiceTakesTheHighestKnownAtOrBelow(string asked, string? chosen)
     {

@@ -29,15 +29,7 @@ public class WriterTests : IDisposable
     {
         ADMADataSample layout = new ADMAInterpreter().CreateDataSample(format);
         var packet = new byte[layout.HeaderSizeInByte + layout.DataSizeInByte];
-        var w = new BinaryWriter(new MemoryStream(packet));
-        w.Write("GBIN"u8);
-        w.Write(new byte[] { 0, 1, 0, 1 });
-        w.Write((uint)format);
-        Version v = layout.FormatVersionUsed;
-        w.Write(new[] { (byte)v.Revision, (byte)v.Build, (byte)v.Minor, (byte)v.Major });
-        w.Write(new byte[16]);
-        w.Write(27115u);
-        w.Write(Encoding.ASCII.GetBytes("FrontBumper"));
+        InterpretationTests.GbinHeader((uint)format, layout.FormatVersionUsed, 27115, "FrontBumper").CopyTo(packet, 0);
         if (layout.Contains(3196))
             BitConverter.GetBytes(msec).CopyTo(packet, (int)((ChannelNumeric)layout.GetChannel(3196)).ByteOffset);
         return packet;

@@ -118,7 +118,9 @@ namespace SelreBex.DataWriter.GNSS
                 base.WriteDataSample(sample);
                 //Increment the NMEACounter
                 if (_nmeaCounter.ContainsKey(gnssSample.GNSSHeader.MessageID))
+                {
                     _nmeaCounter[gnssSample.GNSSHeader.MessageID]++;
+                }
             }
         }
 
