@@ -1,16 +1,13 @@
 #!/usr/bin/env bash
 # Runs the plain ADMA stand-in (stubs/AdmaStandIn, for test runs only) in a network namespace of its own, joined to this
 # machine by a veth pair: the stand-in at 10.231.0.30/24 in namespace "admastandin", this machine's side 10.231.0.1/24.
-# Needs root (ip netns), iproute2 and the .NET SDK.
-#   stubs/standin.sh start [stand-in options]   build, set up, start in the background, wait until its HTTP answers
-#   stubs/standin.sh stop                       stop the stand-in, remove veth pair and namespace
-#   stubs/standin.sh run [stand-in options]     the same in the foreground; everything is removed on exit
-# Stand-in options: --acom-from IP:PORT (default 10.231.0.30:5001), --acom-to IP:PORT (default 10.231.0.1:3000).
+# Needs root (ip netns), iproute2, curl and the .NET SDK.
+#   stubs/standin.sh start   build, set up, start in the background, wait until its HTTP answers
+#   stubs/standin.sh stop    stop the stand-in, remove veth pair and namespace
 set -euo pipefail
 NS=admastandin HOST_IF=admasi-host DEV_IF=admasi-dev HOST_IP=10.231.0.1 DEV_IP=10.231.0.30
 HERE=$(cd "$(dirname "$0")" && pwd)
-ART=${STANDIN_ARTIFACTS:-/tmp/art-standin}
-PIDFILE=/tmp/admastandin.pid LOG=${STANDIN_LOG:-/tmp/admastandin.log}
+ART=/tmp/art-standin PIDFILE=/tmp/admastandin.pid LOG=/tmp/admastandin.log
 DLL=$ART/bin/AdmaStandIn/debug/AdmaStandIn.dll
 
 stop() {
@@ -19,23 +16,19 @@ stop() {
   ip netns del "$NS" 2>/dev/null || true
 }
 
-setup() {
-  stop
-  dotnet build "$HERE/AdmaStandIn" --artifacts-path "$ART" -v q -nologo >/dev/null
-  ip netns add "$NS"
-  ip link add "$HOST_IF" type veth peer name "$DEV_IF"
-  ip link set "$DEV_IF" netns "$NS"
-  ip addr add "$HOST_IP/24" dev "$HOST_IF"
-  ip link set "$HOST_IF" up
-  ip netns exec "$NS" ip addr add "$DEV_IP/24" dev "$DEV_IF"
-  ip netns exec "$NS" ip link set "$DEV_IF" up
-  ip netns exec "$NS" ip link set lo up
-}
-
 case "${1:-}" in
   start)
-    shift; setup
-    ip netns exec "$NS" dotnet "$DLL" "$HERE/AdmaStandIn/standin.gsci" "$@" >"$LOG" 2>&1 &
+    stop
+    dotnet build "$HERE/AdmaStandIn" --artifacts-path "$ART" -v q -nologo >/dev/null
+    ip netns add "$NS"
+    ip link add "$HOST_IF" type veth peer name "$DEV_IF"
+    ip link set "$DEV_IF" netns "$NS"
+    ip addr add "$HOST_IP/24" dev "$HOST_IF"
+    ip link set "$HOST_IF" up
+    ip netns exec "$NS" ip addr add "$DEV_IP/24" dev "$DEV_IF"
+    ip netns exec "$NS" ip link set "$DEV_IF" up
+    ip netns exec "$NS" ip link set lo up
+    ip netns exec "$NS" dotnet "$DLL" "$HERE/AdmaStandIn/standin.gsci" >"$LOG" 2>&1 &
     echo $! >"$PIDFILE"
     for _ in $(seq 60); do
       curl -s -m 1 -o /dev/null "http://$DEV_IP/FWNo" && { cat "$LOG"; exit 0; }
@@ -43,8 +36,5 @@ case "${1:-}" in
     done
     echo "the stand-in does not answer, see $LOG" >&2; stop; exit 1 ;;
   stop) stop ;;
-  run)
-    shift; setup; trap stop EXIT
-    ip netns exec "$NS" dotnet "$DLL" "$HERE/AdmaStandIn/standin.gsci" "$@" ;;
-  *) sed -n '2,9p' "$0" >&2; exit 2 ;;
+  *) sed -n '2,6p' "$0" >&2; exit 2 ;;
 esac

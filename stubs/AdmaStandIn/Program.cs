@@ -2,7 +2,7 @@
 // It serves the settings of a GSCI file over HTTP (every JSON path of the engine's table, /FWNo, /config.gsci, system state:
 // not measuring) and sends from its ETH1 address the UDP streams that those settings switch on, plus ACOM packets, with
 // values computed while it runs from a simple drive: one braking run from 100 km/h every 12 s.
-// Usage: AdmaStandIn <settings.gsci> [--acom-from IP:PORT] [--acom-to IP:PORT]
+// Usage: AdmaStandIn <settings.gsci>   (ACOM goes from its address, port 5001, to the ADMAnet destination, port 3000)
 using System.Diagnostics;
 using System.Globalization;
 using System.Net;
@@ -21,8 +21,8 @@ ADMAAddOnBrakingOutputSettings b = s.AddOnBrakingDataSettings;
 uint serial = s.SystemInformation.SerialNumber;
 string alias = s.SystemInformation.Alias;
 IPAddress ip = s.EthernetSettings.GetEthernetInterfaceSetting(ADMAInterface.ETH1).IP;
-IPEndPoint acomFrom = Option("--acom-from") ?? new IPEndPoint(ip, 5001);
-IPEndPoint acomTo = Option("--acom-to") ?? new IPEndPoint(s.ADMAnetSettings.DestinationIP, 3000);
+IPEndPoint acomFrom = new IPEndPoint(ip, 5001);
+IPEndPoint acomTo = new IPEndPoint(s.ADMAnetSettings.DestinationIP, 3000);
 
 Dictionary<string, string> json = JsonValues(s);
 var http = new HttpListener();
@@ -197,8 +197,6 @@ for (long n = 0; ; n++)
         Thread.Sleep(wait);
 }
 
-IPEndPoint Option(string name) => Array.IndexOf(args, name) is int k and >= 0 ? IPEndPoint.Parse(args[k + 1]) : null;
-
 // GBIN header, header version 1.0.1.0 (96 bytes): static part, then the dynamic part with one 4-byte slice of the configuration text
 byte[] Gbin(Def def, int configSize = 0, int offset = 0, byte[] slice = null)
 {
@@ -336,7 +334,7 @@ static Dictionary<string, string> JsonValues(ADMASettings s)
         IFormattable number => number.ToString(null, CultureInfo.InvariantCulture),
         _ => throw new ArgumentException($"{value}"),
     };
-    Dictionary<string, string> json = new() { ["Status.SystemInformation.FwVersion"] = J(i.FWVersion) };
+    Dictionary<string, string> json = new();
     foreach (var (tag, value) in v)
         json[ADMASettingsJSONPathsCollection.GetJSONPath(Enum.Parse<JSONTag>(tag), i.FWVersion)] = J(value);
     return json;

@@ -244,7 +244,7 @@ public sealed class EngineConfigurationTests : IDisposable
             adma.GetStandardASCIIWriter(ADMADataLinkID.TargetData).SetChannelIDstoWrite(channels.ToList());
             main.DAQOperations.RecorderOperations.GlobalFilePathConfiguration.CustomFoldername = "run";
             var acom = (AdmaDevice)main.DAQOperations.DeviceOperations.AddDevice(DeviceType.ADMA);
-            (acom.Präfix, acom.DefaultIP) = ("SelreBexACOM", IPAddress.Parse("10.231.0.40"));
+            (acom.Präfix, acom.DefaultIP) = ("SelreBexACOM", IPAddress.Parse("10.231.0.1"));
             Assert.True(main.ProjectConfiguration.Save(project, ConfigurationFileType.Binary, true));
             Assert.True(main.ApplicationConfiguration.SaveOperations.Save(true));
         }
@@ -257,7 +257,7 @@ public sealed class EngineConfigurationTests : IDisposable
             Assert.Equal((5, "Front"), (devices[0].ID, devices[0].Präfix));
             Assert.Equal(channels, devices[0].GetStandardASCIIWriter(ADMADataLinkID.TargetData).GetChannelIDsToWrite());
             Assert.Equal("run", main.DAQOperations.RecorderOperations.GlobalFilePathConfiguration.CustomFoldername);
-            Assert.Equal((1, "SelreBexACOM", IPAddress.Parse("10.231.0.40")), (devices[1].ID, devices[1].Präfix, devices[1].DefaultIP));
+            Assert.Equal((1, "SelreBexACOM", IPAddress.Parse("10.231.0.1")), (devices[1].ID, devices[1].Präfix, devices[1].DefaultIP));
         }
     }
 }
