@@ -153,11 +153,14 @@ public abstract class ScheduledWriterBase : IDisposable
                 _recorderOperations.InternalRecordCommandOccured -= RecorderOperations_RecordCommandOccured;
                 _closeTimer.Enabled = false;
                 _closeTimer.Dispose( );
-                foreach ( WriterJob job in _writerJobs )
+                lock ( _lockWriterJobs )
                 {
-                    job.Writer.CloseFile( );
+                    foreach ( WriterJob job in _writerJobs )
+                    {
+                        job.Writer.CloseFile( );
+                    }
+                    _writerJobs.Clear( );
                 }
-                _writerJobs.Clear( );
             }
             disposedValue = true;
         }
