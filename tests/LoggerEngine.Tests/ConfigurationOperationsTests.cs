@@ -14,6 +14,7 @@ public class ConfigurationOperationsTests
     private class TestRoot
     {
         [GenericProperty("Number", GenericDataType.INT)] public int Number { get; set; }
+        [GenericProperty("Gain", GenericDataType.FLOAT)] public float Gain { get; set; }
         [GenericProperty("Address", GenericDataType.IP)] public IPAddress Address { get; set; } = IPAddress.Any;
         [GenericProperty("Language", GenericDataType.CULTUREINFO)] public CultureInfo Language { get; set; } = CultureInfo.InvariantCulture;
         [EnumProperty("Type", typeof(ApplicationType))] public ApplicationType Type { get; set; }
@@ -46,11 +47,12 @@ public class ConfigurationOperationsTests
         saving.RegisterRootNode(new TestRoot
         {
             Number = -42,
+            Gain = 2.5e-9f,
             Address = IPAddress.Parse("10.1.2.3"),
             Language = new CultureInfo("de-DE"),
             Type = ApplicationType.EthernetLogger,
             Paths = ["a/b.gspf", "c.gspf"],
-            Items = [new TestChild { Ratio = 0.25 }, new TestChild { Ratio = 1.5 }],
+            Items = [new TestChild { Ratio = 0.25 }, new TestChild { Ratio = 1.5e-7 }],
             Child = new TestChild { Ratio = 1234.5 },
         });
         saving.RegisterRootNode(new OtherRoot());
@@ -68,13 +70,14 @@ public class ConfigurationOperationsTests
         RootProperty node = loading.GetRegisteredRootNode(root);
         Assert.Equal(new Version(1, 2, 0, 0), node.RootVersion);
         Assert.Equal(-42, PropertyHelper.GetPropertyValueInt(node, "Number"));
+        Assert.Equal(2.5e-9f, PropertyHelper.GetPropertyValueFloat(node, "Gain"));
         Assert.Equal(IPAddress.Parse("10.1.2.3"), node.GetPropertyValueIPAddress("Address"));
         Assert.Equal("de-DE", PropertyHelper.GetPropertyValueCultureInfo(node, "Language").Name);
         Assert.Equal(ApplicationType.EthernetLogger, PropertyHelper.GetPropertyValueEnum<ApplicationType>(node, "Type"));
         var paths = PropertyHelper.GetPropertyValueList(node, "Paths").GetSubProperties().Cast<GenericProperty<string>>().Select(p => p.Value);
         Assert.Equal(["a/b.gspf", "c.gspf"], paths);
         var items = PropertyHelper.GetPropertyValueArray(node, "Items").GetSubProperties().Cast<ObjectProperty>().ToList();
-        Assert.Equal([0.25, 1.5], items.Select(i => PropertyHelper.GetPropertyValueDouble(i, "Ratio")));
+        Assert.Equal([0.25, 1.5e-7], items.Select(i => PropertyHelper.GetPropertyValueDouble(i, "Ratio")));
         ObjectProperty child = node.GetObjectProperty("Child");
         Assert.Equal("Child Type", child.ObjectType);
         Assert.Equal(1234.5, PropertyHelper.GetPropertyValueDouble(child, "Ratio"));

@@ -52,6 +52,10 @@ public class DeviceSettingsTests
         Assert.Equal(15, settings.ThresholdSettings.MaxSsa);
         Assert.Equal(ContentState.Valid, settings.ADMASystemSettings.ResultState);
         Assert.Equal(DualAntennaMode.ALWAYS, settings.ADMASystemSettings.DualAntennaMode);
+        Assert.Equal("FrontAxle", settings.POIs.POIs[0].POIName);
+        Assert.Equal(settings.POIs.GetAllPOIS(), settings.POIs.POIs);
+        var uart = new UARTModuleSettings { UARTInterfaceSettings = settings.UARTSettings.UARTInterfaceSettings };
+        Assert.Same(settings.UARTSettings.GetUARTInterfaceSetting(ADMAInterface.COM), uart.GetUARTInterfaceSetting(ADMAInterface.COM));
     }
 
     [Theory]
@@ -133,12 +137,15 @@ public class DeviceSettingsTests
         });
 
         var settings = await new ADMASettingsFactory().LoadSettingsFromJSONAsync(IPAddress.Loopback, CancellationToken.None);
+        var admanetOnly = await new ADMASettingsFactory().LoadSettingsFromJSONAsync(IPAddress.Loopback, CancellationToken.None, ADMASettingGroups.ADMAnet);
         listener.Stop();
         await serving;
 
         Assert.Empty(unknownPaths);
         AssertSampleSettings(settings);
         Assert.Equal(1u, settings.MultiDeltaDataOutputSettings.GetSourceTargetSettings(2).Status);
+        Assert.Equal((ContentState.Valid, 1040), (admanetOnly.ResultState, admanetOnly.ADMAnetSettings.DestinationPort));
+        Assert.Equal((ContentState.NotRequested, ContentState.NotRequested), (admanetOnly.LatDevDataOutputSettings.ResultState, admanetOnly.SystemBehaviour.ResultState));
     }
 
     [Fact]

@@ -83,6 +83,21 @@ public sealed class EngineConfigurationTests : IDisposable
     }
 
     [Fact]
+    public void GlobalLogIsCutWhenFullAndTakesTheNextLines()
+    {
+        var main = Start(ApplicationType.MATLABDataLogger);
+        string log = Path.Combine(AppFolder("MATLAB-data-logger"), "Data", "Log.txt"), last = $"last {Guid.NewGuid()}";
+        MessageLogger.Log("test", new string('a', 900_000), MessageType.Notification);
+        MessageLogger.Log("test", last + new string('b', 200_000), MessageType.Notification);
+        for (int i = 0; i < 20; i++) MessageLogger.Log("test", "fills the batch", MessageType.Notification);
+
+        // the file holds the last line alone once the cut has taken the long one out
+        Assert.True(SpinWait.SpinUntil(() => new FileInfo(log) is { Exists: true, Length: > 200_000 and < 900_000 }, 10000));
+        Assert.True(Task.Run(main.Dispose).Wait(10000));
+        Assert.Contains(last, File.ReadAllText(log));
+    }
+
+    [Fact]
     public void DevicesGetDistinctIdsAndDefaultIpsAndStayWhileRecording()
     {
         using var main = Start(ApplicationType.MATLABDataLogger);

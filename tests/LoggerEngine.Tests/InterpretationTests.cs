@@ -24,10 +24,7 @@ public class InterpretationTests
 
         public Definition(string name)
         {
-            var assembly = typeof(ADMAInterpreter).Assembly;
-            using var stream = assembly.GetManifestResourceStream(assembly.GetManifestResourceNames().Single(n => n.EndsWith($"XMLResources.{name}.xml")))!;
-            var doc = new XmlDocument();
-            doc.Load(stream);
+            XmlDocument doc = Load(name);
             var header = doc.SelectSingleNode("/MessageFormatDefinition/FormatHeader")!;
             HeaderSize = int.Parse(header["HeaderSize"]!.InnerText);
             DataSize = int.Parse(header["DataSize"]!.InnerText);
@@ -36,6 +33,15 @@ public class InterpretationTests
             foreach (XmlNode c in doc.SelectNodes("//Channel")!)
                 _channels[uint.Parse(c.Attributes!["ChannelID"]!.Value)] = (c["DataType"]!.InnerText, int.Parse(c["ByteOffset"]!.InnerText),
                     int.Parse(c["BitOffset"]!.InnerText), int.Parse(c["LengthBits"]?.InnerText ?? "1"));
+        }
+
+        public static XmlDocument Load(string name)
+        {
+            var assembly = typeof(ADMAInterpreter).Assembly;
+            using var stream = assembly.GetManifestResourceStream(assembly.GetManifestResourceNames().Single(n => n.EndsWith($"XMLResources.{name}.xml")))!;
+            var doc = new XmlDocument();
+            doc.Load(stream);
+            return doc;
         }
 
         public byte[] Packet(byte[] header, Dictionary<uint, double> values)
@@ -107,6 +113,23 @@ public class InterpretationTests
         Assert.Equal(8m, interpreter.DequeDataSample().GetChannel(2019).Value);
     }
 
+    [Fact]
+    public void ClonedSampleKeepsItsDeviceAndCollectionTakesOnlyItsTargetDevice()
+    {
+        var def = new Definition("ADMAnet_2.2.0.0");
+        ADMADataSample sample = new ADMAInterpreter().CreateDataSample(def.Packet(GbinHeader(0x10003000, def.Version, 27115, "FrontBumper"), new() { [3196] = 1000 }));
+
+        var clone = (ADMADataSample)sample.DeepClone();
+
+        Assert.Equal((27115u, "FrontBumper", sample.FormatVersionExpected), (clone.SerialNumber, clone.Alias, clone.FormatVersionExpected));
+        Assert.Equal((27115u, "FrontBumper"), (clone.ADMAHeader.SerialNumber, clone.ADMAHeader.Alias));
+        var mine = new AdmaDataSampleCollection(FormatID.ADMAnet, def.Version, 27115);
+        var other = new AdmaDataSampleCollection(FormatID.ADMAnet, def.Version, 27116);
+        mine.AddDataSample(clone);
+        other.AddDataSample(clone);
+        Assert.Equal((1, 0), (mine.Count, other.Count));
+    }
+
     [Theory]
     [InlineData("AddOnBraking_1.0.0.0", 4020u, 1)]
     [InlineData("AddOnLatDev_1.0.0.0", 5014u, -0.75)]
@@ -142,6 +165,28 @@ public class InterpretationTests
     }
 
     [Fact]
+    public void DefinitionWithACommentAmongItsPackagesGivesAllItsChannels()
+    {
+        XmlDocument doc = Definition.Load("AddOnBraking_1.0.0.0");
+        XmlNode data = doc.SelectSingleNode("/MessageFormatDefinition/MeasurementData")!;
+        uint[] channels = ChannelCollectionFactory.Instance.CreateChannelCollectionfromXML(data).GetChannelIDsAsArray();
+        data.InsertBefore(doc.CreateComment("braking packages"), data.FirstChild);
+
+        Assert.Equal(channels, ChannelCollectionFactory.Instance.CreateChannelCollectionfromXML(data).GetChannelIDsAsArray());
+    }
+
+    [Fact]
+    public void GpsTimeBeforeTheLeapSecondsFallsOnThePreviousUtcDayAndWeek()
+    {
+        var time = new Timestamp(10_000);
+        time.SetRecordingDate(new DateTime(2026, 12, 6));
+        time.SetLeapSeconds(18);
+
+        Assert.Equal(new DateTime(2026, 12, 5, 23, 59, 52), time.UTCTimeStamp);
+        Assert.Equal(time.UTCTimeStamp, new DateTime(1980, 1, 6).AddDays((double)time.INSTimeWeek * 7).AddMilliseconds((double)time.INSTimeMsec));
+    }
+
+    [Fact]
     public void AdmaDebugPacketDecodesWithoutDefinition()
     {
         byte[] header = GbinHeader(0x20004000, new Version(1, 0, 0, 0))[..68];
@@ -164,9 +209,11 @@ public class InterpretationTests
     [Theory]
     [InlineData("1.1.0.0", "1.0.2.0")]
     [InlineData("2.0.0.0", null)]
-    public void HeaderVersionChoiceTakesTheHighestKnownAtOrBelow(string asked, string? chosen)
+    [InlineData("1.2", "1.1", "1.0;1.1")]
+    public void HeaderVersionChoiceTakesTheHighestKnownAtOrBelow(string asked, string? chosen, string? known = null)
     {
-        Assert.Equal(chosen == null ? null : new Version(chosen), new Version(asked).EqualOrHighest(ADMAHeader.HEADER_SIZES.Keys.ToList()));
+        List<Version> versions = known?.Split(';').Select(Version.Parse).ToList() ?? ADMAHeader.HEADER_SIZES.Keys.ToList();
+        Assert.Equal(chosen == null ? null : new Version(chosen), new Version(asked).EqualOrHighest(versions));
     }
 
     [Fact]

@@ -1,6 +1,8 @@
+using System.IO.Compression;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using SelreBex.HWInterfaceTracing;
+using SelreBex.HWInterfaceTracing.GenericSpecification;
 using SelreBex.Logging;
 using Xunit;
 
@@ -8,7 +10,7 @@ namespace LoggerEngine.Tests;
 
 public class LoggingAndInterfacesTests
 {
-    private class CollectingLogger : ILogger<LogMessage>
+    internal class CollectingLogger : ILogger<LogMessage>
     {
         public readonly List<LogMessage> Messages = new();
         public void Add(LogMessage data) { lock (Messages) Messages.Add(data); }
@@ -25,6 +27,23 @@ public class LoggingAndInterfacesTests
     }
 
     [Fact]
+    public void MessageWriterArchivesTheFullFileBeforeItStartsItAgainAlsoWhenDisposed()
+    {
+        using (new MessageWriter("message-writer-in-the-working-folder.log")) { }
+        string dir = Directory.CreateTempSubdirectory("message-writer-").FullName, log = Path.Combine(dir, "log.txt");
+        File.WriteAllText(log, new string('x', 900));
+        var writer = new MessageWriter(log) { MaxFileSizeInBytes = 1000 };
+        writer.Add(new LogMessage("test", new string('y', 200)));
+        writer.Dispose();
+
+        using (ZipArchive archive = ZipFile.OpenRead(Directory.GetFiles(dir, "*.zip").Single()))
+        using (var reader = new StreamReader(archive.Entries.Single().Open()))
+            Assert.Equal(new string('x', 900), reader.ReadToEnd());
+        Assert.Contains(new string('y', 200), File.ReadAllText(log));
+        Directory.Delete(dir, true);
+    }
+
+    [Fact]
     public void TracerListsTheEthernetInterfacesWithIpAndMaskButNotLoopback()
     {
         HWInterfaceTracer.Instance.RefershInterfaces();
@@ -37,5 +56,8 @@ public class LoggingAndInterfacesTests
         foreach (var address in expected)
             Assert.Contains(listed, e => e.IP.Equals(address.Address) && e.Mask.Equals(address.IPv4Mask));
         Assert.DoesNotContain(listed, e => System.Net.IPAddress.IsLoopback(e.IP));
+        var eth = new ETHSpecification { Name = "eth0", IP = listed[0].IP, Mask = listed[0].Mask, Gateway = listed[0].IP };
+        var uart = new UARTSpecification { Name = "ttyS0", Available = true };
+        Assert.Equal(("eth0", "ttyS0", true), (eth.DeepClone().Name, uart.DeepClone().Name, uart.DeepClone().Available));
     }
 }

@@ -11,6 +11,7 @@ using SelreBex.DataWriter.ACOM;
 using SelreBex.DataWriter.ADMA;
 using SelreBex.DataWriter.GNSS;
 using SelreBex.DataWriter.SampleWriter;
+using SelreBex.Logging;
 using Xunit;
 
 namespace LoggerEngine.Tests;
@@ -121,6 +122,23 @@ public class WriterTests : IDisposable
         Assert.True(writer.CloseFile());
 
         Assert.Equal([.. first, .. second], File.ReadAllBytes(file));
+    }
+
+    [Fact]
+    public void BinWriterReportsAFileItCannotWrite()
+    {
+        string taken = Path.Combine(_dir, "taken.gsdb");
+        Directory.CreateDirectory(taken);
+        var logger = new LoggingAndInterfacesTests.CollectingLogger();
+        MessageLogger.Instance.Register(logger);
+        var writer = new DataSampleBinWriter();
+
+        Assert.True(writer.SetFileName(taken) && writer.OpenFile());
+        Decode(GbinPacket(FormatID.ADMAnet, 1000)).ForEach(writer.WriteDataSample);
+        writer.CloseFile();
+
+        Assert.True(SpinWait.SpinUntil(() => { lock (logger.Messages) return logger.Messages.Any(m => m.Type == MessageType.Error && m.Text.Contains(taken)); }, 5000));
+        MessageLogger.Instance.UnRegister(logger);
     }
 
     [Fact]

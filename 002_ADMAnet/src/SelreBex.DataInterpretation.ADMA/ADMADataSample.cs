@@ -91,7 +91,12 @@ namespace SelreBex.DataInterpretation.ADMA
                 FormatVersion = this.FormatVersionUsed,
                 HeaderSizeInByte = this.HeaderSizeInByte,
                 DataSizeInByte = this.DataSizeInByte,
-            }, clonedData);
+            }, clonedData)
+            {
+                SerialNumber = this.SerialNumber,
+                Alias = this.Alias,
+                FormatVersionExpected = this.FormatVersionExpected,
+            };
 
             if (RawData != null)
             {
@@ -143,7 +148,7 @@ namespace SelreBex.DataInterpretation.ADMA
         /// <inheritdoc/>
         public override void AddDataSample(ADMADataSample sample)
         {
-            if (sample.FormatID == FormatID && sample.FormatVersionUsed == FormatVersion)
+            if (sample.FormatID == FormatID && sample.FormatVersionUsed == FormatVersion && (TargetSN == 0 || sample.SerialNumber == TargetSN))
             {
                 _dataSamples.Add(sample);
             }

@@ -668,7 +668,10 @@ namespace SelreBex.DataInterpretation.ADMA
             var pkgSize = headerSize + 8 + NrOfUints * 4 + NrOfFloats * 4;
 
             var buffer = new byte[pkgSize];
-            rawData.Read(buffer, 0, pkgSize);
+            if (rawData.Read(buffer, 0, pkgSize) != pkgSize)
+            {
+                throw new RawDataIncompleteException((uint)pkgSize);
+            }
 
             // prepare the ADMAData sample
             ADMADataSample sample = new ADMADataSample(new MessageFormatHeaderDefinition()

@@ -25,6 +25,7 @@ namespace SelreBex.DeviceSettingsIO
             set
             {
                 _uartSettingsList = value.ToList();
+                _uartSettings = value.ToDictionary(s => s.UARTInterface);
             }
             get
             {

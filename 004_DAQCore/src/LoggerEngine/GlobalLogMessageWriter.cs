@@ -14,6 +14,7 @@ namespace LoggerEngine
         private readonly CancellationTokenSource cts = new CancellationTokenSource();
         private readonly TransformManyBlock<LogMessage, string> queueBlock;
         private readonly ActionBlock<IEnumerable<string>> writerBlock;
+        private readonly Timer triggerBatchTimer;
         private bool disposedValue;
 
         public bool Enabled { get; set; } = true;
@@ -31,7 +32,7 @@ namespace LoggerEngine
             Path = path;
             var batchBlock = new BatchBlock<string>(20);
 
-            var triggerBatchTimer = new Timer(t => batchBlock.TriggerBatch());
+            triggerBatchTimer = new Timer(t => batchBlock.TriggerBatch());
 
             queueBlock = new TransformManyBlock<LogMessage, string>(m =>
             {
@@ -73,7 +74,7 @@ namespace LoggerEngine
             var tempTextList = File.ReadAllLines(path).ToList();
 
             //cut the list
-            tempTextList.RemoveRange(0, tempTextList.Count / 2);
+            tempTextList.RemoveRange(0, (tempTextList.Count + 1) / 2);
 
             //copy cuted text to the file
             File.WriteAllLines(path, tempTextList);
@@ -106,7 +107,8 @@ namespace LoggerEngine
 
                                 do
                                 {
-                                    var len = writer.Encoding.GetByteCount(enumerator.Current);
+                                    var len = writer.Encoding.GetByteCount(enumerator.Current + writer.NewLine);
+                                    writer.Flush();
 
                                     if (writer.BaseStream.Length + len > MaxFileSizeInBytes)
                                     {
@@ -133,7 +135,7 @@ namespace LoggerEngine
                 catch (Exception e)
                 {
                     MessageLogger.Log(string.Empty, "Can't write Logger File: " + e.Message, MessageType.Error);
-                    Task.Delay(WriteCycleTime, token).Wait();
+                    token.WaitHandle.WaitOne(WriteCycleTime);
                 }
             }
         }
@@ -147,6 +149,7 @@ namespace LoggerEngine
                     queueBlock.Complete();
                     cts.Cancel();
                     writerBlock.Completion.Wait();
+                    triggerBatchTimer.Dispose();
                     cts.Dispose();
                 }
 

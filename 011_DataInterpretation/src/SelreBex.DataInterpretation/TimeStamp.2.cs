@@ -93,7 +93,7 @@ namespace SelreBex.DataInterpretation
                 this.UTCTimeStamp = this.GPSTimeStamp.AddSeconds((Double)(-this.LeapSeconds));
 
                 DayOfWeek day = this.UTCTimeStamp.DayOfWeek;
-                this.INSTimeMsec = (Int32)day * DAY_IN_MILLISECONDS + this.GPSTimeSinceMidnight - this.LeapSeconds * SECONDS_IN_MILLISECONDS;
+                this.INSTimeMsec = (Int32)day * DAY_IN_MILLISECONDS + (Decimal)this.UTCTimeStamp.TimeOfDay.TotalMilliseconds;
 
                 TimeSpan daysSinceUTCStart = this.UTCTimeStamp.Subtract(UTC_START_TIME);
 

@@ -49,9 +49,9 @@ public class AcomInterpreter : DataInterpreter<AcomDataSample>
                     }
                 }
             }
-        }
 
-        _previousACOMDataSample = (AcomDataSample)dataPackage.DeepClone();
+            _previousACOMDataSample = (AcomDataSample)dataPackage.DeepClone();
+        }
 
         return dataPackage;
     }

@@ -45,7 +45,7 @@ namespace SelreBex.DataInterpretation.ADMA
             byte[] byteArray = new byte[structSize];
 
             IntPtr ptrMem = Marshal.AllocHGlobal(structSize);
-            Marshal.StructureToPtr(str, ptrMem, true);
+            Marshal.StructureToPtr(str, ptrMem, false);
             Marshal.Copy(ptrMem, byteArray, 0, structSize);
             Marshal.FreeHGlobal(ptrMem);
             return byteArray;

@@ -149,7 +149,7 @@ public class POISettingsCollection
     private Dictionary<ADMAPOIs, POISettings> _pois = new Dictionary<ADMAPOIs, POISettings>();
     private List<POISettings> _poisList = new List<POISettings>();
     public ContentState ResultState { get; internal set; } = ContentState.NotRequested;
-    public POISettings[] POIs { get { return this._poisList.ToArray(); } internal set { this._poisList = value.ToList(); } }
+    public POISettings[] POIs { get { return this.GetAllPOIS().ToArray(); } internal set { foreach (POISettings p in value) this.SetPOI(p); } }
     public POISettingsCollection()
     {
         foreach (ADMAPOIs p in Enum.GetValues(typeof(ADMAPOIs)))

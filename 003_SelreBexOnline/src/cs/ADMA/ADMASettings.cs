@@ -16,8 +16,8 @@ namespace SelreBex.DeviceSettingsIO.ADMA
         AddOnLatDev = 0x00000080,
         AllDataPackages = ADMAnet | AddOnBraking | DeltaData | DeltaData15 | DeltaDataTarget | GNSSRawData | SteeringRobotData | AddOnLatDev,
 
-        SystemBehaviour = 0x00000040,
-        SystemInformation = 0x00000080,
+        SystemBehaviour = 0x04000000,
+        SystemInformation = 0x08000000,
         GNSSReceiverInformation = 0x00000100,
         MountingOffsets = 0x00000200,
         AllSystemInformations = SystemBehaviour | SystemInformation | GNSSReceiverInformation | MountingOffsets,

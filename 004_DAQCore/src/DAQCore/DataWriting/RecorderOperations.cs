@@ -67,7 +67,7 @@ public abstract class ScheduledWriterBase : IDisposable
     {
         if ( device is null )
         {
-            throw new ArgumentNullException( $"{device}" );
+            throw new ArgumentNullException( nameof(device) );
         }
         this._mainOperations = mainOperations;
         _recorderOperations = mainOperations.DAQOperations.RecorderOperations;

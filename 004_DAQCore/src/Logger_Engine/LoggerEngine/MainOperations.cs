@@ -137,12 +137,14 @@ namespace LoggerEngine
         {
             if (sender is Device adma)
             {
+                bool lastDevice;
                 lock (lockAutoStartDevices)
                 {
                     autoStartDevices.Remove(adma);
+                    lastDevice = autoStartDevices.Count == 0;
                 }
                 adma.DeviceSettingsApplied -= Adma_DeviceSettingsApplied;
-                if (autoStartDevices.Count == 0 && ApplicationConfiguration.EnableAutoRecording)
+                if (lastDevice && ApplicationConfiguration.EnableAutoRecording)
                 {
 
                     bool allSettingsLoaded = true;

@@ -241,17 +241,17 @@ namespace SelreBex.SoftwareConfiguration
             switch(contentType)
             {
                 case ConfigurationFileType.UNKNOWN:
-                    if (file.Extension == ".xml")
+                    if (file.Extension.Equals(".xml", StringComparison.OrdinalIgnoreCase))
                     {
                         ConfigurationFile = file;
                         ConfigurationFileType = ConfigurationFileType.XML;
                     }
-                    else if (file.Extension == ".json")
+                    else if (file.Extension.Equals(".json", StringComparison.OrdinalIgnoreCase))
                     {
                         ConfigurationFile = file;
                         ConfigurationFileType = ConfigurationFileType.JSON;
                     }
-                    else if (file.Extension == ".ini")
+                    else if (file.Extension.Equals(".ini", StringComparison.OrdinalIgnoreCase))
                     {
                         ConfigurationFile = file;
                         ConfigurationFileType = ConfigurationFileType.INI;

@@ -403,14 +403,14 @@ namespace SelreBex.SoftwareConfiguration.Converter
                     throw new GenericPropertyUnknownException();
 
                 case GenericDataType.DOUBLE:
-                    if (double.TryParse(element.Value, NumberStyles.Number, CultureInfo.InvariantCulture, out var doubleValue))
+                    if (double.TryParse(element.Value, NumberStyles.Number | NumberStyles.AllowExponent, CultureInfo.InvariantCulture, out var doubleValue))
                     {
                         return new GenericProperty<double>(name, doubleValue, readOnly, encrypt);
                     }
                     throw new GenericPropertyUnknownException();
 
                 case GenericDataType.FLOAT:
-                    if (float.TryParse(element.Value, NumberStyles.Number, CultureInfo.InvariantCulture, out var floatValue))
+                    if (float.TryParse(element.Value, NumberStyles.Number | NumberStyles.AllowExponent, CultureInfo.InvariantCulture, out var floatValue))
                     {
                         return new GenericProperty<float>(name, floatValue, readOnly, encrypt);
                     }

@@ -295,7 +295,7 @@ namespace SelreBex.SoftwareConfiguration.Items
             };
 
             // Check if we need to do the manual append
-            if (v.GetType().GetInterface(nameof(IManuallyAppendProperties)) != null)
+            if (v?.GetType().GetInterface(nameof(IManuallyAppendProperties)) != null)
               (v as IManuallyAppendProperties).ManuallyAppendProperties(childNodesNodeToAdd);
             else
               RootNodeConverter.AppendNodeContent(childNodesNodeToAdd, v);

@@ -1,4 +1,5 @@
 using System.Collections.Concurrent;
+using SelreBex.Logging;
 
 namespace SelreBex.DataWriter.Generic 
 {
@@ -15,7 +16,7 @@ namespace SelreBex.DataWriter.Generic
         protected override void WriteDataToFile(IEnumerable<string> dataSets)
         {
             // Exit early if there are no ASCII data sets to write.
-            if (State == WriterState.Writing && State == WriterState.Flushing || dataSets == null || !dataSets.Any())
+            if (State != WriterState.Writing && State != WriterState.Flushing || dataSets == null || !dataSets.Any())
             {
                 return;
             }
@@ -55,9 +56,10 @@ namespace SelreBex.DataWriter.Generic
                         }
                     }
                 }
-                catch
+                catch (Exception ex)
                 {
-                    // Handle file access failures silently.
+                    // Report file access failures; the sender keeps the report out of the device logs, which write through this writer.
+                    MessageLogger.Log(GetType().Name, $"Can't write file: {CurrentFile?.FullName}\r\nMessage: {ex.Message}", MessageType.Error);
                 }
             }
         }

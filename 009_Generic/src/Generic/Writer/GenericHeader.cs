@@ -244,7 +244,7 @@ namespace SelreBex.DataWriter.Generic
             if (EnableWriteHeader && ExecutingProgram != ApplicationType.Unknown)
             {
                 // Format the program header string including program name and version.
-                return $"{GenericDefinitions.ApplicationNames[ExecutingProgram]} V{ExecutingProgramVersion.Major}.{ExecutingProgramVersion.Minor}.{ExecutingProgramVersion.Build}";
+                return $"{GenericDefinitions.ApplicationNames[ExecutingProgram]} V{ExecutingProgramVersion.FillWithZeros().ToString(3)}";
             }
 
             // Return an empty string if the header is not written or the executing program is undefined.

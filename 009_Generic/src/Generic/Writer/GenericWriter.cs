@@ -90,18 +90,18 @@ namespace SelreBex.DataWriter.Generic
         /// <param name="dataSets">The collection of data strings to be added.</param>
         public void AddDataToWrite(IEnumerable<T> dataSets)
         {
-            if (State != WriterState.Armed && State != WriterState.Writing && State != WriterState.CreateFile)
-            {
-                return;
-            }
-
-            if (State == WriterState.Armed)
-            {
-                State = WriterState.CreateFile;
-            }
-
             lock (_lockBufferData)
             {
+                if (State != WriterState.Armed && State != WriterState.Writing && State != WriterState.CreateFile)
+                {
+                    return;
+                }
+
+                if (State == WriterState.Armed)
+                {
+                    State = WriterState.CreateFile;
+                }
+
                 foreach (T dataSet in dataSets.ToList<T>())
                 {
                     _dataBuffer!.Enqueue(dataSet);
@@ -117,18 +117,18 @@ namespace SelreBex.DataWriter.Generic
         /// <param name="dataSet">The data set to be added.</param>
         public void AddDataToWrite(T dataSet)
         {
-            if (State != WriterState.Armed && State != WriterState.Writing && State != WriterState.CreateFile)
-            {
-                return;
-            }
-
-            if (State == WriterState.Armed)
-            {
-                State = WriterState.CreateFile;
-            }
-
             lock (_lockBufferData)
             {
+                if (State != WriterState.Armed && State != WriterState.Writing && State != WriterState.CreateFile)
+                {
+                    return;
+                }
+
+                if (State == WriterState.Armed)
+                {
+                    State = WriterState.CreateFile;
+                }
+
                 _dataBuffer!.Enqueue(dataSet);
 
                 _dataEnqueued!.Set();

@@ -45,6 +45,10 @@ public class ChannelCollectionFactory
             foreach (XmlNode packageNode in dataSpecification.ChildNodes)
             {
                 ArgumentNullException.ThrowIfNull(packageNode, nameof(packageNode));
+                if (packageNode.NodeType != XmlNodeType.Element)
+                {
+                    continue;
+                }
 
                 string packageIDPreCheck = packageNode.Attributes?.GetNamedItem("PackageID")?.Value ??
                                            throw new ArgumentException("PackageID");

@@ -48,7 +48,7 @@ public class ADMAHeader
     public Version FormatVersion { get; private set; } = new Version(0, 0, 0, 0);
     public string Alias { get; private set; } = string.Empty;
     public Version ConfigVersion { get; private set; } = new Version(0, 0, 0, 0);
-    public byte[] SliceData { get; } = new byte[4];
+    public byte[] SliceData { get; private set; } = new byte[4];
 
 
 
@@ -90,7 +90,9 @@ public class ADMAHeader
 
     public ADMAHeader DeepClone()
     {
-        return JsonSerializer.Deserialize<ADMAHeader>(JsonSerializer.Serialize(this));
+        ADMAHeader clone = (ADMAHeader)MemberwiseClone();
+        clone.SliceData = (byte[])SliceData.Clone();
+        return clone;
     }
 
 

@@ -51,7 +51,7 @@ public class ADMASettingsFactory
     /// </summary>
     public async Task<ADMASettings> LoadSettingsFromINIAsync(System.Net.IPAddress ip)
     {
-        var client = new HttpClient();
+        using var client = new HttpClient();
         client.BaseAddress = new Uri($"http://{ip}/");
         client.DefaultRequestHeaders.Accept.Clear();
         client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/gsci"));
@@ -68,7 +68,7 @@ public class ADMASettingsFactory
     {
         try
         {
-            var provider = new JSONProvider();
+            using var provider = new JSONProvider();
             provider.Init(ip, 5000);
             var settingsFactory = new ADMASettingsJSONFactory();
 
@@ -91,7 +91,7 @@ public class ADMASettingsFactory
     }
     public async Task<ADMASettings> LoadSettingsFromJSONAsync(IPAddress ip, CancellationToken token, ADMASettingGroups requestedSettingGroups = ADMASettingGroups.AllSettings)
     {
-        var provider = new JSONProvider();
+        using var provider = new JSONProvider();
         provider.Init(ip, 5000);
         var settingsFactory = new ADMASettingsJSONFactory();
         return await settingsFactory.ExtractSettingsFromJSONAsync(provider, token, requestedSettingGroups);

@@ -27,9 +27,9 @@ namespace SelreBex.DeviceSettingsIO.ADMA
         {
             ADMASettings settings = new ADMASettings();
 
-            requestedSettingGroups |= ADMASettingGroups.AddOnLatDev;
+            requestedSettingGroups |= ADMASettingGroups.SystemInformation;
 
-            if (((ADMASettingGroups)requestedSettingGroups).EqualOneOrMoreFlag(ADMASettingGroups.AddOnLatDev))
+            if (((ADMASettingGroups)requestedSettingGroups).EqualOneOrMoreFlag(ADMASettingGroups.SystemInformation))
             {
                 MessageLogger.Log(String.Empty, "Start Loading System Information settings", MessageType.Debug);
                 settings.SystemInformation = await ExtractADMASystemInformationAsync(provider, token);
@@ -100,7 +100,7 @@ namespace SelreBex.DeviceSettingsIO.ADMA
             }
 
             // Extract System Behaviour Settings
-            if (((ADMASettingGroups)requestedSettingGroups).EqualOneOrMoreFlag(ADMASettingGroups.SteeringRobotData))
+            if (((ADMASettingGroups)requestedSettingGroups).EqualOneOrMoreFlag(ADMASettingGroups.SystemBehaviour))
             {
                 MessageLogger.Log(String.Empty, "Start Loading System Behaviour settings", MessageType.Debug);
                 settings.SystemBehaviour = await ExtractADMASystemBehaviour(provider, fwVersion, token);
@@ -778,6 +778,7 @@ namespace SelreBex.DeviceSettingsIO.ADMA
                 return settings;
             }
 
+            settings.SetSourceTargetSettings(deltaDataTargetSettings, 1);
             return settings;
         }
 
@@ -1038,7 +1039,7 @@ namespace SelreBex.DeviceSettingsIO.ADMA
 
             if (fwVersion.CompareTo(new Version(35, 2, 0, 0)) >= 0)
             {
-                (ContinueFlag, ContentItem<uint> status) = AnalyseResult(await provider.GetUIntAsync(ADMASettingsJSONPathsCollection.GetJSONPath(statusTags[targetKey], fwVersion), token), targetSettings.SourceSerialNumber, token);
+                (ContinueFlag, ContentItem<uint> status) = AnalyseResult(await provider.GetUIntAsync(ADMASettingsJSONPathsCollection.GetJSONPath(statusTags[targetKey], fwVersion), token), targetSettings.Status, token);
                 targetSettings.ResultState = status.ResultState;
                 targetSettings.Status = status.Item;
             }
@@ -1299,6 +1300,9 @@ namespace SelreBex.DeviceSettingsIO.ADMA
                 _ => ADMAInterface.CAN1
 
             };
+
+            if (!ContinueFlag)
+                return settings;
 
             (ContinueFlag, ContentItem<uint> dataSource) = AnalyseResult(await provider.GetUIntAsync(ADMASettingsJSONPathsCollection.GetJSONPath(JSONTag.AddOnBraking_DataSource, fwVersion), token), settings.GeneralDataSource, token);
             settings.ResultState = dataSource.ResultState;

@@ -138,7 +138,15 @@ namespace LoggerEngine.DAQCore.DataReceiving.UDP
                 {
                     if (_udpClient == null)
                         return;
-                    var result = await _udpClient.ReceiveAsync(token).ConfigureAwait(false);
+                    UdpReceiveResult result;
+                    try
+                    {
+                        result = await _udpClient.ReceiveAsync(token).ConfigureAwait(false);
+                    }
+                    catch (SocketException)
+                    {
+                        continue; // e.g. connection reset after an unreachable reply: the socket goes on receiving
+                    }
                     IPEndPoint remote = result.RemoteEndPoint;
                     _broadcastBlock.Post(new ReceivedUdpData(result.Buffer) { SourceIP = remote.Address, SourcePort = remote.Port });
                 }

@@ -82,7 +82,7 @@ namespace LoggerEngine.DAQCore.DataWriting.ADMA
         public AdmaScheduledGnssBinWriter(MainOperations mainOperations, AdmaDevice adma) : base(mainOperations, adma)
         {
             if (adma == null)
-                throw new ArgumentNullException($"{adma}");
+                throw new ArgumentNullException(nameof(adma));
             this.ADMA = adma;
             _dataLink = this.ADMA.GetDataLink(ADMADataLinkID.GNSSRawData) as GnssDataLink;
             if (_dataLink == null)
@@ -137,6 +137,7 @@ namespace LoggerEngine.DAQCore.DataWriting.ADMA
             catch (Exception ex)
             {
                 MessageLogger.Log(string.Empty, $"Can't create recorder job. Recorder type: GNSS BIN\r\nMessage: {ex.Message}\r\nInner Exception: {ex.InnerException}\r\nStack Trace: {ex.StackTrace}", MessageType.Error);
+                return null;
             }
             return new WriterJob(writer, startTime);
         }
@@ -159,7 +160,7 @@ namespace LoggerEngine.DAQCore.DataWriting.ADMA
 
                         if (writerJob.StartTime.CompareTo(data.RawData.TimeStamp) >= 0
                             || writerJob.StopTime.CompareTo(data.RawData.TimeStamp) < 0)
-                            return;
+                            continue;
 
                         try
                         {
@@ -202,6 +203,15 @@ namespace LoggerEngine.DAQCore.DataWriting.ADMA
                     _writerJobs.Add(writerJob);
                 }
             }
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                _writingLinkDisposable?.Dispose();
+            }
+            base.Dispose(disposing);
         }
     }
 }

@@ -65,6 +65,7 @@ public class ProgramMessageScheduledWriter : ScheduledWriter<LogMessage>, ILogge
         catch ( Exception ex )
         {
             MessageLogger.Log( string.Empty, $"Can't create recorder job. Recorder type: Program message\r\nMessage: {ex.Message}\r\nInner Exception: {ex.InnerException}\r\nStack Trace: {ex.StackTrace}", MessageType.Error );
+            return null;
         }
         return new WriterJob( programMessageWriter, startTime );
     }
@@ -90,7 +91,7 @@ public class ProgramMessageScheduledWriter : ScheduledWriter<LogMessage>, ILogge
                 }
                 if ( job.StartTime.CompareTo( data.Timestamp ) >= 0 || recordStopTime.CompareTo( data.Timestamp ) < 0 )
                 {
-                    return;
+                    continue;
                 }
                 try
                 {

@@ -335,6 +335,7 @@ namespace LoggerEngine.DAQCore.Devices.ADMA
                 if (disposing)
                 {
                     #region Events
+                    _daqOps.RecorderOperations.InternalRecordCommandOccured -= RecOperations_RecordCommandOccured;
                     _linkDisposableAddOnBraking?.Dispose();
                     _linkDisposableAddOnBraking = null;
                     #endregion Events

@@ -168,6 +168,7 @@ namespace LoggerEngine.DAQCore.Devices.ADMA
                     {
                         CreateSound(ref memStrm, _settings[brakeEvent].Tones.ToArray(), _settings[brakeEvent].Durations.ToArray(), (ushort)((soundVol / 100d) * 65535d));
                     }
+                    _memStream[brakeEvent] = memStrm;
                     _player[brakeEvent].Stream = memStrm;
                 }
             }
@@ -249,7 +250,7 @@ namespace LoggerEngine.DAQCore.Devices.ADMA
 
         private static bool LoadSoundFile(string path, ref MemoryStream memoryStream)
         {
-            if (System.IO.File.Exists(path) && Path.GetExtension(path) == ".wav")
+            if (System.IO.File.Exists(path) && Path.GetExtension(path).Equals(".wav", StringComparison.OrdinalIgnoreCase))
             {
                 try
                 {
@@ -278,8 +279,11 @@ namespace LoggerEngine.DAQCore.Devices.ADMA
                             PlaySpoundPlayer(_currentSound);
                         }
                     }
-                    _currentSound = null;
-                    _playSoundEvent.Reset();
+                    lock (_lockRequestPlaySound)
+                    {
+                        _currentSound = null;
+                        _playSoundEvent.Reset();
+                    }
                 }
             }
         }

@@ -66,6 +66,7 @@ namespace LoggerEngine.DAQCore.Devices.ADMA
             {
                 if (disposing)
                 {
+                    this._daqOps.RecorderOperations.InternalRecordCommandOccured -= this.RecOperations_RecordCommandOccured;
                     this._linkDeRegister.Dispose();
                 }
 

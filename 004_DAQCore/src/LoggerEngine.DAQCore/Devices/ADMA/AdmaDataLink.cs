@@ -47,18 +47,21 @@ public class AdmaDataLink : DataLink<ADMADataSample>
         };
 
         InitDataChain(); //Start working chain
-        Adma.DeviceSettingsApplied += (s,e) =>
-        {
-            ReInitDataReceivingChain();
-        };
+        Adma.DeviceSettingsApplied += Adma_DeviceSettingsApplied;
+        mainOps.DAQOperations.RecorderOperations.InternalRecordCommandOccured += RecorderOperations_InternalRecordCommandOccured;
+    }
 
-        mainOps.DAQOperations.RecorderOperations.InternalRecordCommandOccured += (s, e) =>
+    private void Adma_DeviceSettingsApplied(object sender, EventArgs e)
+    {
+        ReInitDataReceivingChain();
+    }
+
+    private void RecorderOperations_InternalRecordCommandOccured(object sender, RecordCommandEventArgs e)
+    {
+        if (e.Command == RecordingCommand.StartRecording)
         {
-            if (e.Command == RecordingCommand.StartRecording)
-            {
-                previousTimeSinceInit = decimal.MinusOne;
-            }
-        };
+            previousTimeSinceInit = decimal.MinusOne;
+        }
     }
 
     private ADMADataSample DataInterpretation(ReceivedData receivedData)
@@ -203,7 +206,10 @@ public class AdmaDataLink : DataLink<ADMADataSample>
                 }
             }
         }
-        catch { }
+        catch (Exception ex)
+        {
+            MessageLogger.Log($"{Adma.ID}", text: $"[{Adma.GetDeviceID()}] Error Data Link: Exception {ex.Message}\r\nStack Trace: {ex.StackTrace}", MessageType.Error);
+        }
     }
 
     private void ProcessDataFormatFilter(List<ADMADataSample> samples)
@@ -415,6 +421,8 @@ public class AdmaDataLink : DataLink<ADMADataSample>
         {
             if (disposing)
             {
+                Adma.DeviceSettingsApplied -= Adma_DeviceSettingsApplied;
+                mainOps.DAQOperations.RecorderOperations.InternalRecordCommandOccured -= RecorderOperations_InternalRecordCommandOccured;
                 dataPackageTypeFilterBlockLink?.Dispose();
                 dataPackageTypeFilterBlockLink = null;
                 base.Dispose(disposing);

@@ -1,5 +1,6 @@
 using LoggerEngine.DAQCore.Devices.ACOM.DataLink;
 using LoggerEngine.DAQCore.Devices.GNSS;
+using SelreBex.Logging;
 
 namespace LoggerEngine.DAQCore.Devices.ADMA;
 internal static class AdmaDataLinkFactory
@@ -34,8 +35,9 @@ internal static class AdmaDataLinkFactory
                     break;
             }
             return dataLink;
-        } catch
+        } catch (Exception ex)
         {
+            MessageLogger.Log($"{adma.ID}", $"[{adma.GetDeviceID()}] Can't create data link {datalinkID}: {ex.Message}", MessageType.Error);
             return null;
         }
     }

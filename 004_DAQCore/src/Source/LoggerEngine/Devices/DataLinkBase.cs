@@ -310,6 +310,11 @@ namespace LoggerEngine.DAQCore.Devices
             {
                 ReinitDataReceivingChainUDP(GetUDPDataLinkSettings());
             }
+            else
+            {
+                DeInitLinkToReceivingModule();
+                DeInitLinkToSourceFilter();
+            }
         }
 
         /// <summary>
@@ -365,6 +370,7 @@ namespace LoggerEngine.DAQCore.Devices
             {
                 if (disposing)
                 {
+                    Configuration.DataLinkTypeChanged -= Configuration_DataLinkTypeChanged;
                     DeInitDataChain();
                 }
 

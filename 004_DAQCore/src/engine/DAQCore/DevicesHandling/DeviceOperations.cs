@@ -27,14 +27,16 @@ namespace LoggerEngine.DAQCore
                 {
                     if (dev is AdmaDevice adma)
                     {
-                        foreach (var linkID in new[] { ADMADataLinkID.ADMAnet, ADMADataLinkID.AddOnBraking, ADMADataLinkID.AddOnBraking, ADMADataLinkID.TargetData })
+                        bool receiving = false;
+                        foreach (var linkID in new[] { ADMADataLinkID.ADMAnet, ADMADataLinkID.AddOnBraking, ADMADataLinkID.ACOM, ADMADataLinkID.TargetData })
                         {
                             var packageCounter = adma.GeneralReceivingState.GetPackageCounter(linkID, 0);
 
                             if (packageCounter == null) return false;
 
-                            if (packageCounter.PackageCount > 0) return true;
+                            if (packageCounter.PackageCount > 0) receiving = true;
                         }
+                        if (!receiving) return false;
                     }
                 }
                 return true;

@@ -40,8 +40,11 @@ namespace SelreBex.DataProcessing.ADMA
         // public method
         public void ResetCollectingConfigs()
         {
-            _configurations.Clear();
-            _resetCollection = true;
+            lock (_lockAddADMADataSample)
+            {
+                _configurations.Clear();
+                _resetCollection = true;
+            }
         }
 
         // public method

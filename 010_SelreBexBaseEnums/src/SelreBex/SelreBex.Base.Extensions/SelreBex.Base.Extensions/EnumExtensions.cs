@@ -34,7 +34,7 @@ namespace SelreBex
                         }
                         break;
                     default:
-                        return false;
+                        return (Convert.ToUInt64(enumToCompaer) & Convert.ToUInt64(flags)) > 0;
                 }
             }
             return false;
@@ -68,12 +68,12 @@ namespace SelreBex
         public static int CountFlagsSet(this Enum enumToCount)
         {
 
-            var value = (int)(object)enumToCount;
+            var value = Convert.ToInt64(enumToCount);
             int count = 0;
 
-            foreach (int bit in Enumerable.Range(0, sizeof(int) * 8))
+            foreach (int bit in Enumerable.Range(0, sizeof(long) * 8))
             {
-                if ((value & (1 << bit)) == (1 << bit))
+                if ((value & (1L << bit)) == (1L << bit))
                 {
                     count++;
                 }

@@ -59,7 +59,7 @@ namespace SelreBex
             IPAddress network1 = ip.GetNetworkAddress(subnet);
             IPAddress network2 = ip2.GetNetworkAddress(subnet);
 
-            return network1.Equals(network2);
+            return network1?.Equals(network2) == true;
         }
         
     }

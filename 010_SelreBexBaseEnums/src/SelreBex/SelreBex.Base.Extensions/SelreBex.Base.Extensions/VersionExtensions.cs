@@ -48,7 +48,7 @@ namespace SelreBex
                 }
                 else
                 {
-                    int highestElement = 0;
+                    int highestElement = -1;
                     int upperBound = lowerElementFree ? int.MaxValue : versionElements[_versionElementIndex[versionElement]];
 
                     versionLists = versionLists.OrderBy(x => x[_versionElementIndex[versionElement]]).ToList();
@@ -84,7 +84,7 @@ namespace SelreBex
                 return null;
             }
 
-            return new Version(versionLists[0][_versionElementIndex[VersionElement.Major]], versionLists[0][_versionElementIndex[VersionElement.Minor]], versionLists[0][_versionElementIndex[VersionElement.Build]], versionLists[0][_versionElementIndex[VersionElement.Revision]]);
+            return versions.First(v => new List<int>() { v.Major, v.Minor, v.Build, v.Revision }.SequenceEqual(versionLists[0]));
 
 
         }

@@ -56,7 +56,7 @@ public abstract class Logger<L> : IDisposable
         {
             foreach (var disposable in data)
             {
-                if (!disposableData.TryGetValue(disposable, out var reviewers)) return;
+                if (!disposableData.TryGetValue(disposable, out var reviewers)) continue;
                 reviewers.Remove(observer);
                 if (reviewers.Count != 0) continue;
                 disposableData.Remove(disposable);
@@ -98,6 +98,11 @@ public abstract class Logger<L> : IDisposable
         if (disposed) return;
         disposed = true;
         UnRegisterAll();
-        disposableData.Clear();
+        lock (dataSync)
+        {
+            foreach (var disposable in disposableData.Keys)
+                disposable.Dispose();
+            disposableData.Clear();
+        }
     }
 }

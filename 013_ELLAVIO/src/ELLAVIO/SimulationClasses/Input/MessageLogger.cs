@@ -35,9 +35,9 @@ public class MessageLogger : Logger<LogMessage>
     /// </summary>
     public new void Register(ILogger<LogMessage> observer)
     {
-        var buffer = history.ToArray();
         lock (history)
         {
+            var buffer = history.ToArray();
             foreach (var message in buffer)
                 observer.Add(message);
             base.Register(observer);

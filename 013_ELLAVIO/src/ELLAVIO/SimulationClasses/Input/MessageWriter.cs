@@ -22,13 +22,14 @@ public class MessageWriter : ILogger<LogMessage>, IDisposable
 
     // consumes batches of messages and writes them to the file
     private readonly ActionBlock<IEnumerable<string>> writerBlock;
+    private readonly Timer triggerBatchTimer;
     private bool isDisposed;
     private MessageType[] whitelist = [];
 
     public MessageWriter(string path)
     {
         // create the directory if it doesn't exist
-        Directory.CreateDirectory(Path.GetDirectoryName(path));
+        Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(path)));
 
         // remember this path for use later by the writer
         TargetFileName = path;
@@ -39,7 +40,7 @@ public class MessageWriter : ILogger<LogMessage>, IDisposable
 
         // a quiet time may mean it never gets filled to 20
         // send whatever is waiting after 3 seconds by timer, and at .Dispose.
-        var triggerBatchTimer = new Timer(t => batchBlock.TriggerBatch());
+        triggerBatchTimer = new Timer(t => batchBlock.TriggerBatch());
 
         // splits log messages into one or more lines, based on any returns '\r\n'
         queueBlock = new TransformManyBlock<LogMessage, string>(m =>
@@ -102,11 +103,11 @@ public class MessageWriter : ILogger<LogMessage>, IDisposable
 
     private static string StartEntry => $"Start: {DateTime.Now:yyyy-MM-dd HH:mm:ss:fff}\r\n";
 
-    // zips a file to a zip archive, with a creation timestamp in the entry
-    private void CopyFileToArchive(string path, CancellationToken token)
+    // zips a file to a zip archive, with a creation timestamp in the entry; tries once more each write cycle until disposed
+    private bool CopyFileToArchive(string path, CancellationToken token)
     {
         var count = 0;
-        while (!token.IsCancellationRequested)
+        do
             try
             {
                 var fileName = Path.GetFileName(path);
@@ -163,7 +164,7 @@ public class MessageWriter : ILogger<LogMessage>, IDisposable
                         archiveStream.Dispose();
                 }
 
-                break;
+                return true;
             }
             catch (Exception e)
             {
@@ -174,6 +175,8 @@ public class MessageWriter : ILogger<LogMessage>, IDisposable
             {
                 Add(new LogMessage("Writer", "Zip completed, stream closed."));
             }
+        while (!token.WaitHandle.WaitOne(WriteCycleTime));
+        return false;
     }
 
     private void WriteLines(IEnumerable<string> lines, CancellationToken token)
@@ -217,8 +220,9 @@ public class MessageWriter : ILogger<LogMessage>, IDisposable
 
                     if (switchingFiles)
                     {
-                        // perform these operations on the same thread to avoid file handle conflicts
-                        CopyFileToArchive(fileName, token);
+                        // perform these operations on the same thread to avoid file handle conflicts; keep the file if it is not archived
+                        if (!CopyFileToArchive(fileName, token))
+                            return;
                         Add(new LogMessage("Writer", "Zipped to archive, starting new File"));
                         File.WriteAllText(fileName, StartEntry);
                     }
@@ -241,6 +245,7 @@ public class MessageWriter : ILogger<LogMessage>, IDisposable
             queueBlock.Complete();
             cts.Cancel();
             writerBlock.Completion.Wait();
+            triggerBatchTimer.Dispose();
             cts.Dispose();
         }
 

@@ -110,6 +110,6 @@ namespace SelreBex.HWInterfaceTracing.GenericSpecification
             return false;
         }
         public override InterfaceSpecification DeepClone()
-            => new ETHSpecification() { Description = Description, DHCP = DHCP, GigaBit = GigaBit, MAC = MAC, Port = Port, IP = IPAddress.Parse($"{this.IP}"), Gateway = IPAddress.Parse($"{this.Gateway}"), Mask = IPAddress.Parse($"{this.Mask}"), Available = Available };
+            => new ETHSpecification() { Name = Name, Description = Description, DHCP = DHCP, GigaBit = GigaBit, MAC = MAC, Port = Port, IP = IPAddress.Parse($"{this.IP}"), Gateway = IPAddress.Parse($"{this.Gateway}"), Mask = IPAddress.Parse($"{this.Mask}"), Available = Available };
     }
 }

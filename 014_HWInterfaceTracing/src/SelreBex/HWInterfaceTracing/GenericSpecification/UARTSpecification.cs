@@ -33,6 +33,6 @@ namespace SelreBex.HWInterfaceTracing.GenericSpecification
             return false;
         }
         public override InterfaceSpecification DeepClone()
-            => new UARTSpecification() { Description = Description, BaudRate = BaudRate, DataBits = DataBits, Handshake = Handshake };
+            => new UARTSpecification() { Name = Name, Available = Available, Description = Description, BaudRate = BaudRate, DataBits = DataBits, Handshake = Handshake };
     }
 }

@@ -33,7 +33,7 @@ namespace SelreBex.DeviceSettingsIO.ContentProvider.INI
 
         internal void AddItem(string key, string value)
         {
-            _INIItems.Add(key, value);
+            _INIItems[key] = value;
         }
     }
 }

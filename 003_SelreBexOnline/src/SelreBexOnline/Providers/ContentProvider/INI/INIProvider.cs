@@ -27,6 +27,7 @@ namespace SelreBex.DeviceSettingsIO.ContentProvider.INI
             using (StreamReader sr = new StreamReader(path))
             {
                 string line;
+                INIGroup current = null;
                 while ((line = sr.ReadLine()) != null)
                 {
                     INIGroup group = tryExamineGroup(line);
@@ -34,18 +35,19 @@ namespace SelreBex.DeviceSettingsIO.ContentProvider.INI
                     if (group == null)
                     {
                         var (key, item) = tryExamineItem(line);
-                        if (key == string.Empty || item == string.Empty)
+                        if (key == string.Empty || item == string.Empty || current == null)
                         {
                             _invalidLines.Add(line);
                         }
                         else
                         {
-                            _INIGroups.Values.Last().AddItem(key, item);
+                            current.AddItem(key, item);
                         }
                     }
                     else
                     {
-                        _INIGroups.Add(group.GroupName, group);
+                        if (!_INIGroups.TryGetValue(group.GroupName, out current))
+                            _INIGroups.Add(group.GroupName, current = group);
                     }
                 }
             }
@@ -53,6 +55,7 @@ namespace SelreBex.DeviceSettingsIO.ContentProvider.INI
         public void LoadContent(string content)
         {
             var lines = content.Split(new[] { "\r\n", "\r", "\n" }, StringSplitOptions.None);
+            INIGroup current = null;
             foreach (var line in lines)
             {
                 INIGroup group = tryExamineGroup(line);
@@ -60,18 +63,19 @@ namespace SelreBex.DeviceSettingsIO.ContentProvider.INI
                 if (group == null)
                 {
                     var (key, item) = tryExamineItem(line);
-                    if (key == string.Empty || item == string.Empty)
+                    if (key == string.Empty || item == string.Empty || current == null)
                     {
                         _invalidLines.Add(line);
                     }
                     else
                     {
-                        _INIGroups.Values.Last().AddItem(key, item);
+                        current.AddItem(key, item);
                     }
                 }
                 else
                 {
-                    _INIGroups.Add(group.GroupName, group);
+                    if (!_INIGroups.TryGetValue(group.GroupName, out current))
+                        _INIGroups.Add(group.GroupName, current = group);
                 }
             }
         }

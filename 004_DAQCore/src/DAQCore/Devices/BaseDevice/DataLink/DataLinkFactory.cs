@@ -2,6 +2,7 @@ using LoggerEngine;
 using LoggerEngine.DAQCore.Devices;
 using LoggerEngine.DAQCore.Devices.ACOM.DataLink;
 using LoggerEngine.DAQCore.Devices.ADMA;
+using SelreBex.Logging;
 
 namespace DAQCore.Devices.BaseDevice.DataLink
 {
@@ -19,8 +20,9 @@ namespace DAQCore.Devices.BaseDevice.DataLink
                     return null;
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                MessageLogger.Log($"{device.ID}", $"[{device.GetDeviceID()}] Can't create data link {dataLinkID}: {ex.Message}", MessageType.Error);
                 return null;
             }
         }

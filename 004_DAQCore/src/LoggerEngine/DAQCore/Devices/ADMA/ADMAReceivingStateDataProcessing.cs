@@ -133,7 +133,7 @@ namespace LoggerEngine.DAQCore.Devices.ADMA
 		public PackageCounter GetPackageCounter(ADMADataLinkID dataLinkID, uint channelKey = 0)
 		{
 			return packageCounters
-				.First(z => z.Key.ADMADataLinkID == dataLinkID && z.Key.ChannelKey == channelKey).Value;
+				.FirstOrDefault(z => z.Key.ADMADataLinkID == dataLinkID && z.Key.ChannelKey == channelKey).Value;
 		}
 		#endregion
 
@@ -234,7 +234,7 @@ namespace LoggerEngine.DAQCore.Devices.ADMA
 
 		private void DataProcessingADMALink(ADMADataLinkID id, SelreBex.DataInterpretation.DataSample dataSample, uint key = 0)
 		{
-			var packageCounter = packageCounters.First(p => p.Key.ADMADataLinkID == id && p.Key.ChannelKey == key).Value;
+			var packageCounter = packageCounters.FirstOrDefault(p => p.Key.ADMADataLinkID == id && p.Key.ChannelKey == key).Value;
 
 			if(packageCounter == null)
 			{
@@ -329,6 +329,7 @@ namespace LoggerEngine.DAQCore.Devices.ADMA
 				if (disposing)
 				{
 					_daqOps.RecorderOperations.InternalRecordCommandOccured -= RecOperations_RecordCommandOccured;
+					_adma.DeviceSettingsApplied -= _adma_DeviceSettingsApplied;
 
 					_bytesReceivedTimer.Dispose();
 

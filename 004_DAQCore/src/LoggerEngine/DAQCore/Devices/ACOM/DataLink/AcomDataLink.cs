@@ -52,18 +52,21 @@ namespace LoggerEngine.DAQCore.Devices.ACOM.DataLink
 			InitDataChain();
 
 			// resubscribe all events on device events
-			ADMADevice.DeviceSettingsApplied += (s, e) =>
-			{
-				ReInitDataReceivingChain();
-			};
+			ADMADevice.DeviceSettingsApplied += ADMADevice_DeviceSettingsApplied;
+			mainOps.DAQOperations.RecorderOperations.InternalRecordCommandOccured += RecorderOperations_InternalRecordCommandOccured;
+		}
 
-			mainOps.DAQOperations.RecorderOperations.InternalRecordCommandOccured += (s, e) =>
+		private void ADMADevice_DeviceSettingsApplied(object sender, EventArgs e)
+		{
+			ReInitDataReceivingChain();
+		}
+
+		private void RecorderOperations_InternalRecordCommandOccured(object sender, RecordCommandEventArgs e)
+		{
+			if (e.Command == RecordingCommand.StartRecording)
 			{
-				if (e.Command == RecordingCommand.StartRecording)
-				{
-					acomInterpreter.ResetInterpreter();
-				}
-			};
+				acomInterpreter.ResetInterpreter();
+			}
 		}
 
 		private AcomDataSample DataInterpretation(ReceivedData receivedData)
@@ -168,6 +171,8 @@ namespace LoggerEngine.DAQCore.Devices.ACOM.DataLink
 			{
 				if (disposing)
 				{
+					ADMADevice.DeviceSettingsApplied -= ADMADevice_DeviceSettingsApplied;
+					mainOps.DAQOperations.RecorderOperations.InternalRecordCommandOccured -= RecorderOperations_InternalRecordCommandOccured;
 					dataPackageCollectorBlockLink?.Dispose();
 					dataPackageCollectorBlockLink = null;
 

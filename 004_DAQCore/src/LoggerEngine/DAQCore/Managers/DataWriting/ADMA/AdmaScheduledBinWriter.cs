@@ -54,7 +54,7 @@ namespace LoggerEngine.DAQCore.DataWriting.ADMA
         {
             if (adma == null)
             {
-                throw new ArgumentNullException($"{adma}");
+                throw new ArgumentNullException(nameof(adma));
             }
             ADMA = adma;
 
@@ -131,7 +131,7 @@ namespace LoggerEngine.DAQCore.DataWriting.ADMA
                     {
                         if ((job.StartTime.CompareTo(data.RawData.TimeStamp) >= 0) || (job.StopTime.CompareTo(data.RawData.TimeStamp) < 0))
                         {
-                            return;
+                            continue;
                         }
 
                         try
@@ -218,6 +218,15 @@ namespace LoggerEngine.DAQCore.DataWriting.ADMA
             }
 
             return new WriterJob(fileWriter, startTime);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                _linkDisposables.ForEach(link => link?.Dispose());
+            }
+            base.Dispose(disposing);
         }
 
         #endregion

@@ -30,7 +30,7 @@ namespace LoggerEngine.DAQCore.DataWriting.ADMA
         {
             if (adma == null)
             {
-                throw new ArgumentNullException($"{adma}");
+                throw new ArgumentNullException(nameof(adma));
             }
             ADMA = adma;
 

@@ -39,7 +39,7 @@ namespace LoggerEngine.DAQCore.DataWriting.ADMA
         {
             if (adma == null)
             {
-                throw new ArgumentNullException($"{adma}");
+                throw new ArgumentNullException(nameof(adma));
             }
             ADMA = adma;
 
@@ -145,16 +145,22 @@ namespace LoggerEngine.DAQCore.DataWriting.ADMA
                         return;
                     }
 
-                    if (writerJob.Writer.State == WriterState.Armed || writerJob.Writer.State == WriterState.CreateFile || writerJob.Writer.State == WriterState.Writing)
+                    try
                     {
-                        SampleCount++;
-                        ((GenericBinWriter)writerJob.Writer).AddDataToWrite(Encoding.UTF8.GetBytes(data.SettingsAsText));
-                        MessageLogger.Log($"{ADMA.ID}", $"[{this.ADMA.GetDeviceID()}] [{data.INSTimestamp}] Configuration file written.", MessageType.Notification);
-                    }
+                        if (writerJob.Writer.State == WriterState.Armed || writerJob.Writer.State == WriterState.CreateFile || writerJob.Writer.State == WriterState.Writing)
+                        {
+                            SampleCount++;
+                            ((GenericBinWriter)writerJob.Writer).AddDataToWrite(Encoding.UTF8.GetBytes(data.SettingsAsText));
+                            MessageLogger.Log($"{ADMA.ID}", $"[{this.ADMA.GetDeviceID()}] [{data.INSTimestamp}] Configuration file written.", MessageType.Notification);
+                        }
 
-                    writerJob.SetStopTime(DateTime.Now);
-                    // Close File
-                    writerJob.Writer.CloseFile();
+                        writerJob.SetStopTime(DateTime.Now);
+                    }
+                    finally
+                    {
+                        // Close File
+                        writerJob.Writer.CloseFile();
+                    }
                 }
             }
             catch(Exception ex)

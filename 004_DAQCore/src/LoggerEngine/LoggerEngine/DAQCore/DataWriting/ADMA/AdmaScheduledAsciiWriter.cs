@@ -288,12 +288,15 @@ namespace LoggerEngine.DAQCore.DataWriting.ADMA
         {
             channelIDsToWrite = ValidateChannelIDs(channelIDs);
 
-            foreach (WriterJob writerJob in _writerJobs)
+            lock (_lockWriterJobs)
             {
-                // when the writer is closed.
-                if (writerJob.Writer is AdmaAsciiWriter && writerJob.Writer.State == SelreBex.DataWriter.WriterState.Configuration)
+                foreach (WriterJob writerJob in _writerJobs)
                 {
-                    (writerJob.Writer as AdmaAsciiWriter).SetChannelIDsToWrite(channelIDsToWrite);
+                    // when the writer is closed.
+                    if (writerJob.Writer is AdmaAsciiWriter && writerJob.Writer.State == SelreBex.DataWriter.WriterState.Configuration)
+                    {
+                        (writerJob.Writer as AdmaAsciiWriter).SetChannelIDsToWrite(channelIDsToWrite);
+                    }
                 }
             }
         }
@@ -398,10 +401,10 @@ namespace LoggerEngine.DAQCore.DataWriting.ADMA
                 bool resultWritten = false;
                 foreach (WriterJob writerJob in this._writerJobs)
                 {
-                    // terminate if the sample is outside the recording time of the job.
+                    // skip the job if the sample is outside its recording time.
                     if (writerJob.StartTime.CompareTo(data.RawData.TimeStamp) >= 0 || writerJob.StopTime.CompareTo(data.RawData.TimeStamp) < 0)
                     {
-                        return;
+                        continue;
                     }
 
                     // in every case try to open file - if file already exists: file will be appended
@@ -748,6 +751,15 @@ namespace LoggerEngine.DAQCore.DataWriting.ADMA
             }
 
             return admaInterpreter.GetChannelIDsFromPackageID(formatID, packageID).ToList();
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                _writingLinkDisposable?.Dispose();
+            }
+            base.Dispose(disposing);
         }
     }
 }

@@ -168,7 +168,7 @@ namespace LoggerEngine.DAQCore
 
             foreach(var device in this._daqDeviceOperations.GetDevices())
             {
-                foreach (var writer in device.GetStandardWriters())
+                foreach (var writer in device.GetStandardWriters().Where(w => w.Enabled))
                 {
                     FileInfo filename = writer.CreateFilename(time);
 
@@ -286,7 +286,7 @@ namespace LoggerEngine.DAQCore
             this.RecordStopTime = StopTime;
 
             MessageLogger.Log(string.Empty, "Stop recording", MessageType.Event);
-            MessageLogger.Log(string.Empty, $"Record duration: {RecordStopTime - RecordStartTime:hh\\:mm\\:ss\\.fff}", MessageType.Event);
+            MessageLogger.Log(string.Empty, $"Record duration: {(int)(RecordStopTime - RecordStartTime).TotalHours:00}:{RecordStopTime - RecordStartTime:mm\\:ss\\.fff}", MessageType.Event);
             OnRecordCommandOccured(new RecordCommandEventArgs(RecordingCommand.StopRecording, RecordStopTime));
             FileCounter++;
         }
@@ -296,7 +296,7 @@ namespace LoggerEngine.DAQCore
             if (Recording)
             {
                 MessageLogger.Log(string.Empty, "Stop recording", MessageType.Event);
-                MessageLogger.Log(string.Empty, $"Record duration: {RestartTime - RecordStartTime:hh\\:mm\\:ss\\.fff}", MessageType.Event);
+                MessageLogger.Log(string.Empty, $"Record duration: {(int)(RestartTime - RecordStartTime).TotalHours:00}:{RestartTime - RecordStartTime:mm\\:ss\\.fff}", MessageType.Event);
                 this.RecordStartTime = RestartTime;
                 RecordStopTime = RestartTime;
                 FileCounter++;
