@@ -17,7 +17,7 @@ public class AdmaAsciiHeader : DataSampleAsciiHeader<ADMADataSample>
   /// <summary>
   /// The data format of this header.
   /// </summary>
-  public new FormatID FormatID
+  public FormatID FormatID
   {
     get => _formatID;
     set
@@ -34,7 +34,7 @@ public class AdmaAsciiHeader : DataSampleAsciiHeader<ADMADataSample>
   }
 
   private Version _formatVersion = new();
-  public new Version FormatVersion
+  public Version FormatVersion
   {
     get => _formatVersion;
     set
