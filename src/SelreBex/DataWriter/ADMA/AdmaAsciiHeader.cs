@@ -147,13 +147,13 @@ public class AdmaAsciiHeader : DataSampleAsciiHeader<ADMADataSample>
 
   public override IEnumerable<string> GetDataDescriptionHeader()
   {
-    List<string> deviceString = new();
+    List<string> descriptionHeader = new();
     if (FormatID == FormatID.UNKNOWN)
-      return deviceString;
+      return descriptionHeader;
     else
     {
-      deviceString.Add($"Data format: {AdmaToolBox.FormatIDToString(FormatID)} Data V{FormatVersion}");
+      descriptionHeader.Add($"Data format: {AdmaToolBox.FormatIDToString(FormatID)} Data V{FormatVersion}");
     }
-    return deviceString;
+    return descriptionHeader;
   }
 }
