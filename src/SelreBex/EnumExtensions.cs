@@ -7,34 +7,34 @@ namespace SelreBex
         /// <summary>
         /// Checks (bitwise) if a passed combination of multiple flags is true for a flag enum
         /// </summary>
-        /// <param name="enumToCompaer">enumToCompaer.</param>
+        /// <param name="enumToCompare">enumToCompare.</param>
         /// <param name="flags">flags.</param>
-        public static bool EqualOneOrMoreFlag(this Enum enumToCompaer, Enum flags)
+        public static bool EqualOneOrMoreFlag(this Enum enumToCompare, Enum flags)
         {
-            if (flags.GetType() == enumToCompaer.GetType() && flags.GetType().GetCustomAttributes<FlagsAttribute>().Any() && enumToCompaer.GetType().GetCustomAttributes<FlagsAttribute>().Any())
+            if (flags.GetType() == enumToCompare.GetType() && flags.GetType().GetCustomAttributes<FlagsAttribute>().Any() && enumToCompare.GetType().GetCustomAttributes<FlagsAttribute>().Any())
             {
                 switch (Enum.GetUnderlyingType(flags.GetType()).Name)
                 {
                     case "Int16":
-                        if (((Int16)(object)enumToCompaer & (Int16)(object)flags) > 0)
+                        if (((Int16)(object)enumToCompare & (Int16)(object)flags) > 0)
                         {
                             return true;
                         }
                         break;
                     case "Int32":
-                        if (((Int32)(object)enumToCompaer & (Int32)(object)flags) > 0)
+                        if (((Int32)(object)enumToCompare & (Int32)(object)flags) > 0)
                         {
                             return true;
                         }
                         break;
                     case "Int64":
-                        if (((Int64)(object)enumToCompaer & (Int64)(object)flags) > 0)
+                        if (((Int64)(object)enumToCompare & (Int64)(object)flags) > 0)
                         {
                             return true;
                         }
                         break;
                     default:
-                        return (Convert.ToUInt64(enumToCompaer) & Convert.ToUInt64(flags)) > 0;
+                        return (Convert.ToUInt64(enumToCompare) & Convert.ToUInt64(flags)) > 0;
                 }
             }
             return false;
