@@ -6,7 +6,7 @@ namespace SelreBex.SoftwareConfiguration.Converter
 {
     public abstract class BaseConverter
     {
-        public abstract string Serialize(List<RootProperty> serttingRootNodes);
+        public abstract string Serialize(List<RootProperty> settingRootNodes);
 
         public abstract List<RootProperty> Deserialize(string content);
     }

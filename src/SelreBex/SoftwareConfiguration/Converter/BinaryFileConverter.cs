@@ -15,9 +15,9 @@ namespace SelreBex.SoftwareConfiguration.Converter
     {
         private readonly XmlFileConverter xmlConverter = new XmlFileConverter();
 
-        public override string Serialize(List<RootProperty> serttingRootNodes)
+        public override string Serialize(List<RootProperty> settingRootNodes)
         {
-            byte[] content = Encoding.UTF8.GetBytes(xmlConverter.Serialize(serttingRootNodes));
+            byte[] content = Encoding.UTF8.GetBytes(xmlConverter.Serialize(settingRootNodes));
             using MemoryStream compressed = new MemoryStream();
             using (GZipStream zip = new GZipStream(compressed, CompressionLevel.Optimal))
             {

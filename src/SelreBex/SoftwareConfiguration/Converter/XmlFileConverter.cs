@@ -56,14 +56,14 @@ namespace SelreBex.SoftwareConfiguration.Converter
             { SubPropertyDataType.Element, "ListElement"}
         };
 
-        public override string Serialize(List<RootProperty> serttingRootNodes)
+        public override string Serialize(List<RootProperty> settingRootNodes)
         {
             var xDocument = new XDocument();
             xDocument.Declaration = new XDeclaration("1.0", "UTF-8", "yes");
             var root = new XElement(RootName);
             root.Add(new XAttribute(attributeNames[XMLAttributeType.Version], $"{CURRENT_XML_INTERPRETATION}"));
 
-            foreach (var settingRootNode in serttingRootNodes)
+            foreach (var settingRootNode in settingRootNodes)
             {
                 root.Add(SerializeRootProperty(settingRootNode));
             }
@@ -212,13 +212,13 @@ namespace SelreBex.SoftwareConfiguration.Converter
             return xmlNode;
         }
 
-        private XElement SerializeEnumProperty(EnumProperty enumPorperty)
+        private XElement SerializeEnumProperty(EnumProperty enumProperty)
         {
-            var xmlNode = new XElement(xmlNodeName[PropertyDataType.ENUM], enumPorperty.Value ?? "");
-            AppendGenericAttributes(enumPorperty, xmlNode);
+            var xmlNode = new XElement(xmlNodeName[PropertyDataType.ENUM], enumProperty.Value ?? "");
+            AppendGenericAttributes(enumProperty, xmlNode);
 
             string enumValues = string.Empty;
-            foreach (var enumValue in enumPorperty.EnumValues)
+            foreach (var enumValue in enumProperty.EnumValues)
             {
                 enumValues = $"{enumValues}{enumValue};";
             }

@@ -133,7 +133,7 @@ namespace SelreBex.SoftwareConfiguration.Items
               break;
 
             case PropertyDataType.ARRAY:
-              var arrayProperty = RootNodeConverter.GetArrayPropery((attribut as Attributes.ArrayPropertyAttribute), value);
+              var arrayProperty = RootNodeConverter.GetArrayProperty((attribut as Attributes.ArrayPropertyAttribute), value);
               if (arrayProperty is not null)
                 nodeToAdd.Add(arrayProperty);
               break;
@@ -308,7 +308,7 @@ namespace SelreBex.SoftwareConfiguration.Items
       return listProperty;
     }
 
-    private static ArrayProperty GetArrayPropery(Attributes.ArrayPropertyAttribute attribute, object value)
+    private static ArrayProperty GetArrayProperty(Attributes.ArrayPropertyAttribute attribute, object value)
     {
       var arrayProperty = new ArrayProperty(attribute.Name);
 
