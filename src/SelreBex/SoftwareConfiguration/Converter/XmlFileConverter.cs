@@ -271,9 +271,7 @@ namespace SelreBex.SoftwareConfiguration.Converter
 
             foreach (var subProperty in listProperty.GetSubProperties())
             {
-                var subPropertyXElemt = SerializeProperty(subProperty);
-                
-                xmlNode.Add(subPropertyXElemt);
+                xmlNode.Add(SerializeProperty(subProperty));
             }
             return xmlNode;
         }
@@ -285,9 +283,7 @@ namespace SelreBex.SoftwareConfiguration.Converter
 
             foreach (var subProperty in arrayProperty.GetSubProperties())
             {
-                var subPropertyXElemt = SerializeProperty(subProperty);
-                
-                xmlNode.Add(subPropertyXElemt);
+                xmlNode.Add(SerializeProperty(subProperty));
             }
             return xmlNode;
         }
