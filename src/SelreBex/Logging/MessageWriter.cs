@@ -49,8 +49,8 @@ public class MessageWriter : ILogger<LogMessage>, IDisposable
             return FormatMessage(m);
         });
 
-        var cons = new ExecutionDataflowBlockOptions { EnsureOrdered = true, MaxDegreeOfParallelism = 1 };
-        writerBlock = new ActionBlock<IEnumerable<string>>(lines => WriteLines(lines, cts.Token), cons);
+        var writerOptions = new ExecutionDataflowBlockOptions { EnsureOrdered = true, MaxDegreeOfParallelism = 1 };
+        writerBlock = new ActionBlock<IEnumerable<string>>(lines => WriteLines(lines, cts.Token), writerOptions);
 
         queueBlock.LinkTo(batchBlock, new DataflowLinkOptions { PropagateCompletion = true });
         batchBlock.LinkTo(writerBlock, new DataflowLinkOptions { PropagateCompletion = true });
@@ -131,8 +131,7 @@ public class MessageWriter : ILogger<LogMessage>, IDisposable
                 }
                 else
                 {
-                    var localDirectory = directory;
-                    archivePath = Path.Join(localDirectory, $"{pattern} ({fileName})_{count}.zip");
+                    archivePath = Path.Join(directory, $"{pattern} ({fileName})_{count}.zip");
                 }
 
                 FileStream archiveStream = null;
