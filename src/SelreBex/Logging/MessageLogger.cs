@@ -33,7 +33,7 @@ public class MessageLogger : Logger<LogMessage>
     /// Replays the stored history to the specified <see cref="ILogger{L}"/> observer and
     /// adds it if it is not already added.
     /// </summary>
-    public new void Register(ILogger<LogMessage> observer)
+    public void Register(ILogger<LogMessage> observer)
     {
         lock (history)
         {
