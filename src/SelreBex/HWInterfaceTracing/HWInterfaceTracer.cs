@@ -37,11 +37,11 @@ namespace SelreBex.HWInterfaceTracing
         /// <summary>
         /// List of the ETHAdapterSpecifications
         /// </summary>
-        private List<ETHAdapterSpecification> _networkApadter = new List<ETHAdapterSpecification>();
+        private List<ETHAdapterSpecification> _networkAdapter = new List<ETHAdapterSpecification>();
         /// <summary>
         /// Wartable collection of the networkAdapter
         /// </summary>
-        public IEnumerable<ETHAdapterSpecification> NetworkAdapter => _networkApadter.AsEnumerable();
+        public IEnumerable<ETHAdapterSpecification> NetworkAdapter => _networkAdapter.AsEnumerable();
         /// <summary>
         /// Refreshes the Networkadapters
         /// </summary>
@@ -49,7 +49,7 @@ namespace SelreBex.HWInterfaceTracing
         {
             //get all interfaces
             NetworkInterface[] interfaces = NetworkInterface.GetAllNetworkInterfaces();
-            _networkApadter.Clear();
+            _networkAdapter.Clear();
             //for each interfaces set info
             foreach (NetworkInterface networkInterface in interfaces)
             {
@@ -73,7 +73,7 @@ namespace SelreBex.HWInterfaceTracing
                     }
                     if (specification.ETHInterfaces.Any())
                     {
-                        _networkApadter.Add(specification);
+                        _networkAdapter.Add(specification);
                     }
                 }
             }
@@ -94,12 +94,12 @@ namespace SelreBex.HWInterfaceTracing
             get
             {
                 List<ETHSpecification> tempETHInterface = new List<ETHSpecification>();
-                foreach (ETHAdapterSpecification specification in _networkApadter)
+                foreach (ETHAdapterSpecification specification in _networkAdapter)
                 {
-                    foreach (ETHSpecification eTHSpecification in specification.ETHInterfaces)
+                    foreach (ETHSpecification ethSpecification in specification.ETHInterfaces)
                     {
-                        MessageLogger.Log(string.Empty, $"Ethernet Adapter found IP:{eTHSpecification.IP} Subnet:{eTHSpecification.Mask}", MessageType.Debug);
-                        tempETHInterface.Add(eTHSpecification);
+                        MessageLogger.Log(string.Empty, $"Ethernet Adapter found IP:{ethSpecification.IP} Subnet:{ethSpecification.Mask}", MessageType.Debug);
+                        tempETHInterface.Add(ethSpecification);
                     }
                 }
                 return tempETHInterface;

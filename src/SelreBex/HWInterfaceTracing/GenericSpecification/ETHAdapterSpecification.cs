@@ -31,15 +31,15 @@ namespace SelreBex.HWInterfaceTracing.GenericSpecification
         /// <param name="mask">Interface Mask</param>
         public void AddETHInterfaces(IPAddress ip, IPAddress mask)
         {
-            ETHSpecification temp = new ETHSpecification() { IP = ip, Mask = mask };
+            ETHSpecification ethInterface = new ETHSpecification() { IP = ip, Mask = mask };
             foreach (ETHSpecification eth in _ethInterfaces)
             {
-                if (eth.EqualsIPMask(temp))
+                if (eth.EqualsIPMask(ethInterface))
                 {
                     return;
                 }
             }
-            _ethInterfaces.Add(temp);
+            _ethInterfaces.Add(ethInterface);
         }
     }
 }

@@ -22,11 +22,11 @@ namespace SelreBex.HWInterfaceTracing.GenericSpecification
         /// <summary>
         /// Compares Serial Port and this specification Name
         /// </summary>
-        /// <param name="specifictaionToCompare">UART Specifictaion to compare this to</param>
+        /// <param name="specificationToCompare">UART Specifictaion to compare this to</param>
         /// <returns>True if name is equal to specification name</returns>
-        public bool EqualsName(UARTSpecification specifictaionToCompare)
+        public bool EqualsName(UARTSpecification specificationToCompare)
         {
-            if (Name == specifictaionToCompare.Name)
+            if (Name == specificationToCompare.Name)
             {
                 return true;
             }
