@@ -8,12 +8,12 @@ namespace SelreBex.DeviceSettingsIO
         /// <summary>
         /// All UART interfaces
         /// </summary>
-        internal const ADMAInterface _admaUartInterfaces = (ADMAInterface)0x0E;
+        internal const ADMAInterface _admaUartInterfaces = ADMAInterface.AllUART;
 
         /// <summary>
         /// All CAN interfaces
         /// </summary>
-        internal const ADMAInterface _admaCANInterfaces = (ADMAInterface)0x1F0;
+        internal const ADMAInterface _admaCANInterfaces = ADMAInterface.AllCAN;
 
         /// <summary>
         /// All ethernet interfaces
