@@ -248,11 +248,11 @@ public class ADMASystemSettings
     public float ReferencePointLat { get; set; } = (float)48.6;
     public float ReferencePointLong { get; set; } = (float)7.9;
     public float ReferencePointHeading { get; set; } = 0;
-    public int Spinrate { get; set; } = (int)90;
-    public int StandstillMaxRateRest { get; set; } = (int)5;
-    public int StandstillMaxVelRest { get; set; } = (int)20;
-    public int MinVelForAutoInit { get; set; } = (int)3;
-    public int MinVelForHeadingControl { get; set; } = (int)5;
+    public int Spinrate { get; set; } = 90;
+    public int StandstillMaxRateRest { get; set; } = 5;
+    public int StandstillMaxVelRest { get; set; } = 20;
+    public int MinVelForAutoInit { get; set; } = 3;
+    public int MinVelForHeadingControl { get; set; } = 5;
     public int PrealignementStartcourse { get; set; } = 0;
 }
 public class SignalDigitalOut

@@ -29,7 +29,7 @@ namespace SelreBex.DeviceSettingsIO.ADMA
 
             requestedSettingGroups |= ADMASettingGroups.SystemInformation;
 
-            if (((ADMASettingGroups)requestedSettingGroups).EqualOneOrMoreFlag(ADMASettingGroups.SystemInformation))
+            if (requestedSettingGroups.EqualOneOrMoreFlag(ADMASettingGroups.SystemInformation))
             {
                 MessageLogger.Log(String.Empty, "Start Loading System Information settings", MessageType.Debug);
                 settings.SystemInformation = await ExtractADMASystemInformationAsync(provider, token);
@@ -56,7 +56,7 @@ namespace SelreBex.DeviceSettingsIO.ADMA
 
             Version fwVersion = settings.SystemInformation.FWVersion;
 
-            if (((ADMASettingGroups)requestedSettingGroups).EqualOneOrMoreFlag(ADMASettingGroups.ADMAnet))
+            if (requestedSettingGroups.EqualOneOrMoreFlag(ADMASettingGroups.ADMAnet))
             {
                 MessageLogger.Log(String.Empty, "Start Loading ADMAnet settings", MessageType.Debug);
                 settings.ADMAnetSettings = await ExtractADMANetDataOutputSettings(provider, fwVersion, token);
@@ -71,7 +71,7 @@ namespace SelreBex.DeviceSettingsIO.ADMA
                 return settings;
             }
 
-            if (((ADMASettingGroups)requestedSettingGroups).EqualOneOrMoreFlag(ADMASettingGroups.AllCAN))
+            if (requestedSettingGroups.EqualOneOrMoreFlag(ADMASettingGroups.AllCAN))
             {
                 MessageLogger.Log(String.Empty, "Loading CAN settings not implemented", MessageType.Error);
             }
@@ -83,7 +83,7 @@ namespace SelreBex.DeviceSettingsIO.ADMA
             }
 
             // Extract Eth1/2 Setting
-            if (((ADMASettingGroups)requestedSettingGroups).EqualOneOrMoreFlag(ADMASettingGroups.AllEthernet))
+            if (requestedSettingGroups.EqualOneOrMoreFlag(ADMASettingGroups.AllEthernet))
             {
                 MessageLogger.Log(String.Empty, "Start Loading Ethernet settings", MessageType.Debug);
                 settings.EthernetSettings = await ExtractEthernetModulSettings(provider, fwVersion, token, requestedSettingGroups);
@@ -100,7 +100,7 @@ namespace SelreBex.DeviceSettingsIO.ADMA
             }
 
             // Extract System Behaviour Settings
-            if (((ADMASettingGroups)requestedSettingGroups).EqualOneOrMoreFlag(ADMASettingGroups.SystemBehaviour))
+            if (requestedSettingGroups.EqualOneOrMoreFlag(ADMASettingGroups.SystemBehaviour))
             {
                 MessageLogger.Log(String.Empty, "Start Loading System Behaviour settings", MessageType.Debug);
                 settings.SystemBehaviour = await ExtractADMASystemBehaviour(provider, fwVersion, token);
@@ -117,7 +117,7 @@ namespace SelreBex.DeviceSettingsIO.ADMA
             }
 
             // Extract Delta Data Settings
-            if (((ADMASettingGroups)requestedSettingGroups).EqualOneOrMoreFlag(ADMASettingGroups.DeltaData))
+            if (requestedSettingGroups.EqualOneOrMoreFlag(ADMASettingGroups.DeltaData))
             {
                 MessageLogger.Log(String.Empty, "Start Loading Delta Data settings", MessageType.Debug);
 
@@ -150,7 +150,7 @@ namespace SelreBex.DeviceSettingsIO.ADMA
             }
 
             // Extract Delta Data Target Settings
-            if (((ADMASettingGroups)requestedSettingGroups).EqualOneOrMoreFlag(ADMASettingGroups.DeltaDataTarget))
+            if (requestedSettingGroups.EqualOneOrMoreFlag(ADMASettingGroups.DeltaDataTarget))
             {
                 MessageLogger.Log(String.Empty, "Start Loading Target Data settings", MessageType.Debug);
                 settings.DeltaDataTargetDataSettings = await ExtractDeltaDataTargetOutputSettings(provider, fwVersion, token);
@@ -166,7 +166,7 @@ namespace SelreBex.DeviceSettingsIO.ADMA
             }
 
             // Extract GNSS Raw Data Settings
-            if (((ADMASettingGroups)requestedSettingGroups).EqualOneOrMoreFlag(ADMASettingGroups.GNSSRawData))
+            if (requestedSettingGroups.EqualOneOrMoreFlag(ADMASettingGroups.GNSSRawData))
             {
                 MessageLogger.Log(String.Empty, "Start Loading GNSS Raw Data settings", MessageType.Debug);
                 settings.GNSSRawDataSettings = await ExtractGNSSRawDataOutputSettings(provider, fwVersion, token);
@@ -183,7 +183,7 @@ namespace SelreBex.DeviceSettingsIO.ADMA
             }
 
             // Extract Steering Robot Settings
-            if (((ADMASettingGroups)requestedSettingGroups).EqualOneOrMoreFlag(ADMASettingGroups.SteeringRobotData))
+            if (requestedSettingGroups.EqualOneOrMoreFlag(ADMASettingGroups.SteeringRobotData))
             {
                 if (settings.SystemInformation.ResultState == ContentState.Valid)
                 {
@@ -204,7 +204,7 @@ namespace SelreBex.DeviceSettingsIO.ADMA
             }
 
             // Extract Braking Settings
-            if (((ADMASettingGroups)requestedSettingGroups).EqualOneOrMoreFlag(ADMASettingGroups.AddOnBraking))
+            if (requestedSettingGroups.EqualOneOrMoreFlag(ADMASettingGroups.AddOnBraking))
             {
                 MessageLogger.Log(String.Empty, "Start Loading Add On Braking settings", MessageType.Debug);
                 settings.AddOnBrakingDataSettings = await ExtractADMAAddOnBrakingDataOutputSettings(provider, fwVersion, token);
@@ -222,7 +222,7 @@ namespace SelreBex.DeviceSettingsIO.ADMA
             // Extract Lateral Deviation Settings
             if (fwVersion.Major == 35 && fwVersion.Minor >= 2)
             {
-                if (((ADMASettingGroups)requestedSettingGroups).EqualOneOrMoreFlag(ADMASettingGroups.AddOnLatDev))
+                if (requestedSettingGroups.EqualOneOrMoreFlag(ADMASettingGroups.AddOnLatDev))
                 {
                     MessageLogger.Log(String.Empty, "Start Loading Add On Lateral Deviation settings", MessageType.Debug);
                     settings.LatDevDataOutputSettings = await ExtractLatDefDataOutputSettings(provider, fwVersion, token);
@@ -239,7 +239,7 @@ namespace SelreBex.DeviceSettingsIO.ADMA
             }
 
             // Extract POI Settings
-            if (((ADMASettingGroups)requestedSettingGroups).EqualOneOrMoreFlag(ADMASettingGroups.AllPOI))
+            if (requestedSettingGroups.EqualOneOrMoreFlag(ADMASettingGroups.AllPOI))
             {
                 MessageLogger.Log(String.Empty, "Start Loading POI settings", MessageType.Debug);
                 settings.POIs = await ExtractPOISettings(provider, fwVersion, token, requestedSettingGroups);
@@ -255,7 +255,7 @@ namespace SelreBex.DeviceSettingsIO.ADMA
             }
 
             // Extract Mounting Offsets Settings
-            if (((ADMASettingGroups)requestedSettingGroups).EqualOneOrMoreFlag(ADMASettingGroups.MountingOffsets))
+            if (requestedSettingGroups.EqualOneOrMoreFlag(ADMASettingGroups.MountingOffsets))
             {
                 MessageLogger.Log(String.Empty, "Start Loading Mounting Offset settings", MessageType.Debug);
                 settings.MountingOffsetSettings = await ExtractMoutingOffsetSettings(provider, fwVersion, token);
@@ -649,9 +649,9 @@ namespace SelreBex.DeviceSettingsIO.ADMA
 
                 settings.FormatVersion = new Version(
                     (int)((formatVersion.Item & 0xFF000000) >> 24),
-                    (int)(formatVersion.Item & 0x00FF0000) >> 16,
-                    (int)(formatVersion.Item & 0x0000FF00) >> 8,
-                    (int)(formatVersion.Item & 0x000000FF));
+                    (formatVersion.Item & 0x00FF0000) >> 16,
+                    (formatVersion.Item & 0x0000FF00) >> 8,
+                    formatVersion.Item & 0x000000FF);
             }
             else if (settings.FormatID == FormatID.UNAV)
                 settings.FormatVersion = new Version("2.2");
