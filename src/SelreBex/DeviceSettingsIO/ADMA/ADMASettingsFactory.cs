@@ -58,8 +58,7 @@ public class ADMASettingsFactory
         client.Timeout = TimeSpan.FromMilliseconds(1000);
         //sending a GET request and retrieving the response as a string.
         var response = await client.GetStringAsync("config.gsci");
-        var settings = LoadSettingsFromINIContent(response);
-        return settings;
+        return LoadSettingsFromINIContent(response);
     }
     /// <summary>
     /// will load ADMA Settings by requesting it via http and the json protocol specified by JSON class

@@ -757,8 +757,7 @@ internal class ADMASettingsINIFactory
 
     private SensorInformation extractSensorInformation(INIProvider provider)
     {
-        var sensorInformation = new SensorInformation();
-        return sensorInformation;
+        return new SensorInformation();
     }
 
     private ThresholdSettings ExtractThresholdSettings(INIProvider provider)

@@ -17,7 +17,7 @@ namespace SelreBex.DeviceSettingsIO.ADMA.ADMASettingObjects
 
         public object Clone()
         {
-            var cloned = new DeltaDataSourceTargetSettings()
+            return new DeltaDataSourceTargetSettings()
             {
                 SourceIP = new IPAddress(SourceIP.GetAddressBytes()),
                 ChannelKey = ChannelKey,
@@ -28,7 +28,6 @@ namespace SelreBex.DeviceSettingsIO.ADMA.ADMASettingObjects
                 Status = Status,
                 ResultState = ResultState
             };
-            return cloned;
         }       
     }
 
