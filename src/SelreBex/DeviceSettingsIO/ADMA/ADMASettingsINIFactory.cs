@@ -48,7 +48,7 @@ internal class ADMASettingsINIFactory
         admaSettings.AddOnBrakingDataSettings = extractADMAAddOnBrakingDataOutputSettings(provider);
         admaSettings.UARTSettings = extractUARTModuleSettings(provider);
         admaSettings.POIs = extractPOISettings(provider);
-        admaSettings.MountingOffsetSettings = extractMoutingOffsetSettings(provider);
+        admaSettings.MountingOffsetSettings = extractMountingOffsetSettings(provider);
 
         admaSettings.ResultState = admaSettings.SystemInformation.ResultState;
         return admaSettings;
@@ -69,7 +69,7 @@ internal class ADMASettingsINIFactory
         admaSettings.AddOnBrakingDataSettings = extractADMAAddOnBrakingDataOutputSettings(provider);
         admaSettings.UARTSettings = extractUARTModuleSettings(provider);
         admaSettings.POIs = extractPOISettings(provider);
-        admaSettings.MountingOffsetSettings = extractMoutingOffsetSettings(provider);
+        admaSettings.MountingOffsetSettings = extractMountingOffsetSettings(provider);
         admaSettings.ADMAExternalVelocitySettings = extractADMAExternalVelocitySettings(provider);
         admaSettings.ADMASignalIOSettings = extractADMASignalIOSettings(provider);
         admaSettings.ADMASystemSettings = extractADMASystemSettings(provider);
@@ -96,7 +96,7 @@ internal class ADMASettingsINIFactory
         admaSettings.AddOnBrakingDataSettings = extractADMAAddOnBrakingDataOutputSettings(provider);
         admaSettings.UARTSettings = extractUARTModuleSettings(provider);
         admaSettings.POIs = extractPOISettings(provider);
-        admaSettings.MountingOffsetSettings = extractMoutingOffsetSettings(provider);
+        admaSettings.MountingOffsetSettings = extractMountingOffsetSettings(provider);
         admaSettings.ADMAExternalVelocitySettings = extractADMAExternalVelocitySettings(provider);
         admaSettings.ADMASignalIOSettings = extractADMASignalIOSettings(provider);
         admaSettings.ADMASystemSettings = extractADMASystemSettings(provider);
@@ -124,7 +124,7 @@ internal class ADMASettingsINIFactory
         admaSettings.LatDevDataOutputSettings = extractLatDevDataOutputSettings(provider);
         admaSettings.UARTSettings = extractUARTModuleSettings(provider);
         admaSettings.POIs = extractPOISettings(provider);
-        admaSettings.MountingOffsetSettings = extractMoutingOffsetSettings(provider);
+        admaSettings.MountingOffsetSettings = extractMountingOffsetSettings(provider);
         admaSettings.ADMAExternalVelocitySettings = extractADMAExternalVelocitySettings(provider);
         admaSettings.ADMASignalIOSettings = extractADMASignalIOSettings(provider);
         admaSettings.ADMASystemSettings = extractADMASystemSettings(provider);
@@ -210,13 +210,13 @@ internal class ADMASettingsINIFactory
     private GenericSettingObjects.EthernetModuleSettings extractEthernetModulSettings(INIProvider provider)
     {
         var ethernetModuleSetting = new GenericSettingObjects.EthernetModuleSettings();
-        foreach (ADMAInterface canInterface in Enum.GetValues(typeof(ADMAInterface)))
+        foreach (ADMAInterface ethernetInterface in Enum.GetValues(typeof(ADMAInterface)))
         {
-            if (ADMAInterface.AllETH.HasFlag(canInterface) && canInterface != ADMAInterface.NONE && canInterface.CountFlagsSet() == 1)
+            if (ADMAInterface.AllETH.HasFlag(ethernetInterface) && ethernetInterface != ADMAInterface.NONE && ethernetInterface.CountFlagsSet() == 1)
             {
-                string itemName = $"{canInterface}";
+                string itemName = $"{ethernetInterface}";
                 string groupKey = itemName.Substring(0, 1) + itemName.Substring(1, 2).ToLower() + itemName.Substring(3, 1);
-                ethernetModuleSetting.SetEthernetInterfaceSetting(extractEthernetInterfaceSettings(provider, groupKey, canInterface));
+                ethernetModuleSetting.SetEthernetInterfaceSetting(extractEthernetInterfaceSettings(provider, groupKey, ethernetInterface));
             }
         }
 
@@ -283,36 +283,36 @@ internal class ADMASettingsINIFactory
 
     private DeltaDataOutputSettings extractDeltaDataOutputSettings(INIProvider provider)
     {
-        var deltaDataOutputSettting = new DeltaDataOutputSettings(1);
+        var deltaDataOutputSetting = new DeltaDataOutputSettings(1);
         string deltaDataGroupKey = "Delta Data Output";
-        deltaDataOutputSettting.CANResendTime = provider.ParseINIValue<int>(deltaDataGroupKey, "Delta Data CAN Resend Time", deltaDataOutputSettting.CANResendTime).Item;
+        deltaDataOutputSetting.CANResendTime = provider.ParseINIValue<int>(deltaDataGroupKey, "Delta Data CAN Resend Time", deltaDataOutputSetting.CANResendTime).Item;
 
         int deltaDataInterfaceNo;
         if (Version.Parse("1.8.0.0").CompareTo(this._iniVersion) > 0)
         {
-            deltaDataOutputSettting.SetIPAddress(provider.ParseINIValue<IPAddress>(deltaDataGroupKey, "Ethernet Destination IP", deltaDataOutputSettting.DestinationIP).Item);
-            deltaDataOutputSettting.SetPort(provider.ParseINIValue<int>(deltaDataGroupKey, "Ethernet Destination Port", deltaDataOutputSettting.DestinationPort).Item);
+            deltaDataOutputSetting.SetIPAddress(provider.ParseINIValue<IPAddress>(deltaDataGroupKey, "Ethernet Destination IP", deltaDataOutputSetting.DestinationIP).Item);
+            deltaDataOutputSetting.SetPort(provider.ParseINIValue<int>(deltaDataGroupKey, "Ethernet Destination Port", deltaDataOutputSetting.DestinationPort).Item);
             deltaDataInterfaceNo = provider.ParseINIValue<int>(deltaDataGroupKey, "Ethernet Interface No.", -1).Item;
         }
         else
         {
-            deltaDataOutputSettting.SetIPAddress(provider.ParseINIValue<IPAddress>(deltaDataGroupKey, "Data Aquisition Ethernet Destination IP", deltaDataOutputSettting.DestinationIP).Item);
-            deltaDataOutputSettting.SetPort(provider.ParseINIValue<int>(deltaDataGroupKey, "Data Aquisition Ethernet Destination Port", deltaDataOutputSettting.DestinationPort).Item);
+            deltaDataOutputSetting.SetIPAddress(provider.ParseINIValue<IPAddress>(deltaDataGroupKey, "Data Aquisition Ethernet Destination IP", deltaDataOutputSetting.DestinationIP).Item);
+            deltaDataOutputSetting.SetPort(provider.ParseINIValue<int>(deltaDataGroupKey, "Data Aquisition Ethernet Destination Port", deltaDataOutputSetting.DestinationPort).Item);
             deltaDataInterfaceNo = provider.ParseINIValue<int>(deltaDataGroupKey, "Data Aquisition Ethernet Interface No.", -1).Item;
         }
 
-        deltaDataOutputSettting.SendViaInterface = deltaDataInterfaceNo == 0 ? ADMAInterface.ETH1 : deltaDataInterfaceNo == 1 ? ADMAInterface.ETH2 : deltaDataInterfaceNo == 2 ? ADMAInterface.ETH3 : ADMAInterface.NONE;
+        deltaDataOutputSetting.SendViaInterface = deltaDataInterfaceNo == 0 ? ADMAInterface.ETH1 : deltaDataInterfaceNo == 1 ? ADMAInterface.ETH2 : deltaDataInterfaceNo == 2 ? ADMAInterface.ETH3 : ADMAInterface.NONE;
 
 
         if (Version.Parse("1.8.0.0").CompareTo(this._iniVersion) > 0)
         {
-            deltaDataOutputSettting.DataOutputEnabled = provider.ParseINIValue<bool>(deltaDataGroupKey, "Delta Calculation and Output Enabled", deltaDataOutputSettting.DataOutputEnabled).Item;
+            deltaDataOutputSetting.DataOutputEnabled = provider.ParseINIValue<bool>(deltaDataGroupKey, "Delta Calculation and Output Enabled", deltaDataOutputSetting.DataOutputEnabled).Item;
         }
         else
         {
-            deltaDataOutputSettting.DataOutputEnabled = provider.ParseINIValue<bool>(deltaDataGroupKey, "Delta Calculation and SR Output Enabled", deltaDataOutputSettting.DataOutputEnabled).Item;
+            deltaDataOutputSetting.DataOutputEnabled = provider.ParseINIValue<bool>(deltaDataGroupKey, "Delta Calculation and SR Output Enabled", deltaDataOutputSetting.DataOutputEnabled).Item;
         }
-        deltaDataOutputSettting.ReferencePointForCalc = provider.ParseINIValue<ADMAPOIs>(deltaDataGroupKey, "Reference Point for Calculation", deltaDataOutputSettting.ReferencePointForCalc).Item;
+        deltaDataOutputSetting.ReferencePointForCalc = provider.ParseINIValue<ADMAPOIs>(deltaDataGroupKey, "Reference Point for Calculation", deltaDataOutputSetting.ReferencePointForCalc).Item;
 
         var deltaDataSourceTargetSettings = new DeltaDataSourceTargetSettings();
         if (Version.Parse("1.8.0.0").CompareTo(this._iniVersion) > 0)
@@ -330,24 +330,24 @@ internal class ADMASettingsINIFactory
             deltaDataSourceTargetSettings.LongitudinalDistanceOffset = provider.ParseINIValue<double>(deltaDataGroupKey, "Target 1 Longitudinal Distance Offset (m)", deltaDataSourceTargetSettings.LongitudinalDistanceOffset).Item;
         }
 
-        deltaDataOutputSettting.SetSourceTargetSettings(deltaDataSourceTargetSettings, 1);
-        return deltaDataOutputSettting;
+        deltaDataOutputSetting.SetSourceTargetSettings(deltaDataSourceTargetSettings, 1);
+        return deltaDataOutputSetting;
     }
 
     private DeltaDataOutputSettings extractMultiDeltaDataOutputSettings(INIProvider provider)
     {
-        var deltaDataOutputSettting = new DeltaDataOutputSettings(1, 2, 3, 4, 5);
+        var deltaDataOutputSetting = new DeltaDataOutputSettings(1, 2, 3, 4, 5);
         string deltaDataGroupKey = "Delta Data Output";
-        deltaDataOutputSettting.CANResendTime = provider.ParseINIValue<int>(deltaDataGroupKey, "Delta Data CAN Resend Time", deltaDataOutputSettting.CANResendTime).Item;
+        deltaDataOutputSetting.CANResendTime = provider.ParseINIValue<int>(deltaDataGroupKey, "Delta Data CAN Resend Time", deltaDataOutputSetting.CANResendTime).Item;
         
-        deltaDataOutputSettting.SetIPAddress(provider.ParseINIValue<IPAddress>(deltaDataGroupKey, "Data Aquisition Ethernet Destination IP", deltaDataOutputSettting.DestinationIP).Item);
-        deltaDataOutputSettting.SetPort(provider.ParseINIValue<int>(deltaDataGroupKey, "Data Aquisition Ethernet Destination Port", deltaDataOutputSettting.DestinationPort).Item);
+        deltaDataOutputSetting.SetIPAddress(provider.ParseINIValue<IPAddress>(deltaDataGroupKey, "Data Aquisition Ethernet Destination IP", deltaDataOutputSetting.DestinationIP).Item);
+        deltaDataOutputSetting.SetPort(provider.ParseINIValue<int>(deltaDataGroupKey, "Data Aquisition Ethernet Destination Port", deltaDataOutputSetting.DestinationPort).Item);
         int deltaDataInterfaceNo = provider.ParseINIValue<int>(deltaDataGroupKey, "Data Aquisition Ethernet Interface No.", -1).Item;
 
-        deltaDataOutputSettting.SendViaInterface = deltaDataInterfaceNo == 0 ? ADMAInterface.ETH1 : deltaDataInterfaceNo == 1 ? ADMAInterface.ETH2 : deltaDataInterfaceNo == 2 ? ADMAInterface.ETH3 : ADMAInterface.NONE;
+        deltaDataOutputSetting.SendViaInterface = deltaDataInterfaceNo == 0 ? ADMAInterface.ETH1 : deltaDataInterfaceNo == 1 ? ADMAInterface.ETH2 : deltaDataInterfaceNo == 2 ? ADMAInterface.ETH3 : ADMAInterface.NONE;
 
-        deltaDataOutputSettting.DataOutputEnabled = provider.ParseINIValue<bool>(deltaDataGroupKey, "Delta Calculation and DAQ Output Enabled", deltaDataOutputSettting.DataOutputEnabled).Item;
-        deltaDataOutputSettting.ReferencePointForCalc = provider.ParseINIValue<ADMAPOIs>(deltaDataGroupKey, "Reference Point for Calculation", deltaDataOutputSettting.ReferencePointForCalc).Item;
+        deltaDataOutputSetting.DataOutputEnabled = provider.ParseINIValue<bool>(deltaDataGroupKey, "Delta Calculation and DAQ Output Enabled", deltaDataOutputSetting.DataOutputEnabled).Item;
+        deltaDataOutputSetting.ReferencePointForCalc = provider.ParseINIValue<ADMAPOIs>(deltaDataGroupKey, "Reference Point for Calculation", deltaDataOutputSetting.ReferencePointForCalc).Item;
 
         for (uint id = 1; id <= 5; id++)
         {
@@ -356,10 +356,10 @@ internal class ADMASettingsINIFactory
             deltaDataSourceTargetSettings.SourcePort = provider.ParseINIValue<uint>(deltaDataGroupKey, "Target " + id.ToString() + " Ethernet Source Port", deltaDataSourceTargetSettings.SourcePort).Item;
             deltaDataSourceTargetSettings.LateralDistanceOffset = provider.ParseINIValue<double>(deltaDataGroupKey, "Target " + id.ToString() + " Lateral Distance Offset (m)", deltaDataSourceTargetSettings.LateralDistanceOffset).Item;
             deltaDataSourceTargetSettings.LongitudinalDistanceOffset = provider.ParseINIValue<double>(deltaDataGroupKey, "Target " + id.ToString() + " Longitudinal Distance Offset (m)", deltaDataSourceTargetSettings.LongitudinalDistanceOffset).Item;
-            deltaDataOutputSettting.SetSourceTargetSettings(deltaDataSourceTargetSettings, id);
+            deltaDataOutputSetting.SetSourceTargetSettings(deltaDataSourceTargetSettings, id);
         }
 
-        return deltaDataOutputSettting;
+        return deltaDataOutputSetting;
     }
 
     private DeltaDataTargetOutputSettings extractDeltaDataTargetOutputSettings(INIProvider provider)
@@ -642,7 +642,7 @@ internal class ADMASettingsINIFactory
         return poiSettingCollection;
     }
 
-    private MountingOffsetsSettings extractMoutingOffsetSettings(INIProvider provider)
+    private MountingOffsetsSettings extractMountingOffsetSettings(INIProvider provider)
     {
         MountingOffsetsSettings mountingOffsetSetting = new MountingOffsetsSettings();
 
