@@ -225,7 +225,7 @@ namespace SelreBex.DeviceSettingsIO.ADMA
                 if (requestedSettingGroups.EqualOneOrMoreFlag(ADMASettingGroups.AddOnLatDev))
                 {
                     MessageLogger.Log(String.Empty, "Start Loading Add On Lateral Deviation settings", MessageType.Debug);
-                    settings.LatDevDataOutputSettings = await ExtractLatDefDataOutputSettings(provider, fwVersion, token);
+                    settings.LatDevDataOutputSettings = await ExtractLatDevDataOutputSettings(provider, fwVersion, token);
                     settings.ResultState = settings.LatDevDataOutputSettings.ResultState;
                     if (CheckAbortExtraction(settings.ResultState))
                         return settings;
@@ -258,7 +258,7 @@ namespace SelreBex.DeviceSettingsIO.ADMA
             if (requestedSettingGroups.EqualOneOrMoreFlag(ADMASettingGroups.MountingOffsets))
             {
                 MessageLogger.Log(String.Empty, "Start Loading Mounting Offset settings", MessageType.Debug);
-                settings.MountingOffsetSettings = await ExtractMoutingOffsetSettings(provider, fwVersion, token);
+                settings.MountingOffsetSettings = await ExtractMountingOffsetSettings(provider, fwVersion, token);
                 settings.ResultState = settings.MountingOffsetSettings.ResultState;
                 if (CheckAbortExtraction(settings.ResultState))
                     return settings;
@@ -403,9 +403,9 @@ namespace SelreBex.DeviceSettingsIO.ADMA
             if (!ContinueFlag)
                 return information;
 
-            (ContinueFlag, ContentItem<String> gnsssSerialNumber) = AnalyseResult(await provider.GetStringAsync(ADMASettingsJSONPathsCollection.GetJSONPath(JSONTag.SystemInformation_GNSS_PSN, currentFWVersion), token), information.GNSSInformation.SerialNumber, token);
-            information.GNSSInformation.ResultState = gnsssSerialNumber.ResultState;
-            information.GNSSInformation.SerialNumber = gnsssSerialNumber.Item;
+            (ContinueFlag, ContentItem<String> gnssSerialNumber) = AnalyseResult(await provider.GetStringAsync(ADMASettingsJSONPathsCollection.GetJSONPath(JSONTag.SystemInformation_GNSS_PSN, currentFWVersion), token), information.GNSSInformation.SerialNumber, token);
+            information.GNSSInformation.ResultState = gnssSerialNumber.ResultState;
+            information.GNSSInformation.SerialNumber = gnssSerialNumber.Item;
 
             return information;
         }
@@ -979,7 +979,7 @@ namespace SelreBex.DeviceSettingsIO.ADMA
                     { 4, JSONTag.AddOnDelta_HunterLongDistanzOffset_Target4 },
                     { 5, JSONTag.AddOnDelta_HunterLongDistanzOffset_Target5 },
                 };
-            Dictionary<uint, JSONTag> serailNumberTags = new Dictionary<uint, JSONTag>()
+            Dictionary<uint, JSONTag> serialNumberTags = new Dictionary<uint, JSONTag>()
                 {
                     { 1, JSONTag.AddOnDelta_In_Sn_Target1 },
                     { 2, JSONTag.AddOnDelta_In_Sn_Target2 },
@@ -1030,7 +1030,7 @@ namespace SelreBex.DeviceSettingsIO.ADMA
             if (!ContinueFlag)
                 return targetSettings;
 
-            (ContinueFlag, ContentItem<uint> serialNumber) = AnalyseResult(await provider.GetUIntAsync(ADMASettingsJSONPathsCollection.GetJSONPath(serailNumberTags[targetKey], fwVersion), token), targetSettings.SourceSerialNumber, token);
+            (ContinueFlag, ContentItem<uint> serialNumber) = AnalyseResult(await provider.GetUIntAsync(ADMASettingsJSONPathsCollection.GetJSONPath(serialNumberTags[targetKey], fwVersion), token), targetSettings.SourceSerialNumber, token);
             targetSettings.ResultState = serialNumber.ResultState;
             targetSettings.SourceSerialNumber = serialNumber.Item;
 
@@ -1212,8 +1212,8 @@ namespace SelreBex.DeviceSettingsIO.ADMA
 
         #endregion ExtractSteeringRobotDataOutputSettings
 
-        #region ExtractLatDefDataOutputSettings
-        private async Task<LatDevDataOutputSettings> ExtractLatDefDataOutputSettings(JSONProvider provider, Version fwVersion, CancellationToken token)
+        #region ExtractLatDevDataOutputSettings
+        private async Task<LatDevDataOutputSettings> ExtractLatDevDataOutputSettings(JSONProvider provider, Version fwVersion, CancellationToken token)
         {
             LatDevDataOutputSettings settings = new LatDevDataOutputSettings();
 
@@ -1257,7 +1257,7 @@ namespace SelreBex.DeviceSettingsIO.ADMA
 
             return settings;
         }
-        #endregion ExtractLatDefDataOutputSettings
+        #endregion ExtractLatDevDataOutputSettings
 
         #region ExtractBrakingDataOutputSettings
         /// <summary>
@@ -1332,9 +1332,9 @@ namespace SelreBex.DeviceSettingsIO.ADMA
             if (!ContinueFlag)
                 return settings;
 
-            (ContinueFlag, ContentItem<double> loverVel) = AnalyseResult(await provider.GetDoubleAsync(ADMASettingsJSONPathsCollection.GetJSONPath(JSONTag.AddOnBraking_ArmingLowerLimit, fwVersion), token), settings.ArmingVelLimitLow, token);
-            settings.ResultState = loverVel.ResultState;
-            settings.ArmingVelLimitLow = loverVel.Item;
+            (ContinueFlag, ContentItem<double> lowerVel) = AnalyseResult(await provider.GetDoubleAsync(ADMASettingsJSONPathsCollection.GetJSONPath(JSONTag.AddOnBraking_ArmingLowerLimit, fwVersion), token), settings.ArmingVelLimitLow, token);
+            settings.ResultState = lowerVel.ResultState;
+            settings.ArmingVelLimitLow = lowerVel.Item;
 
             if (!ContinueFlag)
                 return settings;
@@ -1353,9 +1353,9 @@ namespace SelreBex.DeviceSettingsIO.ADMA
             if (!ContinueFlag)
                 return settings;
 
-            (ContinueFlag, ContentItem<double> alimit) = AnalyseResult(await provider.GetDoubleAsync(ADMASettingsJSONPathsCollection.GetJSONPath(JSONTag.AddOnBraking_ArmingAbort, fwVersion), token), settings.AbortAXHLimit, token);
-            settings.ResultState = alimit.ResultState;
-            settings.AbortAXHLimit = alimit.Item;
+            (ContinueFlag, ContentItem<double> abortLimit) = AnalyseResult(await provider.GetDoubleAsync(ADMASettingsJSONPathsCollection.GetJSONPath(JSONTag.AddOnBraking_ArmingAbort, fwVersion), token), settings.AbortAXHLimit, token);
+            settings.ResultState = abortLimit.ResultState;
+            settings.AbortAXHLimit = abortLimit.Item;
 
             if (!ContinueFlag)
                 return settings;
@@ -1388,9 +1388,9 @@ namespace SelreBex.DeviceSettingsIO.ADMA
             if (!ContinueFlag)
                 return settings;
 
-            (ContinueFlag, ContentItem<bool> mainAccelTrigger) = AnalyseResult(await provider.GetBooleanAsync(ADMASettingsJSONPathsCollection.GetJSONPath(JSONTag.AddOnBraking_VelocityTrigger1Active, fwVersion), token), settings.MainVelTriggerEnabled, token);
-            settings.ResultState = mainAccelTrigger.ResultState;
-            settings.MainVelTriggerEnabled = mainAccelTrigger.Item;
+            (ContinueFlag, ContentItem<bool> mainVelTrigger) = AnalyseResult(await provider.GetBooleanAsync(ADMASettingsJSONPathsCollection.GetJSONPath(JSONTag.AddOnBraking_VelocityTrigger1Active, fwVersion), token), settings.MainVelTriggerEnabled, token);
+            settings.ResultState = mainVelTrigger.ResultState;
+            settings.MainVelTriggerEnabled = mainVelTrigger.Item;
 
             if (!ContinueFlag)
                 return settings;
@@ -1627,14 +1627,14 @@ namespace SelreBex.DeviceSettingsIO.ADMA
         }
         #endregion ExtractPOISettings
 
-        #region ExtractMoutingOffsetSettings
+        #region ExtractMountingOffsetSettings
 
         /// <summary>
         /// Extracts the mounting offset settings from the given JSONProvider instance.
         /// </summary>
         /// <param name="provider"></param>
         /// <returns></returns>
-        private async Task<MountingOffsetsSettings> ExtractMoutingOffsetSettings(JSONProvider provider, Version fwVersion, CancellationToken token)
+        private async Task<MountingOffsetsSettings> ExtractMountingOffsetSettings(JSONProvider provider, Version fwVersion, CancellationToken token)
         {
             MountingOffsetsSettings settings = new MountingOffsetsSettings();
 
@@ -1721,7 +1721,7 @@ namespace SelreBex.DeviceSettingsIO.ADMA
 
             return settings;
         }
-        #endregion ExtractMoutingOffsetSettings
+        #endregion ExtractMountingOffsetSettings
 
         #region Helper Methods
         private Tuple<bool, ContentItem<T>> AnalyseResult<T>(ContentItem<T> receivedValue, T defaultValue, CancellationToken token)
