@@ -103,10 +103,10 @@ namespace SelreBex.DeviceSettingsIO.ContentProvider.INI
         {
             if (line.Contains(" = "))
             {
-                int key = line.IndexOf(" = ");
+                int separatorIndex = line.IndexOf(" = ");
 
-                string itemKey = line.Substring(0, key);
-                string itemValue = line.Substring(key + 3);
+                string itemKey = line.Substring(0, separatorIndex);
+                string itemValue = line.Substring(separatorIndex + 3);
 
                 if (itemKey != string.Empty && itemValue != string.Empty)
                 {
