@@ -6,10 +6,10 @@ namespace SelreBex.DeviceSettingsIO.ADMA
 {
     /// <summary>The ADMA settings JSON paths collection.</summary>
     /// <remarks>
-    /// The tables before 35.3.1.6 hold only what is known of those firmwares. The 35.3.1.6 table (used for 35.3.1.6 and later)
+    /// The tables before 35.3.1.6 hold only the firmware version path. The 35.3.1.6 table (used for 35.3.1.6 and later)
     /// holds a path for every tag the JSON factory reads and for <see cref="JSONTag.SystemState"/>: "Status." for the system
     /// information and state tags, "Settings." for all others, followed by the tag name with '_' written as '.'
-    /// (SystemInformation_FWNo keeps its known path; the firmware version is read from "FWNo" for every firmware).
+    /// (SystemInformation_FWNo maps to "Status.SystemInformation.FwVersion" there; the firmware version is read from "FWNo" for every firmware).
     /// </remarks>
     public static partial class ADMASettingsJSONPathsCollection
     {
