@@ -38,7 +38,7 @@ public class AcomInterpreter : DataInterpreter<AcomDataSample>
             {
                 foreach (var batch in _batchGroups)
                 {
-                    if (batch.Key == dataPackage.GetChannel(8019).Value) continue;
+                    if (batch.Key == dataPackage.GetChannel(global::ACOM.StatusChannel.Status_Channel).Value) continue;
 
                     foreach (var channelIdToUpdate in batch.Value)
                     {
