@@ -156,20 +156,20 @@ public class AcomInterpreter : DataInterpreter<AcomDataSample>
 
         channelCollection.AddPackage(new ChannelPackage("Batch A - Time", 8000, string.Empty, [8000u]));
 
-        channelCollection.AddChannel(new ChannelNumeric("Acceleration x", 8001, 8001, DataType.INT, 4, 2, string.Empty, decimal.MinValue, decimal.MaxValue, new decimal(1, 0, 0, false, (byte)4),
+        channelCollection.AddChannel(new ChannelNumeric("Acceleration x", 8001, 8001, DataType.INT, 4, 2, string.Empty, decimal.MinValue, decimal.MaxValue, 0.0001m,
             SelreBex.Unit.MeterPerSec2, 3, 0, 24));
-        channelCollection.AddChannel(new ChannelNumeric("Acceleration y", 8002, 8001, DataType.INT, 4, 2, string.Empty, decimal.MinValue, decimal.MaxValue, new decimal(1, 0, 0, false, (byte)4),
+        channelCollection.AddChannel(new ChannelNumeric("Acceleration y", 8002, 8001, DataType.INT, 4, 2, string.Empty, decimal.MinValue, decimal.MaxValue, 0.0001m,
             SelreBex.Unit.MeterPerSec2, 6, 0, 24));
-        channelCollection.AddChannel(new ChannelNumeric("Acceleration z", 8003, 8001, DataType.INT, 4, 2, string.Empty, decimal.MinValue, decimal.MaxValue, new decimal(1, 0, 0, false, (byte)4),
+        channelCollection.AddChannel(new ChannelNumeric("Acceleration z", 8003, 8001, DataType.INT, 4, 2, string.Empty, decimal.MinValue, decimal.MaxValue, 0.0001m,
             SelreBex.Unit.MeterPerSec2, 9, 0, 24));
 
         channelCollection.AddPackage(new ChannelPackage("Batch A - Acceleration", 8001, string.Empty, [8001u, 8002u, 8003u]));
 
-        channelCollection.AddChannel(new ChannelNumeric("Angular rate x", 8004, 8002, DataType.INT, 5, 3, string.Empty, decimal.MinValue, decimal.MaxValue, new decimal(1, 0, 0, false, (byte)5),
+        channelCollection.AddChannel(new ChannelNumeric("Angular rate x", 8004, 8002, DataType.INT, 5, 3, string.Empty, decimal.MinValue, decimal.MaxValue, 0.00001m,
             SelreBex.Unit.DegPerSec, 12, 0, 24));
-        channelCollection.AddChannel(new ChannelNumeric("Angular rate y", 8005, 8002, DataType.INT, 5, 3, string.Empty, decimal.MinValue, decimal.MaxValue, new decimal(1, 0, 0, false, (byte)5),
+        channelCollection.AddChannel(new ChannelNumeric("Angular rate y", 8005, 8002, DataType.INT, 5, 3, string.Empty, decimal.MinValue, decimal.MaxValue, 0.00001m,
             SelreBex.Unit.DegPerSec, 15, 0, 24));
-        channelCollection.AddChannel(new ChannelNumeric("Angular rate z", 8006, 8002, DataType.INT, 5, 3, string.Empty, decimal.MinValue, decimal.MaxValue, new decimal(1, 0, 0, false, (byte)5),
+        channelCollection.AddChannel(new ChannelNumeric("Angular rate z", 8006, 8002, DataType.INT, 5, 3, string.Empty, decimal.MinValue, decimal.MaxValue, 0.00001m,
             SelreBex.Unit.DegPerSec, 18, 0, 24));
 
         channelCollection.AddPackage(new ChannelPackage("Batch A - Angular rate", 8002, string.Empty, [8004u, 8005u, 8006u]));
@@ -188,20 +188,20 @@ public class AcomInterpreter : DataInterpreter<AcomDataSample>
 
         channelCollection.AddPackage(new ChannelPackage("Batch B - Position", 8005, string.Empty, [8009u, 8010u, 8011u]));
 
-        channelCollection.AddChannel(new ChannelNumeric("North Velocity", 8012, 8006, DataType.INT, 4, 5, string.Empty, decimal.MinValue, decimal.MaxValue, new decimal(1, 0, 0, false, (byte)4),
+        channelCollection.AddChannel(new ChannelNumeric("North Velocity", 8012, 8006, DataType.INT, 4, 5, string.Empty, decimal.MinValue, decimal.MaxValue, 0.0001m,
             SelreBex.Unit.MeterPerSec, 43, 0, 24));
-        channelCollection.AddChannel(new ChannelNumeric("East Velocity", 8013, 8006, DataType.INT, 4, 5, string.Empty, decimal.MinValue, decimal.MaxValue, new decimal(1, 0, 0, false, (byte)4),
+        channelCollection.AddChannel(new ChannelNumeric("East Velocity", 8013, 8006, DataType.INT, 4, 5, string.Empty, decimal.MinValue, decimal.MaxValue, 0.0001m,
             SelreBex.Unit.MeterPerSec, 46, 0, 24));
-        channelCollection.AddChannel(new ChannelNumeric("Down Velocity", 8014, 8006, DataType.INT, 4, 5, string.Empty, decimal.MinValue, decimal.MaxValue, new decimal(1, 0, 0, false, (byte)4),
+        channelCollection.AddChannel(new ChannelNumeric("Down Velocity", 8014, 8006, DataType.INT, 4, 5, string.Empty, decimal.MinValue, decimal.MaxValue, 0.0001m,
             SelreBex.Unit.MeterPerSec, 49, 0, 24));
 
         channelCollection.AddPackage(new ChannelPackage("Batch B - Velocity", 8006, string.Empty, [8012u, 8013u, 8014u]));
 
-        channelCollection.AddChannel(new ChannelNumeric("Heading", 8015, 8007, DataType.INT, 6, 3, string.Empty, -3.141592m, 3.141592m, new decimal(1, 0, 0, false, (byte)6),
+        channelCollection.AddChannel(new ChannelNumeric("Heading", 8015, 8007, DataType.INT, 6, 3, string.Empty, -3.141592m, 3.141592m, 0.000001m,
             SelreBex.Unit.Rad, 52, 0, 24));
-        channelCollection.AddChannel(new ChannelNumeric("Pitch", 8016, 8007, DataType.INT, 6, 3, string.Empty, -1.570796m, 1.570796m, new decimal(1, 0, 0, false, (byte)6),
+        channelCollection.AddChannel(new ChannelNumeric("Pitch", 8016, 8007, DataType.INT, 6, 3, string.Empty, -1.570796m, 1.570796m, 0.000001m,
             SelreBex.Unit.Rad, 55, 0, 24));
-        channelCollection.AddChannel(new ChannelNumeric("Roll", 8017, 8007, DataType.INT, 6, 3, string.Empty, -3.141592m, 3.141592m, new decimal(1, 0, 0, false, (byte)6),
+        channelCollection.AddChannel(new ChannelNumeric("Roll", 8017, 8007, DataType.INT, 6, 3, string.Empty, -3.141592m, 3.141592m, 0.000001m,
             SelreBex.Unit.Rad, 58, 0, 24));
 
         channelCollection.AddPackage(new ChannelPackage("Batch B - Angle", 8007, string.Empty, [8015u, 8016u, 8017u]));
@@ -244,11 +244,11 @@ public class AcomInterpreter : DataInterpreter<AcomDataSample>
             "S.Ch. 04 Processing method used by Blended (Table 14)", 0, 255, 1, SelreBex.Unit.none, 70, 0, 8));
 
         channelCollection.AddChannel(new ChannelNumeric("Heading accuracy", 8035, 8010, DataType.UINT, 5, 3, "S.Ch. 05 Heading accuracy", 0, 255,
-            new decimal(1, 0, 0, false, (byte)5), SelreBex.Unit.Rad, 63, 0, 16));
+            0.00001m, SelreBex.Unit.Rad, 63, 0, 16));
         channelCollection.AddChannel(new ChannelNumeric("Pitch accuracy", 8036, 8010, DataType.UINT, 5, 3, "S.Ch. 05 Pitch accuracy", 0, 255,
-            new decimal(1, 0, 0, false, (byte)5), SelreBex.Unit.Rad, 65, 0, 16));
+            0.00001m, SelreBex.Unit.Rad, 65, 0, 16));
         channelCollection.AddChannel(new ChannelNumeric("Roll accuracy", 8037, 8010, DataType.UINT, 5, 3, "S.Ch. 05 Roll accuracy", 0, 255,
-            new decimal(1, 0, 0, false, (byte)5), SelreBex.Unit.Rad, 67, 0, 16));
+            0.00001m, SelreBex.Unit.Rad, 67, 0, 16));
         channelCollection.AddChannel(new ChannelNumeric("Age Ch05", 8038, 8010, DataType.UINT, 0, 3, "S.Ch. 05 Age", 0, 255, 1, SelreBex.Unit.Sec, 69, 0, 8));
 
         channelCollection.AddChannel(new ChannelNumeric("Valid Ch16", 8039, 8010, DataType.UINT, 0, 3, "S.Ch. 16 Valid when 1", 0, 255, 1,
@@ -260,7 +260,7 @@ public class AcomInterpreter : DataInterpreter<AcomDataSample>
             "S.Ch. 19 This is the software version or development ID that is running in the INS in ASCII format.", 0, 255, 1, SelreBex.Unit.none, 63, 0, 64));
 
         channelCollection.AddChannel(new ChannelNumeric("Differential age", 8042, 8010, DataType.UINT, 2, 3,
-            "S.Ch. 20 Age of the differential corrections from the base-station", 0, 255, new decimal(1, 0, 0, false, (byte)2), SelreBex.Unit.none, 63, 0, 16));
+            "S.Ch. 20 Age of the differential corrections from the base-station", 0, 255, 0.01m, SelreBex.Unit.none, 63, 0, 16));
         channelCollection.AddChannel(new ChannelNumeric("Station ID", 8043, 8010, DataType.UINT, 0, 3, "S.Ch. 20 Differential station ID in ASCII format", 0, 255, 1, SelreBex.Unit.none,
             65, 0, 32));
 
@@ -296,13 +296,13 @@ public class AcomInterpreter : DataInterpreter<AcomDataSample>
             SelreBex.Unit.none, 63, 0, 16));
 
         channelCollection.AddChannel(new ChannelNumeric("Local coordinates origin latitude", 8058, 8010, DataType.INT, 7, 3, "S.Ch.66 Local coordinates origin latitude", -90, 90,
-            new decimal(1, 0, 0, false, (byte)7), SelreBex.Unit.Deg, 63, 0, 32));
+            0.0000001m, SelreBex.Unit.Deg, 63, 0, 32));
         channelCollection.AddChannel(new ChannelNumeric("Local coordinates origin longitude", 8059, 8010, DataType.INT, 7, 3,
-            "S.Ch.66 Local coordinates origin longitude", -180, 180, new decimal(1, 0, 0, false, (byte)7), SelreBex.Unit.Deg, 67, 0, 32));
+            "S.Ch.66 Local coordinates origin longitude", -180, 180, 0.0000001m, SelreBex.Unit.Deg, 67, 0, 32));
         channelCollection.AddChannel(new ChannelNumeric("Local coordinates origin altitude", 8060, 8010, DataType.INT, 3, 3, "S.Ch.67 Local coordinates origin altitude",
-            0, 255, new decimal(1, 0, 0, false, (byte)3), SelreBex.Unit.Meter, 63, 0, 32));
+            0, 255, 0.001m, SelreBex.Unit.Meter, 63, 0, 32));
         channelCollection.AddChannel(new ChannelNumeric("Local coordinates origin heading", 8061, 8010, DataType.INT, 7, 3,
-            "S.Ch.67 Local coordinates origin heading", -360, 360, new decimal(1, 0, 0, false, (byte)7), SelreBex.Unit.Deg, 67, 0, 32));
+            "S.Ch.67 Local coordinates origin heading", -360, 360, 0.0000001m, SelreBex.Unit.Deg, 67, 0, 32));
 
         var completeBatch_S = Enumerable.Range(8020, 37).Select(i => (uint)i).ToList();
         completeBatch_S.AddRange(new uint[] { 8058, 8059, 8060, 8061 });
