@@ -62,10 +62,10 @@ namespace SelreBex.DataProcessing.ADMA
         {
             // detects if the config has changed
             bool configChanged = false;
-            if (sample.Contains(0x7E0))
-                configChanged = ((ChannelBool)sample.GetChannel(0x7E0)).ValueBool;
+            if (sample.Contains(ADMAnet.Status.Status_Config_Changed))
+                configChanged = ((ChannelBool)sample.GetChannel(ADMAnet.Status.Status_Config_Changed)).ValueBool;
             if (configChanged && !_previousConfigChanged)
-                MessageLogger.Log(string.Empty, $"[{sample.GetChannel(0xC7C).Value}] ADMA configuration changed.", MessageType.Notification);
+                MessageLogger.Log(string.Empty, $"[{sample.GetChannel(ADMAnet.INS_Time_UTC.INS_Time_msec).Value}] ADMA configuration changed.", MessageType.Notification);
 
             // if the config changed then reset everything
             if ((configChanged && !_previousConfigChanged) || _resetCollection)
@@ -90,8 +90,8 @@ namespace SelreBex.DataProcessing.ADMA
                             break;
 
                         // read initial timestamp to be used for this collection of settings
-                        if (sample.Contains(0xC7C))
-                            _currentTimeMS = sample.GetChannel(0xC7C).Value;
+                        if (sample.Contains(ADMAnet.INS_Time_UTC.INS_Time_msec))
+                            _currentTimeMS = sample.GetChannel(ADMAnet.INS_Time_UTC.INS_Time_msec).Value;
 
                         _state = ConfigExtractionStates.COLLECTING;
                         break;
@@ -118,7 +118,7 @@ namespace SelreBex.DataProcessing.ADMA
                                 OnConfigExtracted(newConfig);
 
                                 _state = ConfigExtractionStates.STAND_BY;
-                                MessageLogger.Log(string.Empty, $"[{sample.GetChannel(0xC7C).Value}] ADMA configuration extracted.", MessageType.Notification);
+                                MessageLogger.Log(string.Empty, $"[{sample.GetChannel(ADMAnet.INS_Time_UTC.INS_Time_msec).Value}] ADMA configuration extracted.", MessageType.Notification);
                             }
                         }
 
