@@ -540,7 +540,7 @@ namespace SelreBex.DataInterpretation.ADMA
             messageFormat.SetRawData(revRawData);
 
             // also the time information
-            messageFormat.SampleTime = new Timestamp(messageFormat.GetChannel(3196).Value, messageFormat.GetChannel(3197).Value, messageFormat.GetChannel(3198).Value);
+            messageFormat.SampleTime = new Timestamp(messageFormat.GetChannel(ADMAnet.INS_Time_UTC.INS_Time_msec).Value, messageFormat.GetChannel(ADMAnet.INS_Time_UTC.INS_Time_Week).Value, messageFormat.GetChannel(ADMAnet.INS_Time_UTC.Leap_Seconds).Value);
 
             return messageFormat;
         }
@@ -588,7 +588,7 @@ namespace SelreBex.DataInterpretation.ADMA
             messageFormat.SetRawData(rev);
 
             // also the time information
-            messageFormat.SampleTime = new Timestamp(messageFormat.GetChannel(3196).Value, messageFormat.GetChannel(3197).Value, messageFormat.GetChannel(3198).Value);
+            messageFormat.SampleTime = new Timestamp(messageFormat.GetChannel(ADMAnet.INS_Time_UTC.INS_Time_msec).Value, messageFormat.GetChannel(ADMAnet.INS_Time_UTC.INS_Time_Week).Value, messageFormat.GetChannel(ADMAnet.INS_Time_UTC.Leap_Seconds).Value);
 
             return messageFormat;
         }
@@ -752,7 +752,7 @@ namespace SelreBex.DataInterpretation.ADMA
 
             sample.Alias = string.Empty;
             sample.FormatVersionExpected = versionUsed;
-            sample.SampleTime = new Timestamp(sample.GetChannel(6012).Value);
+            sample.SampleTime = new Timestamp(sample.GetChannel(AddOnDelta.Delta_Time_ForwardVel.Delta_Time).Value);
             return sample;
         }
 
@@ -777,11 +777,11 @@ namespace SelreBex.DataInterpretation.ADMA
 
             ADMADataSample sample = messageFormats.GetClonedMessageFormat(FormatID.TargetData, receivedVersion);
             sample.SetRawData(revRawData);
-            sample.SerialNumber = (uint)sample.GetChannel(7031).Value;
+            sample.SerialNumber = (uint)sample.GetChannel(TargetData.ADMA_SN_and_Motion_Pack_Type.ADMA_SN).Value;
             sample.Alias = string.Empty;
             sample.FormatVersionExpected = receivedVersion;
             sample.PackageSizeInByte = sample.HeaderSizeInByte + sample.DataSizeInByte;
-            sample.SampleTime = new Timestamp(sample.GetChannel(7024).Value);
+            sample.SampleTime = new Timestamp(sample.GetChannel(TargetData.Time.GNSS_Time).Value);
             return sample;
         }
 
@@ -835,10 +835,10 @@ namespace SelreBex.DataInterpretation.ADMA
             sample.SetRawData(rcvd);
 
 
-            sample.SerialNumber = (uint)sample.GetChannel(7031).Value;
+            sample.SerialNumber = (uint)sample.GetChannel(TargetData.ADMA_SN_and_Motion_Pack_Type.ADMA_SN).Value;
             sample.Alias = string.Empty;
             sample.FormatVersionExpected = receivedVersion;
-            sample.SampleTime = new Timestamp(sample.GetChannel(7024).Value);
+            sample.SampleTime = new Timestamp(sample.GetChannel(TargetData.Time.GNSS_Time).Value);
             return sample;
         }
 
