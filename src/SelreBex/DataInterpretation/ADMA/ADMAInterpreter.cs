@@ -436,10 +436,10 @@ namespace SelreBex.DataInterpretation.ADMA
         {
             try
             {
-                BasicDataPackageType bdpt = identifyMessageFormat(rawData);
+                BasicDataPackageType packageType = identifyMessageFormat(rawData);
 
                 ADMADataSample messageFormat;
-                switch (bdpt)
+                switch (packageType)
                 {
                     case BasicDataPackageType.GBIN:
                         messageFormat = createGBINDataSample(rawData);
@@ -484,10 +484,10 @@ namespace SelreBex.DataInterpretation.ADMA
                 int headerLength = item.Value.Length;
                 if (stream.Length - stream.Position >= headerLength)
                 {
-                    byte[] fileContent = new byte[headerLength];
-                    if (stream.Read(fileContent, 0, 0, headerLength, true) == headerLength)
+                    byte[] headerBytes = new byte[headerLength];
+                    if (stream.Read(headerBytes, 0, 0, headerLength, true) == headerLength)
                     {
-                        if (fileContent.SequenceEqual(item.Value))
+                        if (headerBytes.SequenceEqual(item.Value))
                         {
                             return item.Key;
                         }
@@ -500,22 +500,22 @@ namespace SelreBex.DataInterpretation.ADMA
         private ADMADataSample createGBINGRnDDataSample(ReceivedData revRawData)
         {
             // parse header
-            ADMAHeader adMAHeader = new ADMAHeader(revRawData);
+            ADMAHeader admaHeader = new ADMAHeader(revRawData);
 
             // we need to add here the Messageformat stuff as well
-            var versions = messageFormats.GetAvailableVersions(adMAHeader.FormatID);
-            Version avail = adMAHeader.FormatVersion.EqualOrHighest(versions);
+            var versions = messageFormats.GetAvailableVersions(admaHeader.FormatID);
+            Version availableVersion = admaHeader.FormatVersion.EqualOrHighest(versions);
 
             // Header and Meta data informaiton
-            ADMADataSample messageFormat = messageFormats.GetClonedMessageFormat(adMAHeader.FormatID, avail);
-            messageFormat.FormatVersionExpected = adMAHeader.FormatVersion;
+            ADMADataSample messageFormat = messageFormats.GetClonedMessageFormat(admaHeader.FormatID, availableVersion);
+            messageFormat.FormatVersionExpected = admaHeader.FormatVersion;
 
-            messageFormat.SerialNumber = adMAHeader.SerialNumber;
-            messageFormat.Alias = adMAHeader.Alias;
-            messageFormat.HeaderSizeInByte = adMAHeader.HeaderSizeInByte;
-            messageFormat.ADMAHeader = adMAHeader;
+            messageFormat.SerialNumber = admaHeader.SerialNumber;
+            messageFormat.Alias = admaHeader.Alias;
+            messageFormat.HeaderSizeInByte = admaHeader.HeaderSizeInByte;
+            messageFormat.ADMAHeader = admaHeader;
 
-            uint dataSizeInByte = adMAHeader.DataSizeInByte;
+            uint dataSizeInByte = admaHeader.DataSizeInByte;
 
             if (dataSizeInByte == 0)
             {
@@ -548,22 +548,22 @@ namespace SelreBex.DataInterpretation.ADMA
         private ADMADataSample createGBINDataSample(Stream rawData)
         {
             // parse header
-            ADMAHeader adMAHeader = new ADMAHeader(rawData);
+            ADMAHeader admaHeader = new ADMAHeader(rawData);
 
             // we need to add here the Messageformat stuff as well
-            var versions = messageFormats.GetAvailableVersions(adMAHeader.FormatID);
-            Version avail = adMAHeader.FormatVersion.EqualOrHighest(versions);
+            var versions = messageFormats.GetAvailableVersions(admaHeader.FormatID);
+            Version availableVersion = admaHeader.FormatVersion.EqualOrHighest(versions);
 
             // Header and Meta data informaiton
-            ADMADataSample messageFormat = messageFormats.GetClonedMessageFormat(adMAHeader.FormatID, avail);
-            messageFormat.FormatVersionExpected = adMAHeader.FormatVersion;
+            ADMADataSample messageFormat = messageFormats.GetClonedMessageFormat(admaHeader.FormatID, availableVersion);
+            messageFormat.FormatVersionExpected = admaHeader.FormatVersion;
 
-            messageFormat.SerialNumber = adMAHeader.SerialNumber;
-            messageFormat.Alias = adMAHeader.Alias;
-            messageFormat.HeaderSizeInByte = adMAHeader.HeaderSizeInByte;
-            messageFormat.ADMAHeader = adMAHeader;
+            messageFormat.SerialNumber = admaHeader.SerialNumber;
+            messageFormat.Alias = admaHeader.Alias;
+            messageFormat.HeaderSizeInByte = admaHeader.HeaderSizeInByte;
+            messageFormat.ADMAHeader = admaHeader;
 
-            uint dataSizeInByte = adMAHeader.DataSizeInByte;
+            uint dataSizeInByte = admaHeader.DataSizeInByte;
 
             // a data length of 0 in the header means the data size from the database is used
             if (dataSizeInByte == 0)
@@ -606,10 +606,10 @@ namespace SelreBex.DataInterpretation.ADMA
         private ADMADataSample createGRnDDataSample(Stream rawData)
         {
             // First read the header.
-            var adMAHeader = new ADMAHeader(rawData);
+            var admaHeader = new ADMAHeader(rawData);
             var channelCollection = new ChannelCollection();
             // For now assume that from the index 4, 4 bytes represent UINT32 and from the next 4 FLOAt.
-            var headerSize = (int)adMAHeader.HeaderSizeInByte;
+            var headerSize = (int)admaHeader.HeaderSizeInByte;
 
             // Count of UINT
             var intArrayBuffer = new byte[4];
@@ -676,15 +676,15 @@ namespace SelreBex.DataInterpretation.ADMA
             // prepare the ADMAData sample
             ADMADataSample sample = new ADMADataSample(new MessageFormatHeaderDefinition()
             {
-                SelreBexID = adMAHeader.SelreBexID,
-                FormatID = adMAHeader.FormatID,
-                FormatVersion = adMAHeader.FormatVersion,
-                HeaderSizeInByte = adMAHeader.HeaderSizeInByte,
-                DataSizeInByte = (uint)pkgSize - adMAHeader.HeaderSizeInByte,
-                FormatName = $"{adMAHeader.FormatID}"
+                SelreBexID = admaHeader.SelreBexID,
+                FormatID = admaHeader.FormatID,
+                FormatVersion = admaHeader.FormatVersion,
+                HeaderSizeInByte = admaHeader.HeaderSizeInByte,
+                DataSizeInByte = (uint)pkgSize - admaHeader.HeaderSizeInByte,
+                FormatName = $"{admaHeader.FormatID}"
             }, channelCollection);
-            sample.ADMAHeader = adMAHeader;
-            sample.FormatVersionExpected = adMAHeader.FormatVersion;
+            sample.ADMAHeader = admaHeader;
+            sample.FormatVersionExpected = admaHeader.FormatVersion;
             sample.PackageSizeInByte = (uint)pkgSize;
 
             // mode data
