@@ -584,8 +584,7 @@ namespace SelreBex.DataInterpretation.ADMA
                 throw new RawDataIncompleteException(messageFormat.PackageSizeInByte);
             }
 
-            ReceivedData rev = new ReceivedData(dataBuffer);
-            messageFormat.SetRawData(rev);
+            messageFormat.SetRawData(new ReceivedData(dataBuffer));
 
             // also the time information
             messageFormat.SampleTime = new Timestamp(messageFormat.GetChannel(ADMAnet.INS_Time_UTC.INS_Time_msec).Value, messageFormat.GetChannel(ADMAnet.INS_Time_UTC.INS_Time_Week).Value, messageFormat.GetChannel(ADMAnet.INS_Time_UTC.Leap_Seconds).Value);
@@ -688,8 +687,7 @@ namespace SelreBex.DataInterpretation.ADMA
             sample.PackageSizeInByte = (uint)pkgSize;
 
             // mode data
-            ReceivedData rcvd = new ReceivedData(buffer);
-            sample.SetRawData(rcvd);
+            sample.SetRawData(new ReceivedData(buffer));
 
             return sample;
         }
@@ -747,8 +745,7 @@ namespace SelreBex.DataInterpretation.ADMA
                 throw new RawDataIncompleteException(sample.PackageSizeInByte);
             }
 
-            var rcvd = new ReceivedData(data);
-            sample.SetRawData(rcvd);
+            sample.SetRawData(new ReceivedData(data));
 
             sample.Alias = string.Empty;
             sample.FormatVersionExpected = versionUsed;
@@ -831,8 +828,7 @@ namespace SelreBex.DataInterpretation.ADMA
                 throw new RawDataIncompleteException(sample.PackageSizeInByte);
             }
 
-            var rcvd = new ReceivedData(data);
-            sample.SetRawData(rcvd);
+            sample.SetRawData(new ReceivedData(data));
 
 
             sample.SerialNumber = (uint)sample.GetChannel(TargetData.ADMA_SN_and_Motion_Pack_Type.ADMA_SN).Value;

@@ -69,8 +69,7 @@ internal class StaticHeader
     {
         byte[] rawBytes = new byte[rawData.ReceivedBytes.Count];
         rawData.ReceivedBytes.CopyTo(rawBytes, 0);
-        STATIC_HEADER staticHeaderStruct = StructConverter.CopyByteArrayToStruct<STATIC_HEADER>(rawBytes);
-        return staticHeaderStruct;
+        return StructConverter.CopyByteArrayToStruct<STATIC_HEADER>(rawBytes);
     }
 
     private void fillProperties(STATIC_HEADER staticHeaderStruct)
