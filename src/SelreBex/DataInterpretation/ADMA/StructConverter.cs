@@ -25,16 +25,16 @@ namespace SelreBex.DataInterpretation.ADMA
                 throw new ArgumentException("array");
             }
             S str;
-            GCHandle gCHandle = GCHandle.Alloc(data, GCHandleType.Pinned);
+            GCHandle pinnedHandle = GCHandle.Alloc(data, GCHandleType.Pinned);
             try
             {
-                str = (S)Marshal.PtrToStructure(gCHandle.AddrOfPinnedObject(), structType);
+                str = (S)Marshal.PtrToStructure(pinnedHandle.AddrOfPinnedObject(), structType);
             }
             finally
             {
-                if (gCHandle.IsAllocated)
+                if (pinnedHandle.IsAllocated)
                 {
-                    gCHandle.Free();
+                    pinnedHandle.Free();
                 }
             }
             return str;

@@ -159,12 +159,12 @@ public class ADMAHeader
 
     private void ExtractStaticPropertiesV1000(byte[] headerBytes)
     {
-        STATIC_HEADER_V1000 dataAsStaticHeaderV1010 = StructConverter.CopyByteArrayToStruct<STATIC_HEADER_V1000>(headerBytes);
-        SelreBexID = (MessageTypeID) Enum.Parse(typeof(MessageTypeID), Encoding.Default.GetString(dataAsStaticHeaderV1010.SelreBexID));
-        FormatID = (FormatID)Enum.Parse(typeof(FormatID), dataAsStaticHeaderV1010.FormatID.ToString());
-        FormatVersion = VersionExtensions.Parse(dataAsStaticHeaderV1010.FormatVersion);
-        SerialNumber = dataAsStaticHeaderV1010.SerialNumber;
-        Alias = new string(dataAsStaticHeaderV1010.Alias).TrimEnd('\0');
+        STATIC_HEADER_V1000 dataAsStaticHeaderV1000 = StructConverter.CopyByteArrayToStruct<STATIC_HEADER_V1000>(headerBytes);
+        SelreBexID = (MessageTypeID) Enum.Parse(typeof(MessageTypeID), Encoding.Default.GetString(dataAsStaticHeaderV1000.SelreBexID));
+        FormatID = (FormatID)Enum.Parse(typeof(FormatID), dataAsStaticHeaderV1000.FormatID.ToString());
+        FormatVersion = VersionExtensions.Parse(dataAsStaticHeaderV1000.FormatVersion);
+        SerialNumber = dataAsStaticHeaderV1000.SerialNumber;
+        Alias = new string(dataAsStaticHeaderV1000.Alias).TrimEnd('\0');
     }
 
     private void ExtractStaticPropertiesV1010(byte[] headerBytes)
