@@ -19,11 +19,11 @@ namespace SelreBex.DataInterpretation.ADMA
 
         internal AdmaMetaDataCollection(MessageFormatCollection collection)
         {
-            foreach (FormatID FormatID in Enum.GetValues(typeof(FormatID)))
+            foreach (FormatID formatID in Enum.GetValues(typeof(FormatID)))
             {
-                if (collection.ContainsDataFormat((FormatID)FormatID))
+                if (collection.ContainsDataFormat(formatID))
                 {
-                    List<Version> availableVersions = collection.GetAvailableVersions((FormatID)FormatID);
+                    List<Version> availableVersions = collection.GetAvailableVersions(formatID);
                     if (availableVersions == null || availableVersions.Count == 0)
                     {
                         continue;
@@ -35,17 +35,17 @@ namespace SelreBex.DataInterpretation.ADMA
                     Dictionary<Version, Dictionary<uint, List<uint>>> channelIDfromPacakgeID = new();
                     foreach (Version version in availableVersions)
                     {
-                        if (!highestVersion.ContainsKey((FormatID)FormatID))
+                        if (!highestVersion.ContainsKey(formatID))
                         {
-                            highestVersion.Add((FormatID)FormatID, version);
+                            highestVersion.Add(formatID, version);
                         }
 
-                        if (highestVersion[(FormatID)FormatID].CompareTo(version) < 0)
+                        if (highestVersion[formatID].CompareTo(version) < 0)
                         {
-                            highestVersion[(FormatID)FormatID] = version;
+                            highestVersion[formatID] = version;
                         }
 
-                        ADMADataSample dataSample = collection.GetClonedMessageFormat((FormatID)FormatID, version);
+                        ADMADataSample dataSample = collection.GetClonedMessageFormat(formatID, version);
                         _maxPackageSize = _maxPackageSize < dataSample.HeaderSizeInByte + dataSample.DataSizeInByte
                             ? (int)(dataSample.HeaderSizeInByte + dataSample.DataSizeInByte) : _maxPackageSize;
                         measuementIDs.Add(version, dataSample.GetChannelIDs());
@@ -59,11 +59,11 @@ namespace SelreBex.DataInterpretation.ADMA
                         }
                         channelIDfromPacakgeID.Add(version, channelIDperPackage);
                     }
-                    channelIDs.Add((FormatID)FormatID, measuementIDs);
-                    this.packageIDs.Add((FormatID)FormatID, packageIDs);
-                    channelNames.Add((FormatID)FormatID, measuementNames);
-                    this.packageNames.Add((FormatID)FormatID, packageNames);
-                    channelIDsFromPackagID.Add((FormatID)FormatID, channelIDfromPacakgeID);
+                    channelIDs.Add(formatID, measuementIDs);
+                    this.packageIDs.Add(formatID, packageIDs);
+                    channelNames.Add(formatID, measuementNames);
+                    this.packageNames.Add(formatID, packageNames);
+                    channelIDsFromPackagID.Add(formatID, channelIDfromPacakgeID);
                 }
             }
         }
