@@ -15,7 +15,7 @@ namespace SelreBex.DataInterpretation.ADMA
         private readonly Dictionary<FormatID, Dictionary<Version, IEnumerable<string>>> channelNames = new();
         private readonly Dictionary<FormatID, Dictionary<Version, IEnumerable<uint>>> packageIDs = new();
         private readonly Dictionary<FormatID, Dictionary<Version, IEnumerable<string>>> packageNames = new();
-        private readonly Dictionary<FormatID, Dictionary<Version, Dictionary<uint, List<uint>>>> channelIDsFromPackagID = new();
+        private readonly Dictionary<FormatID, Dictionary<Version, Dictionary<uint, List<uint>>>> channelIDsFromPackageID = new();
 
         internal AdmaMetaDataCollection(MessageFormatCollection collection)
         {
@@ -28,11 +28,11 @@ namespace SelreBex.DataInterpretation.ADMA
                     {
                         continue;
                     }
-                    Dictionary<Version, IEnumerable<uint>> measuementIDs = new();
-                    Dictionary<Version, IEnumerable<string>> measuementNames = new();
+                    Dictionary<Version, IEnumerable<uint>> measurementIDs = new();
+                    Dictionary<Version, IEnumerable<string>> measurementNames = new();
                     Dictionary<Version, IEnumerable<uint>> packageIDs = new();
                     Dictionary<Version, IEnumerable<string>> packageNames = new();
-                    Dictionary<Version, Dictionary<uint, List<uint>>> channelIDfromPacakgeID = new();
+                    Dictionary<Version, Dictionary<uint, List<uint>>> channelIDfromPackageID = new();
                     foreach (Version version in availableVersions)
                     {
                         if (!highestVersion.ContainsKey(formatID))
@@ -48,8 +48,8 @@ namespace SelreBex.DataInterpretation.ADMA
                         ADMADataSample dataSample = collection.GetClonedMessageFormat(formatID, version);
                         _maxPackageSize = _maxPackageSize < dataSample.HeaderSizeInByte + dataSample.DataSizeInByte
                             ? (int)(dataSample.HeaderSizeInByte + dataSample.DataSizeInByte) : _maxPackageSize;
-                        measuementIDs.Add(version, dataSample.GetChannelIDs());
-                        measuementNames.Add(version, dataSample.GetChannelNames());
+                        measurementIDs.Add(version, dataSample.GetChannelIDs());
+                        measurementNames.Add(version, dataSample.GetChannelNames());
                         packageIDs.Add(version, dataSample.GetPackageIDs());
                         packageNames.Add(version, dataSample.GetPackageNames());
                         Dictionary<uint, List<uint>> channelIDperPackage = new();
@@ -57,13 +57,13 @@ namespace SelreBex.DataInterpretation.ADMA
                         {
                             channelIDperPackage.Add(packageID, dataSample.GetChannelIDsFromPackageID(packageID).ToList());
                         }
-                        channelIDfromPacakgeID.Add(version, channelIDperPackage);
+                        channelIDfromPackageID.Add(version, channelIDperPackage);
                     }
-                    channelIDs.Add(formatID, measuementIDs);
+                    channelIDs.Add(formatID, measurementIDs);
                     this.packageIDs.Add(formatID, packageIDs);
-                    channelNames.Add(formatID, measuementNames);
+                    channelNames.Add(formatID, measurementNames);
                     this.packageNames.Add(formatID, packageNames);
-                    channelIDsFromPackagID.Add(formatID, channelIDfromPacakgeID);
+                    channelIDsFromPackageID.Add(formatID, channelIDfromPackageID);
                 }
             }
         }
@@ -100,37 +100,37 @@ namespace SelreBex.DataInterpretation.ADMA
 
         internal IEnumerable<uint> GetChannelIDsFromPackageID(FormatID formatID, uint packageID)
         {
-            if (!channelIDsFromPackagID.ContainsKey(formatID))
+            if (!channelIDsFromPackageID.ContainsKey(formatID))
             {
                 return Enumerable.Empty<uint>();
             }
 
-            if (!channelIDsFromPackagID[formatID][highestVersion[formatID]].ContainsKey(packageID))
+            if (!channelIDsFromPackageID[formatID][highestVersion[formatID]].ContainsKey(packageID))
             {
                 return Enumerable.Empty<uint>();
             }
 
-            return channelIDsFromPackagID[formatID][highestVersion[formatID]][packageID];
+            return channelIDsFromPackageID[formatID][highestVersion[formatID]][packageID];
         }
 
         internal IEnumerable<uint> GetChannelIDsFromPackageID(FormatID formatID, Version version, uint packageID)
         {
-            if (!channelIDsFromPackagID.ContainsKey(formatID))
+            if (!channelIDsFromPackageID.ContainsKey(formatID))
             {
                 return Enumerable.Empty<uint>();
             }
 
-            if (!channelIDsFromPackagID[formatID].ContainsKey(version))
+            if (!channelIDsFromPackageID[formatID].ContainsKey(version))
             {
                 return Enumerable.Empty<uint>();
             }
 
-            if (!channelIDsFromPackagID[formatID][version].ContainsKey(packageID))
+            if (!channelIDsFromPackageID[formatID][version].ContainsKey(packageID))
             {
                 return Enumerable.Empty<uint>();
             }
 
-            return channelIDsFromPackagID[formatID][version][packageID];
+            return channelIDsFromPackageID[formatID][version][packageID];
         }
 
         internal IEnumerable<uint> GetPackageIDs(FormatID formatID)
