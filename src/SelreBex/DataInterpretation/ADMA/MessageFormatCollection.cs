@@ -64,7 +64,7 @@ namespace SelreBex.DataInterpretation.ADMA
 
         private void loadInternalDefinitions()
         {
-            IEnumerable<string> definitionResourceNames = Assembly.GetExecutingAssembly().GetManifestResourceNames().Cast<string>().Where(
+            IEnumerable<string> definitionResourceNames = Assembly.GetExecutingAssembly().GetManifestResourceNames().Where(
                 delegate (string resourceName)
                 {
                     return resourceName.Contains("DataInterpretation.ADMA.XMLResources");
