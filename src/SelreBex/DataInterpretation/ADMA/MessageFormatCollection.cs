@@ -118,7 +118,7 @@ namespace SelreBex.DataInterpretation.ADMA
                 XmlDocument document = new();
                 document.LoadXml(xmlDefinition);
                 XmlNode xmlNode = document.SelectSingleNode("MessageFormatDefinition") ?? throw new XmlDefinitionInvalidException();
-                MessageFormatHeaderDefinition header = createMessageFormatIDfromXML(xmlNode.SelectSingleNode("FormatHeader") ?? throw new XmlDefinitionInvalidException());
+                MessageFormatHeaderDefinition header = createMessageFormatHeaderFromXML(xmlNode.SelectSingleNode("FormatHeader") ?? throw new XmlDefinitionInvalidException());
                 ChannelCollection measurementDataCollection = ChannelCollectionFactory.Instance.CreateChannelCollectionfromXML(xmlNode.SelectSingleNode("MeasurementData") ?? throw new XmlDefinitionInvalidException());
                 if (!addMeasurementDataDefinition(new ADMADataSample(header, measurementDataCollection), source != DefinitionSource.Internal))
                 {
@@ -169,7 +169,7 @@ namespace SelreBex.DataInterpretation.ADMA
             }
         }
 
-        private MessageFormatHeaderDefinition createMessageFormatIDfromXML(XmlNode headerDefinition)
+        private MessageFormatHeaderDefinition createMessageFormatHeaderFromXML(XmlNode headerDefinition)
         {
             MessageFormatHeaderDefinition result = null;
             try
