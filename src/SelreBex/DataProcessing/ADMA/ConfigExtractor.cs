@@ -86,7 +86,7 @@ namespace SelreBex.DataProcessing.ADMA
                 case ConfigExtractionStates.INIT_COLLECTING:
                     {
                         // make sure we can initialize and only move on to reading if we can
-                        if (!InitEnviroment(sample))
+                        if (!InitEnvironment(sample))
                             break;
 
                         // read initial timestamp to be used for this collection of settings
@@ -130,7 +130,7 @@ namespace SelreBex.DataProcessing.ADMA
             }
         }
 
-        private bool InitEnviroment(ADMADataSample admaSample)
+        private bool InitEnvironment(ADMADataSample admaSample)
         {
             // WE ONLY SUPPORT A SINGLE HEADER VERSION
             if (!admaSample.ADMAHeader.HeaderVersionUsed.Equals(new Version("1.0.1.0")))
