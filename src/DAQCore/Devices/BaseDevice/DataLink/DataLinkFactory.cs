@@ -45,7 +45,7 @@ namespace DAQCore.Devices.BaseDevice.DataLink
                 case ADMADataLinkID.AddOnMultiDelta:
                 dataLink = new LoggerEngine.DAQCore.Devices.ADMA.AdmaDataLink(adma, new LoggerEngine.DAQCore.Devices.ADMA.AdmaDataLinkConfiguration
                 (
-                    dataLinkID, DataLinkType.UDP, DataLinkStreamType.Interlaced, 6025,
+                    dataLinkID, DataLinkType.UDP, DataLinkStreamType.Interlaced, AdmaDataLink.Delta15ChannelKey,
                     new LoggerEngine.DAQCore.Devices.ADMA.AddOnDeltaChannelKeys()
                 ), mainOperations);
                 break;
