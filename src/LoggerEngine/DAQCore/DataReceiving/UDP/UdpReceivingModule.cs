@@ -49,16 +49,16 @@ namespace LoggerEngine.DAQCore.DataReceiving.UDP
 
         public void Register(ITargetBlock<ReceivedData> observer)
         {
-            if (!_links.ContainsKey((ITargetBlock<ReceivedUdpData>)observer))
-                _links.Add((ITargetBlock<ReceivedUdpData>)observer, ((ISourceBlock<ReceivedData>)_broadcastBlock).LinkTo(observer));
+            if (!_links.ContainsKey(observer))
+                _links.Add(observer, ((ISourceBlock<ReceivedData>)_broadcastBlock).LinkTo(observer));
         }
 
         public void DeRegister(ITargetBlock<ReceivedData> observer)
         {
-            if (_links.ContainsKey((ITargetBlock<ReceivedUdpData>)observer))
+            if (_links.ContainsKey(observer))
             {
-                _links[(ITargetBlock<ReceivedUdpData>)observer].Dispose();
-                _links.Remove((ITargetBlock<ReceivedUdpData>)observer);
+                _links[observer].Dispose();
+                _links.Remove(observer);
             }
         }
 
