@@ -91,32 +91,32 @@ namespace LoggerEngine.DAQCore.DataReceiving
                 return module;
             }
 
-            foreach (var c in _udpExistingSpecifications)
+            foreach (var ethSpec in _udpExistingSpecifications)
             {
-                if ($"{c.IP}" == $"{settings.IP}")
+                if ($"{ethSpec.IP}" == $"{settings.IP}")
                 {
-                    ETHSpecification orgIpAddress = c.DeepClone() as ETHSpecification;
-                    orgIpAddress.Port = settings.Port;
+                    ETHSpecification moduleSettings = ethSpec.DeepClone() as ETHSpecification;
+                    moduleSettings.Port = settings.Port;
                     UdpReceivingModule m = null;
                     try
                     {
-                        m = new UdpReceivingModule(orgIpAddress, _mainOperations, NetworkAddress.IP);
+                        m = new UdpReceivingModule(moduleSettings, _mainOperations, NetworkAddress.IP);
                     }
                     catch (Exception ex)
                     {
-                        MessageLogger.Log(string.Empty, $"Can't open UDP Client\r\nIP: {c.IP}\r\nBroadcast:{c.Broadcast}\r\n{ex.Message}\r\n{ex.StackTrace}", MessageType.Debug);
+                        MessageLogger.Log(string.Empty, $"Can't open UDP Client\r\nIP: {ethSpec.IP}\r\nBroadcast:{ethSpec.Broadcast}\r\n{ex.Message}\r\n{ex.StackTrace}", MessageType.Debug);
                         return null;
                     }
                     _udpReceivingModules.Add(m);
                     return m;
                 }
-                else if ($"{c.Broadcast}" == $"{settings.IP}")   // Also save if no IP, but mask is the same
+                else if ($"{ethSpec.Broadcast}" == $"{settings.IP}")   // Also save if no IP, but mask is the same
                 {
-                    if ($"{c.Mask}" == $"{settings.Mask}")
+                    if ($"{ethSpec.Mask}" == $"{settings.Mask}")
                     {
-                        ETHSpecification orgIpAddress = c.DeepClone() as ETHSpecification;
-                        orgIpAddress.Port = settings.Port;
-                        var modRec = new UdpReceivingModule(orgIpAddress, _mainOperations, NetworkAddress.Broadcast);
+                        ETHSpecification moduleSettings = ethSpec.DeepClone() as ETHSpecification;
+                        moduleSettings.Port = settings.Port;
+                        var modRec = new UdpReceivingModule(moduleSettings, _mainOperations, NetworkAddress.Broadcast);
                         _udpReceivingModules.Add(modRec);
                         MessageLogger.Log(string.Empty, $"Creating and returning new UDP Module IP (Broadcast):{modRec.LocalIPAddress} Port:{modRec.LocalPort}", MessageType.Debug);
                         return modRec;
@@ -142,26 +142,26 @@ namespace LoggerEngine.DAQCore.DataReceiving
                 return module;
             }
 
-            foreach (var c in _udpExistingSpecifications)
+            foreach (var ethSpec in _udpExistingSpecifications)
             {
-                if ($"{c.IP}" == $"{settings.IP}")
+                if ($"{ethSpec.IP}" == $"{settings.IP}")
                 {
-                    ETHSpecification orgIpAddress = c.DeepClone() as ETHSpecification;
-                    orgIpAddress.Port = settings.Port;
+                    ETHSpecification moduleSettings = ethSpec.DeepClone() as ETHSpecification;
+                    moduleSettings.Port = settings.Port;
 
                     UdpReceivingModule m = null;
                     try
                     {
-                        m = new UdpReceivingModule(orgIpAddress, _mainOperations, NetworkAddress.IP);
+                        m = new UdpReceivingModule(moduleSettings, _mainOperations, NetworkAddress.IP);
                     }
                     catch (Exception ex)
                     {
-                        MessageLogger.Log(string.Empty, $"Can't open UDP Client\r\nIP: {orgIpAddress.IP}\r\nBroadcast:{orgIpAddress.Broadcast}\r\n{ex.Message}\r\n{ex.StackTrace}", MessageType.Debug);
+                        MessageLogger.Log(string.Empty, $"Can't open UDP Client\r\nIP: {moduleSettings.IP}\r\nBroadcast:{moduleSettings.Broadcast}\r\n{ex.Message}\r\n{ex.StackTrace}", MessageType.Debug);
                         return null;
                     }
                     if (m.ModuleState == ReceivingModuleState.Occupied)
                     {
-                        MessageLogger.Log(string.Empty, $"Can't open UDP Client\r\nIP: {orgIpAddress.IP}\r\nBroadcast:{orgIpAddress.Broadcast}\r\nUDP Client is already in use.", MessageType.Error);
+                        MessageLogger.Log(string.Empty, $"Can't open UDP Client\r\nIP: {moduleSettings.IP}\r\nBroadcast:{moduleSettings.Broadcast}\r\nUDP Client is already in use.", MessageType.Error);
                     }
                     else if (m.ModuleState == ReceivingModuleState.Open)
                     {
@@ -170,13 +170,13 @@ namespace LoggerEngine.DAQCore.DataReceiving
                     }
                     return m;
                 }
-                else if ($"{c.Broadcast}" == $"{settings.IP}")   // Also save if no IP, but mask is the same
+                else if ($"{ethSpec.Broadcast}" == $"{settings.IP}")   // Also save if no IP, but mask is the same
                 {
-                    if ($"{c.Mask}" == $"{settings.Mask}")
+                    if ($"{ethSpec.Mask}" == $"{settings.Mask}")
                     {
-                        ETHSpecification orgIpAddress = c.DeepClone() as ETHSpecification;
-                        orgIpAddress.Port = settings.Port;
-                        var modRec = new UdpReceivingModule(orgIpAddress, _mainOperations, NetworkAddress.PortOnly);
+                        ETHSpecification moduleSettings = ethSpec.DeepClone() as ETHSpecification;
+                        moduleSettings.Port = settings.Port;
+                        var modRec = new UdpReceivingModule(moduleSettings, _mainOperations, NetworkAddress.PortOnly);
                         _udpReceivingModules.Add(modRec);
                         MessageLogger.Log(string.Empty, $"Creating and returning new UDP Module IP [Mode: {modRec.UsedAddress}]:{modRec.LocalIPAddress} Broadcast: {modRec.LocalBroadcast} Port:{modRec.LocalPort}", MessageType.Debug);
                         return modRec;
@@ -184,9 +184,9 @@ namespace LoggerEngine.DAQCore.DataReceiving
                 }
                 else if ($"{settings.IP}" == $"255.255.255.255")
                 {
-                    ETHSpecification orgIpAddress = c.DeepClone() as ETHSpecification;
-                    orgIpAddress.Port = settings.Port;
-                    var modRec = new UdpReceivingModule(orgIpAddress, _mainOperations, NetworkAddress.PortOnly);
+                    ETHSpecification moduleSettings = ethSpec.DeepClone() as ETHSpecification;
+                    moduleSettings.Port = settings.Port;
+                    var modRec = new UdpReceivingModule(moduleSettings, _mainOperations, NetworkAddress.PortOnly);
                     _udpReceivingModules.Add(modRec);
                     MessageLogger.Log(string.Empty, $"Creating and returning new UDP Module IP [Mode: {modRec.UsedAddress}]:{modRec.LocalIPAddress} Broadcast: {modRec.LocalBroadcast} Port:{modRec.LocalPort}", MessageType.Debug);
                     return modRec;

@@ -123,7 +123,7 @@ namespace LoggerEngine.DAQCore.DataReceiving.UDP
             ModuleState = ReceivingModuleState.Open;
         }
 
-        private void DeinitUDPCLient()
+        private void DeinitUDPClient()
         {
             _udpClient?.Client.Close();
             _udpClient?.Dispose();
@@ -173,7 +173,7 @@ namespace LoggerEngine.DAQCore.DataReceiving.UDP
                     foreach (var l in _links)
                         l.Value.Dispose();
                     _links.Clear();
-                    DeinitUDPCLient();
+                    DeinitUDPClient();
                 }
 
                 this.disposedValue = true;
