@@ -135,14 +135,14 @@ public class FilePathFactory
 
     private string GetCleanedStringOrDefault( string toClean, string defaultString )
     {
-        string path = defaultString;
+        string result = defaultString;
         if ( !string.IsNullOrWhiteSpace( toClean ) && toClean.Length > 0)
         {
             string tmpString = string.Join( SPACE, toClean.Split( InvalidCharacters, StringSplitOptions.RemoveEmptyEntries ) ).Trim( SPACE );
             tmpString = tmpString.Replace( SPACE, '_' );
             if ( tmpString.Length > 0 )
-                path = tmpString;
+                result = tmpString;
         }
-        return path;
+        return result;
     }
 }

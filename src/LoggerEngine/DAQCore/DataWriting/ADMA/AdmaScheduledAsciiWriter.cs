@@ -566,7 +566,7 @@ namespace LoggerEngine.DAQCore.DataWriting.ADMA
 
         private WriterJob CreateWriterJobACOM(DateTime startTime, FileInfo currentFile)
         {
-            var admaWriter = new AcomAsciiWriter();
+            var acomWriter = new AcomAsciiWriter();
 
             try
             {
@@ -580,26 +580,26 @@ namespace LoggerEngine.DAQCore.DataWriting.ADMA
                     return null;
                 }
 
-                admaWriter.Header.EnableWriteProgramHeader = true;
-                admaWriter.Header.EnableWriteDeviceHeader = true;
-                admaWriter.Header.EnableWriteDataDescriptionHeader = true;
-                admaWriter.Header.EnableWriteDataHeader = true;
-                admaWriter.Header.EnableWriteUnitHeader = true;
-                admaWriter.Header.EnableWriteHeader = true;
+                acomWriter.Header.EnableWriteProgramHeader = true;
+                acomWriter.Header.EnableWriteDeviceHeader = true;
+                acomWriter.Header.EnableWriteDataDescriptionHeader = true;
+                acomWriter.Header.EnableWriteDataHeader = true;
+                acomWriter.Header.EnableWriteUnitHeader = true;
+                acomWriter.Header.EnableWriteHeader = true;
 
                 // Adjust the header to the current device settings
                 // in the event of an always True statement (for Analog inputs applying settings is switch OFF) stay aware to adjust this property later
                 if (ADMA.SettingsApplied)
                 {
                     // fill header with intern device settings
-                    admaWriter.Header.ExecutingProgram = _mainOperations.Enviroment.Application;
-                    admaWriter.Header.ExecutingProgramVersion = _mainOperations.Enviroment.ApplicationVersion;
-                    (admaWriter.Header as AcomAsciiHeader).AdmaType = ADMA.SettingsInUse.SystemInformation.ADMAType;
-                    (admaWriter.Header as AcomAsciiHeader).SerialNumber = ADMA.SettingsInUse.SystemInformation.SerialNumber;
-                    (admaWriter.Header as AcomAsciiHeader).Alias = ADMA.SettingsInUse.SystemInformation.Alias;
+                    acomWriter.Header.ExecutingProgram = _mainOperations.Enviroment.Application;
+                    acomWriter.Header.ExecutingProgramVersion = _mainOperations.Enviroment.ApplicationVersion;
+                    (acomWriter.Header as AcomAsciiHeader).AdmaType = ADMA.SettingsInUse.SystemInformation.ADMAType;
+                    (acomWriter.Header as AcomAsciiHeader).SerialNumber = ADMA.SettingsInUse.SystemInformation.SerialNumber;
+                    (acomWriter.Header as AcomAsciiHeader).Alias = ADMA.SettingsInUse.SystemInformation.Alias;
                 }
 
-                if (!admaWriter.SetFileName(currentFile.FullName))
+                if (!acomWriter.SetFileName(currentFile.FullName))
                 {
                     MessageLogger.Log($"{ADMA.ID}", $"[{ADMA.GetDeviceID()}] Can't set Filename to ADMA ASCII recorder job. DataLink: (ACOM)", MessageType.Warning);
                     return null;
@@ -611,7 +611,7 @@ namespace LoggerEngine.DAQCore.DataWriting.ADMA
                 return null;
             }
 
-            return new WriterJob(admaWriter, startTime);
+            return new WriterJob(acomWriter, startTime);
         }
 
         /// <summary>

@@ -30,8 +30,8 @@ namespace LoggerEngine.DAQCore.DataWriting.ADMA
 
                 try
                 {
-                    var lastWriterJob = _writerJobs[_writerJobs.Count - 1].Writer as GnssBinWriter;
-                    return lastWriterJob.GPSRawDataUsable;
+                    var lastWriter = _writerJobs[_writerJobs.Count - 1].Writer as GnssBinWriter;
+                    return lastWriter.GPSRawDataUsable;
                 }
                 catch { return false; }
             }
@@ -44,8 +44,8 @@ namespace LoggerEngine.DAQCore.DataWriting.ADMA
 
                 try
                 {
-                    var lastWriterJob = _writerJobs[_writerJobs.Count - 1].Writer as GnssBinWriter;
-                    return lastWriterJob.GLORawDataUsable;
+                    var lastWriter = _writerJobs[_writerJobs.Count - 1].Writer as GnssBinWriter;
+                    return lastWriter.GLORawDataUsable;
                 }
                 catch { return false; }
             }
@@ -58,8 +58,8 @@ namespace LoggerEngine.DAQCore.DataWriting.ADMA
 
                 try
                 {
-                    var lastWriterJob = _writerJobs[_writerJobs.Count - 1].Writer as GnssBinWriter;
-                    return lastWriterJob.BDSRawDataUsable;
+                    var lastWriter = _writerJobs[_writerJobs.Count - 1].Writer as GnssBinWriter;
+                    return lastWriter.BDSRawDataUsable;
                 }
                 catch { return false; }
             }
@@ -72,8 +72,8 @@ namespace LoggerEngine.DAQCore.DataWriting.ADMA
 
                 try
                 {
-                    var lastWriterJob = _writerJobs[_writerJobs.Count - 1].Writer as GnssBinWriter;
-                    return lastWriterJob.GALRawDataUsable;
+                    var lastWriter = _writerJobs[_writerJobs.Count - 1].Writer as GnssBinWriter;
+                    return lastWriter.GALRawDataUsable;
                 }
                 catch { return false; }
             }
@@ -95,8 +95,8 @@ namespace LoggerEngine.DAQCore.DataWriting.ADMA
             if (_writerJobs.Count == 0) return 0;
             try
             {
-                var lastWriterJob = _writerJobs[_writerJobs.Count - 1].Writer as GnssBinWriter;
-                return lastWriterJob.GetNMEACounter(message);
+                var lastWriter = _writerJobs[_writerJobs.Count - 1].Writer as GnssBinWriter;
+                return lastWriter.GetNMEACounter(message);
             }
             catch { return 0; }
         }
