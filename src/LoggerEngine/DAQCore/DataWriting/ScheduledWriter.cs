@@ -126,8 +126,7 @@ public abstract class ScheduledWriterBase : IDisposable
                 {
                     if ( job.StopTime == DateTime.MaxValue )
                         return false;
-                    double time = (currentTime - job.StopTime).TotalMilliseconds;
-                    return time > 200.0;
+                    return (currentTime - job.StopTime).TotalMilliseconds > 200.0;
                 } ).ToList() )
                 {
                     MessageLogger.Log( string.Empty, $"Close writer job ({job.Writer.Description})", MessageType.Debug );
