@@ -173,14 +173,14 @@ namespace LoggerEngine
                 OverrideBehaviour = Enum.Parse<FileOverrideBehaviour>((root.GetSubProperty(AttributHelper.GetPropertyName(this, nameof(OverrideBehaviour))) as EnumProperty)!.Value);
                 EnableLoadLastProject = ((root.GetSubProperty(AttributHelper.GetPropertyName(this, nameof(EnableLoadLastProject))) as GenericProperty<bool>)!).Value;
 
-                ListProperty lastProjectPathsnNode = (root.GetSubProperty(AttributHelper.GetPropertyName(this, nameof(_lastProjectPaths))) as ListProperty)!;
-                if (lastProjectPathsnNode.GetSubProperties().Count > 0)
+                ListProperty lastProjectPathsNode = (root.GetSubProperty(AttributHelper.GetPropertyName(this, nameof(_lastProjectPaths))) as ListProperty)!;
+                if (lastProjectPathsNode.GetSubProperties().Count > 0)
                 {
                     _lastProjectPaths = [];
 
-                    foreach (var obj in lastProjectPathsnNode.GetSubProperties())
+                    foreach (var subProperty in lastProjectPathsNode.GetSubProperties())
                     {
-                        if (obj is GenericProperty<string> path)
+                        if (subProperty is GenericProperty<string> path)
                         {
                             _lastProjectPaths.Add(path.Value);
                         }

@@ -266,15 +266,15 @@ namespace LoggerEngine.DAQCore
             }
 
             //Bin
-            bool writeAdmetBin = false;
+            bool writeAdmaBin = false;
 
             AdmaScheduledBinWriter admaScheduledBinWriter = admaDevice.GetAdmaBinWriter();
             if (admaScheduledBinWriter != null)
             {
-                writeAdmetBin = admaScheduledBinWriter.Enabled; 
+                writeAdmaBin = admaScheduledBinWriter.Enabled; 
             }
 
-            recorderSettingsNode.Add(new GenericProperty<bool>("Record ADMA Binary", writeAdmetBin));
+            recorderSettingsNode.Add(new GenericProperty<bool>("Record ADMA Binary", writeAdmaBin));
 
             bool writeGnssBin = false;
 

@@ -67,7 +67,7 @@ namespace LoggerEngine.DAQCore
             switch (deviceType)
             {
                 case DeviceType.ADMA:
-                    var defIP = GetNextDefaulIP(DeviceType.ADMA);
+                    var defIP = GetNextDefaultIP(DeviceType.ADMA);
                     if (defIP == null)
                     {
                         defIP = IPAddress.Parse("0.0.0.0");
@@ -144,7 +144,7 @@ namespace LoggerEngine.DAQCore
             return result[0];
         }
 
-        internal IPAddress GetNextDefaulIP(DeviceType deviceType = DeviceType.ADMA)
+        internal IPAddress GetNextDefaultIP(DeviceType deviceType = DeviceType.ADMA)
         {
             if (deviceType == DeviceType.ADMA)
             {
@@ -229,22 +229,22 @@ namespace LoggerEngine.DAQCore
             // SUB Properties on DEviceProperty
             devProp.GetSubProperties();
 
-            foreach (var devProp2 in devProp.GetSubProperties())
+            foreach (var deviceEntry in devProp.GetSubProperties())
             {
-                if (devProp2 is ObjectProperty objProp2)
+                if (deviceEntry is ObjectProperty deviceNode)
                 {
-                    switch (objProp2.ObjectType)
+                    switch (deviceNode.ObjectType)
                     {
                         case "ADMA":
                             var new_ADMA = AddDevice(DeviceType.ADMA);
 
-                            new_ADMA.SetObjectProperties(objProp2, configVersion);
+                            new_ADMA.SetObjectProperties(deviceNode, configVersion);
 
                             break;
                         case "GNSS":
                             var new_GNSS = AddDevice(DeviceType.GNSS);
 
-                            new_GNSS.SetObjectProperties(objProp2, configVersion);
+                            new_GNSS.SetObjectProperties(deviceNode, configVersion);
                             break;
                         default:
                             {
