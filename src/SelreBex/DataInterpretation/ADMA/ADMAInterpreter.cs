@@ -831,10 +831,10 @@ namespace SelreBex.DataInterpretation.ADMA
             sample.SetRawData(new ReceivedData(data));
 
 
-            sample.SerialNumber = (uint)sample.GetChannel(TargetData.ADMA_SN_and_Motion_Pack_Type.ADMA_SN).Value;
+            sample.SerialNumber = (uint)sample.GetChannel(7031).Value;
             sample.Alias = string.Empty;
             sample.FormatVersionExpected = receivedVersion;
-            sample.SampleTime = new Timestamp(sample.GetChannel(TargetData.Time.GNSS_Time).Value);
+            sample.SampleTime = new Timestamp(sample.GetChannel(7024).Value);
             return sample;
         }
 
