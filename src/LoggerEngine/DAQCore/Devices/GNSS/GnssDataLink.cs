@@ -16,7 +16,7 @@ namespace LoggerEngine.DAQCore.Devices.GNSS
         /// <summary>
         /// Ethernet interfaces the raw data may be sent through.
         /// </summary>
-        private const SelreBex.ADMAInterface EthernetInterfaces = (SelreBex.ADMAInterface)0xE00;
+        private const SelreBex.ADMAInterface EthernetInterfaces = SelreBex.DeviceSettingsIO.ADMAInterfaceGroups._admaEthernetInterfaces;
 
         private readonly BufferBlock<GNSSDataSample> dataPackageCollectorBlock;
         private IDisposable dataPackageCollectorBlockLink;

@@ -13,7 +13,7 @@ namespace LoggerEngine.DAQCore.Devices.ACOM.DataLink
 {
 	public class AcomDataLink : DataLink<AcomDataSample>
 	{
-		private const ADMAInterface EthernetInterfaces = (ADMAInterface)3584;
+		private const ADMAInterface EthernetInterfaces = ADMAInterfaceGroups._admaEthernetInterfaces;
 
 		public AdmaDevice ADMADevice { get; internal set; }
 
