@@ -177,19 +177,19 @@ namespace LoggerEngine.DAQCore.Devices.ADMA
 							DataProcessingADMALink(ADMADataLinkID.AddOnLatDev, admaSample);
 							break;
 
-						case (FormatID)536879105:
+						case FormatID.SRData:
 							DataProcessingADMALink(ADMADataLinkID.SRData, admaSample);
 							break;
 
-						case (FormatID)536879104:
+						case FormatID.TargetData:
 							DataProcessingADMALink(ADMADataLinkID.TargetData, admaSample);
 							break;
 
-						case (FormatID)536887296:
+						case FormatID.ADMADebug:
 							DataProcessingADMALink(ADMADataLinkID.ADMADebug, admaSample);
 							break;
 
-						case (FormatID)536875008:
+						case FormatID.AddOnDelta:
 							DataProcessingADMAAddOnDelta(admaSample);
 							break;
 					}

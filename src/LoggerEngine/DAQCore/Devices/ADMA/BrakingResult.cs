@@ -177,7 +177,7 @@ namespace LoggerEngine.DAQCore.Devices.ADMA
         /// <exception cref="System.Exception">Raised if the sample param is null or the FormatID is incorrect.</exception>
         public BrakingResult(SelreBex.DataInterpretation.ADMA.ADMADataSample brakingSample)
         {
-            if (brakingSample != null && (int)brakingSample.FormatID == 268451840)
+            if (brakingSample != null && brakingSample.FormatID == SelreBex.FormatID.AddOnBraking)
             {
                 this.ResultBrakingDataSample = brakingSample;
                 this.BrakingCounter = this.ResultBrakingDataSample.GetChannel(4035u).Value;
