@@ -47,7 +47,7 @@ namespace LoggerEngine.DAQCore.Devices.ADMA
                 ADMADataSample admaSample = (ADMADataSample)sample;
                 this.DataProcessingADMAHWState(admaSample);
 
-                if (admaSample.ContainsPackage(3092u))
+                if (admaSample.ContainsPackage(ADMAnet.GNSS_Receiver_Status_and_Error.PackageID))
                 {
                     this.DataProcessingGNSSHWState(sample as ADMADataSample);
                 }
@@ -60,7 +60,7 @@ namespace LoggerEngine.DAQCore.Devices.ADMA
 
         private void DataProcessingADMAHWState(ADMADataSample sample)
         {
-            this.ADMAHWState =  sample.GetChannel(2529u).Value ==  decimal.One  ?  HWState.WARNING : HWState.OK ;
+            this.ADMAHWState =  sample.GetChannel(ADMAnet.Error_and_Warning.Error_HW_Sticky).Value ==  decimal.One  ?  HWState.WARNING : HWState.OK ;
         }
 
         private void DataProcessingGNSSHWState(ADMADataSample sample)
@@ -73,19 +73,19 @@ namespace LoggerEngine.DAQCore.Devices.ADMA
             }
 
             //evaluate communication error
-            if (sample.GetChannel(3333u).Value == decimal.One
-                || sample.GetChannel(3334u).Value == decimal.One
-                || sample.GetChannel(3296u).Value == decimal.One
-                || sample.GetChannel(3300u).Value == decimal.One
-                || sample.GetChannel(3302u).Value == decimal.One
-                || sample.GetChannel(3326u).Value == decimal.One)
+            if (sample.GetChannel(ADMAnet.GNSS_Receiver_Status_and_Error.GNSS_PrimAnt_open).Value == decimal.One
+                || sample.GetChannel(ADMAnet.GNSS_Receiver_Status_and_Error.GNSS_PrimAnt_short_circuit).Value == decimal.One
+                || sample.GetChannel(ADMAnet.GNSS_Receiver_Status_and_Error.GNSS_Invalid_Firmware).Value == decimal.One
+                || sample.GetChannel(ADMAnet.GNSS_Receiver_Status_and_Error.GNSS_Auth_code_error).Value == decimal.One
+                || sample.GetChannel(ADMAnet.GNSS_Receiver_Status_and_Error.GNSS_Supply_voltage_error).Value == decimal.One
+                || sample.GetChannel(ADMAnet.GNSS_Receiver_Status_and_Error.GNSS_Hardware_failure).Value == decimal.One)
             {
                 this.GNSSHWState = HWState.ERROR;
             }
-            else if ((isDualAntenna && sample.GetChannel(3342u).Value == decimal.One)
-                || (sample.GetChannel(3343u).Value == decimal.One
-                    || sample.GetChannel(3346u).Value == decimal.One
-                    || sample.GetChannel(3347u).Value == decimal.One))
+            else if ((isDualAntenna && sample.GetChannel(ADMAnet.GNSS_Receiver_Status_and_Error.GNSS_Ant_Gain_out_of_range).Value == decimal.One)
+                || (sample.GetChannel(ADMAnet.GNSS_Receiver_Status_and_Error.GNSS_Jammer_Detected).Value == decimal.One
+                    || sample.GetChannel(ADMAnet.GNSS_Receiver_Status_and_Error.GNSS_Almanac_invalid).Value == decimal.One
+                    || sample.GetChannel(ADMAnet.GNSS_Receiver_Status_and_Error.GNSS_Solution_invalid).Value == decimal.One))
             {
                 this.GNSSHWState = HWState.WARNING;
             }

@@ -247,33 +247,33 @@ namespace LoggerEngine.DAQCore.Devices.ADMA
 		private void DataProcessingLostPackages(ADMADataSample sample)
 		{
 			if (_previousPackageCounter != -1 && _admaTa != 0M
-				&& sample.GetChannel(2521).Value != 1M
-				&& sample.GetChannel(2009).Value == 0M)
+				&& sample.GetChannel(ADMAnet.Error_and_Warning.Warn_GNSS_no_solution).Value != 1M
+				&& sample.GetChannel(ADMAnet.Status.Status_Alignment).Value == 0M)
 			{
-				if ((_previousPackageCounter == 255 && sample.GetChannel(2019).Value == 0M) || (_previousPackageCounter - sample.GetChannel(2019).Value == -1M))
+				if ((_previousPackageCounter == 255 && sample.GetChannel(ADMAnet.Status.Status_Count).Value == 0M) || (_previousPackageCounter - sample.GetChannel(ADMAnet.Status.Status_Count).Value == -1M))
 				{
-					if (((sample.GetChannel(3196).Value - _previousADMATimestamp) > (255 - 1) * _admaTa))
+					if (((sample.GetChannel(ADMAnet.INS_Time_UTC.INS_Time_msec).Value - _previousADMATimestamp) > (255 - 1) * _admaTa))
 					{
-						_packagesLost += Math.Truncate(((sample.GetChannel(3196).Value - _previousADMATimestamp) / _admaTa) - 1M);
+						_packagesLost += Math.Truncate(((sample.GetChannel(ADMAnet.INS_Time_UTC.INS_Time_msec).Value - _previousADMATimestamp) / _admaTa) - 1M);
 
 						MessageLogger.Log($"{_adma.ID}", $"[{_adma.GetDeviceID()}] Packages lost [1]: {_packagesLost}", MessageType.Error);
 					}
 				}
 				else
 				{
-					_packagesLost += Math.Truncate(((sample.GetChannel(3196).Value - _previousADMATimestamp) / _admaTa) - 1M);
+					_packagesLost += Math.Truncate(((sample.GetChannel(ADMAnet.INS_Time_UTC.INS_Time_msec).Value - _previousADMATimestamp) / _admaTa) - 1M);
 					MessageLogger.Log($"{_adma.ID}", $"[{_adma.GetDeviceID()}] Packages lost [2]: {_packagesLost}", MessageType.Error);
 				}
 			}
 
-			if (sample.GetChannel(3197).Value == 0M || sample.GetChannel(2009).Value == 1M)
+			if (sample.GetChannel(ADMAnet.INS_Time_UTC.INS_Time_Week).Value == 0M || sample.GetChannel(ADMAnet.Status.Status_Alignment).Value == 1M)
 			{
 				ResetPackageCounterLost();
 			}
 			else
 			{
-				_previousPackageCounter = sample.GetChannel(2019).Value;
-				_previousADMATimestamp = sample.GetChannel(3196).Value;
+				_previousPackageCounter = sample.GetChannel(ADMAnet.Status.Status_Count).Value;
+				_previousADMATimestamp = sample.GetChannel(ADMAnet.INS_Time_UTC.INS_Time_msec).Value;
 			}
 		}
 
@@ -465,14 +465,14 @@ namespace LoggerEngine.DAQCore.Devices.ADMA
 			switch (sample.FormatID)
 			{
 				case FormatID.ADMAnet:
-					TimeStamp = sample.GetChannel(3196).Value;
+					TimeStamp = sample.GetChannel(ADMAnet.INS_Time_UTC.INS_Time_msec).Value;
 					break;
 				case FormatID.AddOnBraking:
-					TimeStamp = sample.GetChannel(3196).Value;
+					TimeStamp = sample.GetChannel(AddOnBraking.INS_Time_UTC.INS_Time_msec).Value;
 					break;
 
 				case FormatID.AddOnLatDev:
-					TimeStamp = sample.GetChannel(3196).Value;
+					TimeStamp = sample.GetChannel(AddOnLatDev.INS_Time_UTC.INS_Time_msec).Value;
 					break;
 
 				default:
@@ -494,14 +494,14 @@ namespace LoggerEngine.DAQCore.Devices.ADMA
 			switch (sample.FormatID)
 			{
 				case FormatID.ADMAnet:
-					timeStamp = sample.GetChannel(3196).Value;
+					timeStamp = sample.GetChannel(ADMAnet.INS_Time_UTC.INS_Time_msec).Value;
 					break;
 				case FormatID.AddOnBraking:
-					timeStamp = sample.GetChannel(3196).Value;
+					timeStamp = sample.GetChannel(AddOnBraking.INS_Time_UTC.INS_Time_msec).Value;
 					break;
 
 				case FormatID.AddOnLatDev:
-					timeStamp = sample.GetChannel(3196).Value;
+					timeStamp = sample.GetChannel(AddOnLatDev.INS_Time_UTC.INS_Time_msec).Value;
 					break;
 
 				default:
