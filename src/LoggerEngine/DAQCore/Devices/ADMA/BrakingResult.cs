@@ -180,28 +180,28 @@ namespace LoggerEngine.DAQCore.Devices.ADMA
             if (brakingSample != null && brakingSample.FormatID == SelreBex.FormatID.AddOnBraking)
             {
                 this.ResultBrakingDataSample = brakingSample;
-                this.BrakingCounter = this.ResultBrakingDataSample.GetChannel(4035u).Value;
-                this.ExtTriggerMainBrakingDistance = this.ResultBrakingDataSample.GetChannel(4037u).Value;
-                this.ExtTriggerMainBrakingTime = this.ResultBrakingDataSample.GetChannel(4038u).Value;
-                this.WindowedMainBrakingDistance = this.ResultBrakingDataSample.GetChannel(4039u).Value;
-                this.WindowedMainBrakingTime = this.ResultBrakingDataSample.GetChannel(4040u).Value;
-                this.MFDDBrakingDistance = this.ResultBrakingDataSample.GetChannel(4041u).Value;
-                this.MFDDBrakingTime = this.ResultBrakingDataSample.GetChannel(4042u).Value;
-                this.MFDD = this.ResultBrakingDataSample.GetChannel(4043u).Value;
-                this.MeanDecelerationWindowed = this.ResultBrakingDataSample.GetChannel(4044u).Value;
-                this.ArmingVelocityAverage = this.ResultBrakingDataSample.GetChannel(4045u).Value;
-                this.VXHAtExtTriggerStart = this.ResultBrakingDataSample.GetChannel(4046u).Value;
-                this.NormalizedBrakingDistance = this.ResultBrakingDataSample.GetChannel(4047u).Value;
-                this.EstimatedBrakingDistanceError = this.ResultBrakingDataSample.GetChannel(4048u).Value;
-                this.VXHAtMeasurementStop = this.ResultBrakingDataSample.GetChannel(4049u).Value;
-                this.ExtTrigIntermBrakingDistance = this.ResultBrakingDataSample.GetChannel(4050u).Value;
-                this.ExtTrigIntermBrakingTime = this.ResultBrakingDataSample.GetChannel(4051u).Value;
-                this.WindowedIntermBrakingDistance = this.ResultBrakingDataSample.GetChannel(4052u).Value;
-                this.WindowedIntermBrakingTime = this.ResultBrakingDataSample.GetChannel(4053u).Value;
-                this.AbortReason = (AbortReason)(int)this.ResultBrakingDataSample.GetChannel(4034u).Value;
-                this.BrakingQuality = ((SelreBex.DataInterpretation.ChannelBool)this.ResultBrakingDataSample.GetChannel(4020u)).ValueBool ? BrakingQuality.AutoGood : BrakingQuality.AutoBad;
-                this.ADMAWeek = this.ResultBrakingDataSample.GetChannel(3197u).Value;
-                this.ADMATimeMS = this.ResultBrakingDataSample.GetChannel(3196u).Value;
+                this.BrakingCounter = this.ResultBrakingDataSample.GetChannel(AddOnBraking.Braking_Status.Braking_Counter).Value;
+                this.ExtTriggerMainBrakingDistance = this.ResultBrakingDataSample.GetChannel(AddOnBraking.Ext_Trig_Main_Braking.Ext_Trig_Main_Braking_Distance).Value;
+                this.ExtTriggerMainBrakingTime = this.ResultBrakingDataSample.GetChannel(AddOnBraking.Ext_Trig_Main_Braking.Ext_Trig_Main_Braking_Time).Value;
+                this.WindowedMainBrakingDistance = this.ResultBrakingDataSample.GetChannel(AddOnBraking.Vel_Trig_Main_Window.Windowed_Main_Braking_Distance).Value;
+                this.WindowedMainBrakingTime = this.ResultBrakingDataSample.GetChannel(AddOnBraking.Vel_Trig_Main_Window.Windowed_Main_Braking_Time).Value;
+                this.MFDDBrakingDistance = this.ResultBrakingDataSample.GetChannel(AddOnBraking.Braking_MFDD.MFDD_Braking_Distance).Value;
+                this.MFDDBrakingTime = this.ResultBrakingDataSample.GetChannel(AddOnBraking.Braking_MFDD.MFDD_Braking_Time).Value;
+                this.MFDD = this.ResultBrakingDataSample.GetChannel(AddOnBraking.Braking_Misc_1.MFDD).Value;
+                this.MeanDecelerationWindowed = this.ResultBrakingDataSample.GetChannel(AddOnBraking.Braking_Misc_1.Mean_Deceleration_Windowed).Value;
+                this.ArmingVelocityAverage = this.ResultBrakingDataSample.GetChannel(AddOnBraking.Braking_Misc_1.Arming_Velocity_Average).Value;
+                this.VXHAtExtTriggerStart = this.ResultBrakingDataSample.GetChannel(AddOnBraking.Braking_Misc_1.VXH_at_Ext_Trigger_Start).Value;
+                this.NormalizedBrakingDistance = this.ResultBrakingDataSample.GetChannel(AddOnBraking.Braking_Misc_2.Normalized_Braking_Distance).Value;
+                this.EstimatedBrakingDistanceError = this.ResultBrakingDataSample.GetChannel(AddOnBraking.Braking_Misc_2.Estimated_Braking_Distance_Error).Value;
+                this.VXHAtMeasurementStop = this.ResultBrakingDataSample.GetChannel(AddOnBraking.Braking_Misc_2.VXH_at_Measurement_Stop).Value;
+                this.ExtTrigIntermBrakingDistance = this.ResultBrakingDataSample.GetChannel(AddOnBraking.Ext_Trig_Interm_Braking_.Ext_Trig_Interm_Braking_Distance).Value;
+                this.ExtTrigIntermBrakingTime = this.ResultBrakingDataSample.GetChannel(AddOnBraking.Ext_Trig_Interm_Braking_.Ext_Trig_Interm_Braking_Time).Value;
+                this.WindowedIntermBrakingDistance = this.ResultBrakingDataSample.GetChannel(AddOnBraking.Vel_Trig_Interm_Window.Windowed_Interm_Braking_Distance).Value;
+                this.WindowedIntermBrakingTime = this.ResultBrakingDataSample.GetChannel(AddOnBraking.Vel_Trig_Interm_Window.Windowed_Interm_Braking_Time).Value;
+                this.AbortReason = (AbortReason)(int)this.ResultBrakingDataSample.GetChannel(AddOnBraking.Braking_Status.Abort_Reason).Value;
+                this.BrakingQuality = ((SelreBex.DataInterpretation.ChannelBool)this.ResultBrakingDataSample.GetChannel(AddOnBraking.Braking_Status.EstimatedQualityThreshold1)).ValueBool ? BrakingQuality.AutoGood : BrakingQuality.AutoBad;
+                this.ADMAWeek = this.ResultBrakingDataSample.GetChannel(AddOnBraking.INS_Time_UTC.INS_Time_Week).Value;
+                this.ADMATimeMS = this.ResultBrakingDataSample.GetChannel(AddOnBraking.INS_Time_UTC.INS_Time_msec).Value;
             }
             else
             {
