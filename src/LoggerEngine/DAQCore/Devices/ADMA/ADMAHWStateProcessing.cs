@@ -49,7 +49,7 @@ namespace LoggerEngine.DAQCore.Devices.ADMA
 
                 if (admaSample.ContainsPackage(ADMAnet.GNSS_Receiver_Status_and_Error.PackageID))
                 {
-                    this.DataProcessingGNSSHWState(sample as ADMADataSample);
+                    this.DataProcessingGNSSHWState(admaSample);
                 }
                 else
                 {

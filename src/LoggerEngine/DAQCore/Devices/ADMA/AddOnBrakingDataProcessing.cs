@@ -170,7 +170,7 @@ namespace LoggerEngine.DAQCore.Devices.ADMA
 
             if (brakingState == BrakingState.ResultsCalculated || brakingState == BrakingState.MeasurementStoppedByBrakePedal)
             {
-                uint brakingCounter = (uint)((DataSample)admaSample).GetChannel(ChannelBrakingCounter).Value;
+                uint brakingCounter = (uint)admaSample.GetChannel(ChannelBrakingCounter).Value;
                 if (_simulateBraking)
                 {
                     brakingCounter = (uint)_debugBrakingCounter;
@@ -204,7 +204,7 @@ namespace LoggerEngine.DAQCore.Devices.ADMA
                 }
             }
 
-            int abortSignalIdle = (int)((DataSample)admaSample).GetChannel(ChannelBrakingAbort).Value;
+            int abortSignalIdle = (int)admaSample.GetChannel(ChannelBrakingAbort).Value;
             if (abortSignalIdle != 0)
             {
                 BrakingAbort = true;
@@ -215,23 +215,23 @@ namespace LoggerEngine.DAQCore.Devices.ADMA
             }
 
             //Velocity treshold detection. Sound event fire once after crossing the threshold
-            if (!_vel1Threshold && (((DataSample)admaSample).GetChannel(ChannelVelocityThreshold1) as ChannelBool).ValueBool)
+            if (!_vel1Threshold && (admaSample.GetChannel(ChannelVelocityThreshold1) as ChannelBool).ValueBool)
             {
                 OnBrakingEventOccured(Devices.ADMA.BrakeEvent.VelThreshold1);
             }
-            if (!_vel2Threshold && (((DataSample)admaSample).GetChannel(ChannelVelocityThreshold2) as ChannelBool).ValueBool)
+            if (!_vel2Threshold && (admaSample.GetChannel(ChannelVelocityThreshold2) as ChannelBool).ValueBool)
             {
                 OnBrakingEventOccured(Devices.ADMA.BrakeEvent.VelThreshold2);
             }
-            _vel1Threshold = (((DataSample)admaSample).GetChannel(ChannelVelocityThreshold1) as ChannelBool).ValueBool;
-            _vel2Threshold = (((DataSample)admaSample).GetChannel(ChannelVelocityThreshold2) as ChannelBool).ValueBool;
+            _vel1Threshold = (admaSample.GetChannel(ChannelVelocityThreshold1) as ChannelBool).ValueBool;
+            _vel2Threshold = (admaSample.GetChannel(ChannelVelocityThreshold2) as ChannelBool).ValueBool;
             _previousBrakingState = brakingState;
         }
 
         private void ProcessExternalSignals(ADMADataSample admaSample)
         {
-            BrakePadelSignal = (((DataSample)admaSample).GetChannel(ChannelBrakePedalSignal) as ChannelBool).ValueBool;
-            CounterResetSignal = (((DataSample)admaSample).GetChannel(ChannelCounterResetSignal) as ChannelBool).ValueBool;
+            BrakePadelSignal = (admaSample.GetChannel(ChannelBrakePedalSignal) as ChannelBool).ValueBool;
+            CounterResetSignal = (admaSample.GetChannel(ChannelCounterResetSignal) as ChannelBool).ValueBool;
 
 #pragma warning disable CS0162 //Code kann hier erreichbar sein je nach konfiguration
             if (CounterResetSignal && _brakingResults.Count > 0 && _daqOps.RecorderOperations.Recording)
@@ -246,7 +246,7 @@ namespace LoggerEngine.DAQCore.Devices.ADMA
         {
             if (!_simulateBraking)
             {
-                return (BrakingState)(int)((DataSample)admaSample).GetChannel(ChannelBrakingState).Value;
+                return (BrakingState)(int)admaSample.GetChannel(ChannelBrakingState).Value;
             }
 
             BrakingState brakingState = BrakingState.Idle;

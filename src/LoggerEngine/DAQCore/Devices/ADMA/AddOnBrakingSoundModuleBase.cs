@@ -15,7 +15,7 @@ namespace LoggerEngine.DAQCore.Devices.ADMA
         #region Interface.Serializiation
         // ADMA ID
         [GenericProperty("ADMA ID", SelreBex.SoftwareConfiguration.GenericDataType.INT)]
-        internal int ADMAID { get => ADMA != null ? (int)ADMA.ID : 0; }
+        internal int ADMAID { get => ADMA != null ? ADMA.ID : 0; }
 
         protected AddOnBrakingSoundModuleBase()
         {
