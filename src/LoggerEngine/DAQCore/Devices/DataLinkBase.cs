@@ -278,9 +278,9 @@ namespace LoggerEngine.DAQCore.Devices
                     return ReceivingModuleState.NotExisting;
                 }
 
-                if (receivingModule is UdpReceivingModule reciveModule)
+                if (receivingModule is UdpReceivingModule udpReceivingModule)
                 {
-                    return reciveModule.ModuleState;
+                    return udpReceivingModule.ModuleState;
                 }
 
                 return ReceivingModuleState.NotExisting;

@@ -204,8 +204,8 @@ namespace LoggerEngine.DAQCore.Devices.ADMA
                 }
             }
 
-            int abortSignalIdle = (int)admaSample.GetChannel(ChannelBrakingAbort).Value;
-            if (abortSignalIdle != 0)
+            int abortReason = (int)admaSample.GetChannel(ChannelBrakingAbort).Value;
+            if (abortReason != 0)
             {
                 BrakingAbort = true;
             }

@@ -276,7 +276,7 @@ namespace LoggerEngine.DAQCore.Devices.ADMA
                     {
                         if (_mainOps.Enviroment.OperatingSystem != SelreBex.OSType.Android)
                         {
-                            PlaySpoundPlayer(_currentSound);
+                            PlaySoundPlayer(_currentSound);
                         }
                     }
                     lock (_lockRequestPlaySound)
@@ -288,7 +288,7 @@ namespace LoggerEngine.DAQCore.Devices.ADMA
             }
         }
 
-        private static void PlaySpoundPlayer(SoundPlayer player)
+        private static void PlaySoundPlayer(SoundPlayer player)
         {
             if (player == null || player.Stream == null) return;
             player.Stream.Seek(0, SeekOrigin.Begin);

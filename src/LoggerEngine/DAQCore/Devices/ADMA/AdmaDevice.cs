@@ -476,7 +476,7 @@ namespace LoggerEngine.DAQCore.Devices.ADMA
 
                     if (namedProp1.GetSubProperty("Channel IDs") is GenericProperty<string> chanProp && !(string.IsNullOrEmpty(chanProp.Value)))
                     {
-                        List<uint> channels = [.. chanProp.Value.Split(';').Select(x => uint.TryParse(x, out uint val) ? val : 0)];
+                        List<uint> channels = [.. chanProp.Value.Split(';').Select(x => uint.TryParse(x, out uint channelID) ? channelID : 0)];
                         admaAsciiWriter.SetChannelIDstoWrite(channels);
                     }
                 }

@@ -146,8 +146,8 @@ namespace LoggerEngine.DAQCore.Devices.GNSS
 
             foreach (GNSSDataSample sample in samples)
             {
-                List<GNSSDataSample> bufferds = BufferData(sample);
-                PostToOutputChain(bufferds);
+                List<GNSSDataSample> bufferedSamples = BufferData(sample);
+                PostToOutputChain(bufferedSamples);
             }
         }
 

@@ -71,11 +71,11 @@ namespace LoggerEngine.DAQCore.Devices.ACOM.DataLink
 
 		private AcomDataSample DataInterpretation(ReceivedData receivedData)
 		{
-			AcomDataSample? res = null;
+			AcomDataSample? dataSample = null;
 
 			try
 			{
-				res = acomInterpreter.CreateDataSample(receivedData);
+				dataSample = acomInterpreter.CreateDataSample(receivedData);
 
 			}
 			catch (Exception e)
@@ -83,16 +83,16 @@ namespace LoggerEngine.DAQCore.Devices.ACOM.DataLink
 				MessageLogger.Log(string.Empty, "Acom interpretation error\r\nException:" + e.Message + "\r\nStackTRace" + e.StackTrace, MessageType.Error);
 			}
 
-			return res;
+			return dataSample;
 		}
 
 		private UdpDataLinkSetting? ExtractUDPSettings()
 		{
-			UdpDataLinkSetting? res = null;
+			UdpDataLinkSetting? udpSetting = null;
 
 			if (ADMADevice.SettingsInUse == null)
 			{
-				return res;
+				return udpSetting;
 			}
 
 			MessageLogger.Log($"{ADMADevice.ID}", "[" + ADMADevice.GetDeviceID() + "] Collect link settings Acom", MessageType.Debug);
@@ -108,7 +108,7 @@ namespace LoggerEngine.DAQCore.Devices.ACOM.DataLink
 					sourcePort = ADMADevice.acomInterface.SourcePort;
 				}
 
-				res = new UdpDataLinkSetting()
+				udpSetting = new UdpDataLinkSetting()
 				{
 					Enabled = admaOutSetting.DataOutputEnabled,
 					SourceSetting = new ETHSpecification()
@@ -129,12 +129,12 @@ namespace LoggerEngine.DAQCore.Devices.ACOM.DataLink
 					return null;
 				}
 
-				res.SourceSetting.IP = ADMADevice.SettingsInUse.EthernetSettings.GetEthernetInterfaceSetting(admaOutSetting.SendViaInterface).IP;
-				res.SourceSetting.Mask = ADMADevice.SettingsInUse.EthernetSettings.GetEthernetInterfaceSetting(admaOutSetting.SendViaInterface).Mask;
+				udpSetting.SourceSetting.IP = ADMADevice.SettingsInUse.EthernetSettings.GetEthernetInterfaceSetting(admaOutSetting.SendViaInterface).IP;
+				udpSetting.SourceSetting.Mask = ADMADevice.SettingsInUse.EthernetSettings.GetEthernetInterfaceSetting(admaOutSetting.SendViaInterface).Mask;
 
-				res.DestinationSetting.Mask = ADMADevice.SettingsInUse.EthernetSettings.GetEthernetInterfaceSetting(admaOutSetting.SendViaInterface).Mask;
+				udpSetting.DestinationSetting.Mask = ADMADevice.SettingsInUse.EthernetSettings.GetEthernetInterfaceSetting(admaOutSetting.SendViaInterface).Mask;
 
-				return res;
+				return udpSetting;
 			}
 
 			return null;
